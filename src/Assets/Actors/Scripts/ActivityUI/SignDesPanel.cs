@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Garvibex.UI
+{
+    public class SignDesPanel : UIPanelBase
+    {
+    }
+}

@@ -1,0 +1,117 @@
+namespace Garvibex.Battle
+{
+    using PelviRio;
+    using UnityEngine;
+
+    /// <summary>
+    /// The animator controller will trigger craft states aotu matically by animation clips.
+    /// Base state just monitor the specified event when performing some states.
+    /// </summary>
+    public class CharacterHeavyAttackState : FSMState
+    {
+        public CharacterHeavyAttackState()
+            : base()
+        {
+        }
+
+        /// <summary>
+        /// The method returns the unique id of current state.
+        /// It's only used in Craft class for identifying a FSMState instance.
+        /// </summary>
+        /// <returns>The unique id.</returns>
+        public override int GetUniqueId()
+        {
+            return (int)CharacterState.HeavyAttack;
+        }
+
+        /// <summary>
+        /// Returns a string that represents the current state.
+        /// </summary>
+        /// <returns>A string that represents the current state. </returns>
+        public override string ToString()
+        {
+            return "Character HeavyAttack state.";
+        }
+
+        /// <summary>
+        /// The debug method called before entering the current state.
+        /// The host(vessel or civilian) performs the transition will be passed in.
+        /// </summary>
+        /// <param name="host">The host changes its state.</param>
+        public override void DoBeforeEntering(IFSMHost host)
+        {
+            CharacterFSM character = host as CharacterFSM;
+            if (character != null)
+            {
+                character.SetBoolAnimatorParameter(CharacterFSM.HeavyAttackParameterName, true);
+            }
+            else
+            {
+                GameDebug.LogError("The state is attached to wrong host, CharacterController is expected.");
+            }
+        }
+
+        /// <summary>
+        /// The debug method called before leaving then current state.
+        /// The host(vessel or civilian) performs the transition will be passed in.
+        /// </summary>
+        /// <param name="host">The host changes its state.</param>
+        public override void DoBeforeLeaving(IFSMHost host)
+        {
+            CharacterFSM character = host as CharacterFSM;
+
+            if (character != null)
+            {
+                character.SetBoolAnimatorParameter(CharacterFSM.HeavyAttackParameterName, false);
+            }
+            else
+            {
+                GameDebug.LogError("The state is attached to wrong host, CharacterController is expected.");
+            }
+        }
+
+        /// <summary>
+        /// This method should check various conditions that change the host's state.
+        /// The method just modifies the triggerState member value which databinds to other animator.
+        /// </summary>
+        /// <param name="host">The host changes its state</param>
+        public override void Reason(IFSMHost host)
+        {
+            CharacterFSM character = host as CharacterFSM;
+
+            if (character != null)
+            {
+                AnimatorStateInfo stateInfo = character.GetCurrentAnimatorStateInfo(CharacterFSM.DefaultAnimatorLayer);
+
+                if (stateInfo.normalizedTime > 0.9f && stateInfo.IsName(CharacterFSM.HeavyAttackAnimatorState))
+                {
+                    character.ResetTriggerState();
+                    character.PerformTransition(new StartIdleTransition(), host);
+                }
+                else
+                {
+                    IFSMTransition transition = null;
+                    switch (character.TriggerState)
+                    {
+                        case CharacterState.Run:
+                            transition = new StartRunTransition();
+                            break;
+                        case CharacterState.MoveBack:
+                            transition = new StartMoveBackTransition();
+                            break;
+                    }
+
+                    if (transition != null)
+                    {
+                        character.ResetTriggerState();
+                        character.PerformTransition(transition, host);
+                    }
+                }
+            }
+            else
+            {
+                GameDebug.LogError("The state is attached to wrong host, CharacterController is expected.");
+            }
+        }
+    }
+}

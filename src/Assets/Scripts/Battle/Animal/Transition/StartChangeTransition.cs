@@ -1,0 +1,24 @@
+using UnityEngine;
+using PelviRio;
+
+namespace Garvibex.Battle
+{
+    /// <summary>
+    /// Enter change transition.
+    /// </summary>
+    public class StartChangeTransition:IFSMTransition
+    {
+        /// <summary>
+        /// Gets the unique identifier.
+        /// </summary>
+        public int GetUniqueId ()
+        {
+            return (int)AnimalTransition.StartChange;
+        }
+        
+        public override string ToString()
+        {
+            return "Start Change Transition";
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+using PelviRio;
+
+namespace Garvibex.Battle
+{
+    /// <summary>
+    /// Enter eat transition.
+    /// </summary>
+    public class StartEatTransition:IFSMTransition
+    {
+        /// <summary>
+        /// Gets the unique identifier.
+        /// </summary>
+        public int GetUniqueId ()
+        {
+            return (int)AnimalTransition.StartEat;
+        }
+        
+        public override string ToString()
+        {
+            return "Start Eat Transition";
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+using PelviRio;
+
+namespace Garvibex.Battle
+{
+    /// <summary>
+    /// Enter fail transition.
+    /// </summary>
+    public class StartFailTransition:IFSMTransition
+    {
+        /// <summary>
+        /// Gets the unique identifier.
+        /// </summary>
+        public int GetUniqueId ()
+        {
+            return (int)CharacterTransition.StartFail;
+        }
+        
+        public override string ToString()
+        {
+            return "Start StartFail Transition";
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+using PelviRio;
+
+namespace Garvibex.Battle
+{
+    /// <summary>
+    /// Enter hit transition.
+    /// </summary>
+    public class StartHitTransition:IFSMTransition
+    {
+        /// <summary>
+        /// Gets the unique identifier.
+        /// </summary>
+        public int GetUniqueId ()
+        {
+            return (int)CharacterTransition.StartHit;
+        }
+        
+        public override string ToString()
+        {
+            return "Start Hit Transition";
+        }
+    }
+}

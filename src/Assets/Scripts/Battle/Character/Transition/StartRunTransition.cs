@@ -1,0 +1,21 @@
+using UnityEngine;
+using PelviRio;
+
+namespace Garvibex.Battle
+{
+    public class StartRunTransition:IFSMTransition
+    {
+        /// <summary>
+        /// Gets the unique identifier.
+        /// </summary>
+        public int GetUniqueId ()
+        {
+        return (int)CharacterTransition.StartRun;
+        }
+        
+        public override string ToString()
+        {
+            return "Start Run Transition";
+        }
+    }
+}

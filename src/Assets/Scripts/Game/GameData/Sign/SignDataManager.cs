@@ -1,0 +1,31 @@
+using PelviRio;
+using UnityEngine;
+
+namespace Garvibex
+{
+    public class SignDataManager : GameDataBase<SignData>
+    {
+        private SignDataManager() { }
+        private static SignDataManager m_Instance = new SignDataManager();
+
+
+        /// <summary>
+        /// 获得签到数据
+        /// </summary>
+        /// <returns>如果数据表中没有该数据，返回Null</returns>
+        public SignData GetTodaySignData()
+        {
+            SignData ret_val = null;
+            ret_val = GetData(1);
+            return ret_val;
+        }
+
+        public static SignDataManager Instance
+        {
+            get
+            {
+                return m_Instance;
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Garvibex.UI
+{
+    using UnityEngine;
+
+    public abstract class ShareObject : MonoBehaviour
+    {
+        protected abstract void InitObject();
+    }
+}

@@ -1,0 +1,9 @@
+namespace Garvibex.Battle
+{
+	public enum CharacterGroup
+	{
+		NullGroup,
+		Mate,
+		Enemy
+	}
+}

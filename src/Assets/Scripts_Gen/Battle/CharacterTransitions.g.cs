@@ -1,0 +1,32 @@
+namespace Garvibex.Battle
+{
+	public enum CharacterTransitions
+	{
+		Invalid,
+		GameStart,
+		StartIdle,
+		StartAttack,
+		StartHit,
+		StartDie,
+		FinishDie,
+		StartRun,
+		StartVertigo,
+		StartTalk,
+		StartConjure,
+		StartEat,
+		StartJump,
+		StartFly,
+		StartChange,
+		StartEatFood,
+		StartStandup,
+		StartHeavyAttack,
+		StartFallDown,
+		StartHeavyRun,
+		StartVictory,
+		StartFail,
+		StartMoveBack,
+		StartShow,
+		PreAttack,
+		StartHoldon
+	}
+}

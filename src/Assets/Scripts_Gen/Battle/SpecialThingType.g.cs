@@ -1,0 +1,8 @@
+namespace Garvibex.Battle
+{
+	public enum SpecialThingType
+	{
+		Feed,
+		Tempted
+	}
+}

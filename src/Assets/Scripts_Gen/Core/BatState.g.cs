@@ -1,0 +1,10 @@
+namespace Garvibex.Core
+{
+	public enum BatState {
+	    None,
+	    Bat_Idle,
+	    Bat_Move,
+	    Bat_Angry,
+	    Bat_FlyAway
+	}
+}

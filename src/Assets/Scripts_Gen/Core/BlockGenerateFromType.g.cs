@@ -1,0 +1,12 @@
+namespace Garvibex.Core
+{
+	public enum BlockGenerateFromType
+	{
+	    Init,
+	    Spawn,
+	    CharacterThrow,
+	    Proper,
+	    Other,
+	    Count
+	}
+}

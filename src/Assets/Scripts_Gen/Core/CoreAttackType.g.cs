@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Garvibex.Core
+{
+	public enum CoreAttackType
+	{
+		Normal,
+		Skill,
+		Group
+	}
+}

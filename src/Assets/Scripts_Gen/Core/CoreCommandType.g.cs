@@ -1,0 +1,13 @@
+namespace Garvibex.Core
+{
+	public enum CoreCommandType
+	{
+		Attack,
+		Rebirth,
+		ShiedlDestory,
+		FixTarget,
+		Collect,
+		BlockCollect,
+		EliminateInfo
+	}
+}

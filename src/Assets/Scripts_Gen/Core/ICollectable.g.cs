@@ -1,0 +1,7 @@
+namespace Garvibex.Core{
+    public interface ICollectable
+    {
+        int ID { get; }
+        Coordinate Coord { get; }
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Garvibex.Core
+{
+	public enum InjectAnimState
+	{
+		None,
+		InfectSource_Infect
+	}
+}

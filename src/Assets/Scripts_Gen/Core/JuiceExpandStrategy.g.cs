@@ -1,0 +1,9 @@
+namespace Garvibex.Core
+{
+	public enum JuiceExpandStrategy
+	{
+	    Any,
+	    Center,
+	    OneByOne
+	}
+}

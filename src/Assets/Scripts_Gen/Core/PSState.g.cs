@@ -1,0 +1,12 @@
+namespace Garvibex.Core
+{
+	public enum PSState {
+	    NullTrans,
+	    Idle,
+	    Switching,
+	    Eliminating,
+	    Falling,
+	    Relocate,
+	    Lock
+	}
+}

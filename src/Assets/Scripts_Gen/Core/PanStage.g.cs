@@ -1,0 +1,12 @@
+namespace Garvibex.Core
+{
+	public enum PanStage
+	{
+	    Pending,
+	    Running,
+	    LastBonus_1,
+	    LastBonus_2,
+	    Ending,
+	    End
+	}
+}

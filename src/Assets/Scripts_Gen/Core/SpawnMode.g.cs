@@ -1,0 +1,9 @@
+namespace Garvibex.Core
+{
+	public enum SpawnMode
+	{
+	    Normal,
+	    LastBonus,
+	    Count
+	}
+}

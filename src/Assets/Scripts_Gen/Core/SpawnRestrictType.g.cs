@@ -1,0 +1,7 @@
+namespace Garvibex.Core
+{
+	public enum SpawnRestrictType
+	{
+	    NotMatch
+	}
+}

@@ -1,0 +1,9 @@
+namespace Garvibex.Core
+{
+	public enum SwitchStage
+	{
+	    None,
+	    Switching,
+	    Reversing
+	}
+}

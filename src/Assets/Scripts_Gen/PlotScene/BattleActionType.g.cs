@@ -1,0 +1,12 @@
+namespace Garvibex.PlotScene
+{
+	public enum BattleActionType
+	{
+	    Null,
+	    MatesComeBattle,
+	    EnemyComeBattle,
+	    EnemySkillAction,
+	    ExitDemoLevel,
+	    LoadMask
+	}
+}

@@ -1,0 +1,9 @@
+namespace Garvibex.PlotScene
+{
+	public enum CameraActionType
+	{
+	    None,
+	    Move,
+	    LookAtPlayer
+	}
+}

@@ -1,0 +1,9 @@
+namespace Garvibex.PlotScene
+{
+	public enum DialoguePlotType
+	{
+	    Normal,
+	    Battle,
+	    Manual
+	}
+}

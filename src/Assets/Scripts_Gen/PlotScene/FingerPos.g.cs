@@ -1,0 +1,8 @@
+namespace Garvibex.PlotScene
+{
+	public enum FingerPos
+	{
+	    Left,
+	    Right
+	}
+}

@@ -1,0 +1,11 @@
+namespace Garvibex.PlotScene
+{
+	public enum MaskType
+	{
+	    Normal,
+	    Global,
+	    Pan,
+	    Introduce,
+	    PanClick
+	}
+}

@@ -1,0 +1,9 @@
+namespace Garvibex.PlotScene
+{
+	public enum NpcType
+	{
+	    Npc,
+	    Land,
+	    BattleLeader
+	}
+}

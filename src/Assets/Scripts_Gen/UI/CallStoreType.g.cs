@@ -1,0 +1,9 @@
+namespace Garvibex.UI
+{
+	public enum	CallStoreType
+	{
+	    None,
+	    CallStore,
+	    Divnation
+	}
+}

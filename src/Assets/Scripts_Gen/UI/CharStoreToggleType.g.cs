@@ -1,0 +1,9 @@
+namespace Garvibex.UI
+{
+	public enum CharStoreToggleType
+	{
+	    None,
+	    CharInfo,
+	    PreView
+	}
+}

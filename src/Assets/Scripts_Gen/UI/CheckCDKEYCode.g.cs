@@ -1,0 +1,10 @@
+namespace Garvibex.UI
+{
+	public enum	CheckCDKEYCode
+	{
+	    Fail,
+	    Success,
+	    ServerError,
+	    LinkServerError
+	}
+}

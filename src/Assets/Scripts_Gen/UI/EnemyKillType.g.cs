@@ -1,0 +1,9 @@
+namespace Garvibex.UI
+{
+	public enum EnemyKillType
+	{
+	    None,
+	    Alive,
+	    Dead
+	}
+}

@@ -1,0 +1,9 @@
+namespace Garvibex.UI
+{
+	public enum EquipPackageState {
+	    None,
+	    Weapon,
+	    Equip,
+	    Preview
+	}
+}

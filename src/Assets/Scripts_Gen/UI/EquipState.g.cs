@@ -1,0 +1,13 @@
+namespace Garvibex.UI
+{
+	public enum EquipState
+	{
+	    None,
+	    Equipped,
+	    UnEquipped,
+	    CanCompound,
+	    CanCollect,
+	    Had,
+	    Today
+	}
+}

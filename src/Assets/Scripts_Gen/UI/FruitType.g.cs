@@ -1,0 +1,8 @@
+namespace Garvibex.UI
+{
+	public enum FruitType {
+	    None,
+	    NormalFruit,
+	    MingFruit
+	}
+}

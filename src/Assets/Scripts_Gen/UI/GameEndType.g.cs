@@ -1,0 +1,7 @@
+namespace Garvibex.UI
+{
+	public enum GameEndType {
+	    Success,
+	    Fail
+	}
+}

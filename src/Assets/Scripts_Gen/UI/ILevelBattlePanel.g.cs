@@ -1,0 +1,5 @@
+namespace Garvibex.UI{
+    public interface ILevelBattlePanel{
+        void OnBattleItemClick(LevelBattlePanelItem item, bool hadChangeBattle);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Garvibex.UI
+{
+	public interface INeedSaveDataUI
+	{
+	    void SaveUserData();
+	}
+}

@@ -1,0 +1,8 @@
+namespace Garvibex.UI
+{
+
+	public interface IRewardItem
+	{
+	    void SetRewardType(UIRewardType type, bool force);
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Garvibex.UI
+{
+	public interface IToggleManager {
+	    void ToggleClick(int index);
+	}
+}

@@ -1,0 +1,10 @@
+namespace Garvibex.UI{
+	public enum PackageSelectType {
+	    None,
+	    All,
+	    Item,
+	    Weapon,
+	    Equip,
+	    Piece
+	}
+}

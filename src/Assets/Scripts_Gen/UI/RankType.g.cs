@@ -1,0 +1,9 @@
+namespace Garvibex.UI
+{
+	public enum RankType
+	{
+	    None,
+	    Friend,
+	    World
+	}
+}

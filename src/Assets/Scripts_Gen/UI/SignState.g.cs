@@ -1,0 +1,10 @@
+namespace Garvibex.UI
+{
+	public enum SignState
+	{
+	    None,
+	    CanGet,
+	    HadGet,
+	    Pass
+	}
+}

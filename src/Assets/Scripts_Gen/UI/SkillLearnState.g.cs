@@ -1,0 +1,10 @@
+namespace Garvibex.UI
+{
+	public enum SkillLearnState
+	{
+	    None,
+	    NotLearn,
+	    InProgress,
+	    Complete
+	}
+}

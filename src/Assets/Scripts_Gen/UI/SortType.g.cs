@@ -1,0 +1,16 @@
+namespace Garvibex.UI
+{
+	public enum SortType
+	{
+	    None,
+	    All,
+	    Red,
+	    White,
+	    Green,
+	    Black,
+	    Blue,
+	    Yellow,
+	    Mozu,
+	    Count
+	}
+}

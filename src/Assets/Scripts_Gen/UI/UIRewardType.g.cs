@@ -1,0 +1,10 @@
+namespace Garvibex.UI
+{
+	public enum UIRewardType
+	{
+	    None,
+	    CanReward,
+	    InProgress,
+	    Complete
+	}
+}

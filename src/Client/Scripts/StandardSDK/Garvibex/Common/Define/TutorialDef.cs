@@ -1,0 +1,8 @@
+namespace Garvibex {
+    public enum TutorialStartType {
+        None,
+        PassLevel,
+        StartBattle,
+        ReceiveNewLevel,
+    }
+}

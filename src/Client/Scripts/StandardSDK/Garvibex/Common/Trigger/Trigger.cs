@@ -1,0 +1,9 @@
+namespace Garvibex {
+    public enum WorkTrigger {
+        None,
+        EveryRound,
+        AfterCD,
+        RightNow,
+        Eliminated,
+    }
+}

@@ -1,0 +1,7 @@
+namespace Garvibex {
+    public enum StoreCoinGiftType {
+        None,
+        Coin,
+        UnLimitEnergyTime,
+    }
+}

@@ -1,0 +1,7 @@
+namespace Garvibex {
+    public enum TurnRole {
+        None,
+        Father,
+        Child,
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace CodeStage.AdvancedFPSCounter {
+    public enum AFPSCounterOperationMode : byte {
+        Disabled,
+        Background,
+        Normal
+    }
+}

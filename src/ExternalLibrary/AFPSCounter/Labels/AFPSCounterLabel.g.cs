@@ -1,0 +1,10 @@
+namespace CodeStage.AdvancedFPSCounter.Labels
+{
+	public enum LabelAnchor : byte
+	{
+	    UpperLeft,
+	    UpperRight,
+	    LowerLeft,
+	    LowerRight
+	}
+}

@@ -1,0 +1,6 @@
+namespace cn.sharesdk.unity3d {
+	public enum ResponseState
+	{
+		Begin, Success, Fail, Cancel
+	}
+}

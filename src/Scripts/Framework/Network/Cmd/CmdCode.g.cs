@@ -1,0 +1,11 @@
+namespace PelviRio
+{
+	public enum CmdCode
+	{
+		None,
+		TimeOut,
+		RequestError,
+		RespondSuccess,
+		RespondError
+	}
+}

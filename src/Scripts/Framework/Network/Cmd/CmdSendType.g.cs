@@ -1,0 +1,8 @@
+namespace PelviRio
+{
+	public enum CmdSendType
+	{
+		Protobuf,
+		Json
+	}
+}

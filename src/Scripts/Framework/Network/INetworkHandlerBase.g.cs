@@ -1,0 +1,9 @@
+using SimpleJson;
+
+namespace PelviRio
+{
+	public interface INetworkHandlerBase {
+	    void Execute(JsonObject cmd);
+	    IProtocolMessageBase GetProtocolMessage();
+	}
+}

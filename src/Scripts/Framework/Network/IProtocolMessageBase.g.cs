@@ -1,0 +1,6 @@
+namespace PelviRio
+{
+	public interface IProtocolMessageBase {
+	    string GetId();
+	}
+}

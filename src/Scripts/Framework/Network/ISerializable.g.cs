@@ -1,0 +1,7 @@
+namespace PelviRio
+{
+	public interface ISerializable
+	{
+	    void Serialize(IArchive ar);
+	}
+}

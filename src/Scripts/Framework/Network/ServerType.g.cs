@@ -1,0 +1,10 @@
+namespace PelviRio
+{
+    public enum ServerType
+	{
+		Game,
+    	Rank,
+	    Pay,
+        BI
+    }
+}

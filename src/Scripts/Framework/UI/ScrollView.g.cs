@@ -1,0 +1,8 @@
+namespace PelviRio.UI
+{
+	public enum ScrollViewType
+	{
+	    Horizontal,
+	    Vertical
+	} //! @endof ScrollViewType
+}

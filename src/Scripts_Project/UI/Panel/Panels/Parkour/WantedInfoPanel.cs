@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Garvibex.UI
+{
+    public class WantedInfoPanel : UIPanelBase
+    {
+       
+
+        
+    }
+}
