@@ -197,6 +197,11 @@ namespace Garvibex
     Crystal_Black,
     Pill_Black,
     BlockEnd = 140136,
+    BlackAssassin,
+    Knight,
+    NONE = None,
+    Normal = None,
+    NormalBlock_Black = Black,
   }
 
   public enum BuffCharState
@@ -324,6 +329,7 @@ namespace Garvibex
     Bear_FourTwo,
     Bear_OneTwo,
     Bear_TweOne,
+    None = Random,
   }
 
   public enum CoreEliminateType
@@ -422,7 +428,8 @@ namespace Garvibex
     RightLean, //右斜
     Mi,  // 米
     SquareBig, // 5 * 5  正方形
-    AllBlocks
+    AllBlocks,
+    Reserved
   }
 
   public enum IAPType
@@ -473,7 +480,9 @@ namespace Garvibex
   {
     SC,
     EN,
-    TC
+    TC,
+    CN = SC,
+    English = EN
   }
 
   public enum Level
@@ -486,6 +495,8 @@ namespace Garvibex
     Movie,
     FBMain,
     Count,
+    Invalid = None,
+    MainMenu = Main,
   }
 
   public enum LevelFailReasonType
@@ -524,7 +535,8 @@ namespace Garvibex
   {
     None,
     move,
-    time
+    time,
+    limit
   }
 
   public enum MatchType
@@ -560,7 +572,8 @@ namespace Garvibex
     RespondUnLockNotice,
     AddFriendNotice,
     BonusNotice,
-    ResetLevelNotice
+    ResetLevelNotice,
+    SystemResetLevelNotice = ResetLevelNotice
 
   }
   public enum PanBlockType
@@ -598,6 +611,8 @@ namespace Garvibex
     FX_compose = 40050,
     FX_Block_Pill_Healing = 40051,
     FX_Block_Owl_target = 40052,
+    Battle_EnergyToSword = FX_energyeffect,
+    UIItemCompoundEffect = FX_compose,
   }
   public enum PlatFormType
   {

@@ -38,7 +38,7 @@ namespace Garvibex
                     Singleton<PlatFormManager>.Instance.ReportCreatUDID();
                     Singleton<PlatFormManager>.Instance.AddFriendWhenGetUdid();
                     Singleton<PlatFormManager>.Instance.DelayLoginEnd();
-                    if(LevelManager.Instance.CurrentLevel != LevelType.NONE)
+                    if(LevelManager.Instance.CurrentLevel != Level.Invalid)
                     {
                         Singleton<GameAnalysisManager>.Instance.SetUserId();
                     }

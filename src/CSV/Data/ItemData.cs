@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Garvibex;
-using Assets.Scripts.GameSystem;
 
 namespace Garvibex
 {

@@ -4,7 +4,6 @@ using PelviRio;
 using System.Collections;
 using System.Collections.Generic;
 using Garvibex.PlotScene;
-using Garvibex.Loading;
 
 namespace Garvibex.UI
 {

@@ -4,7 +4,6 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 
-using NetProto;
 
 using PelviRio;
 

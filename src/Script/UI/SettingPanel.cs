@@ -5,7 +5,6 @@ namespace Garvibex.UI
 
     using CodeStage.AntiCheat.ObscuredTypes;
 
-    using NetProto;
 
     using PelviRio;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Debug = PelviRio.Debug;
 using Garvibex.Battle;
 
 namespace Garvibex.UI

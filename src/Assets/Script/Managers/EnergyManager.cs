@@ -1,6 +1,5 @@
 using System;
 using PelviRio;
-using PelviRio.Util;
 using UnityEngine;
 using Garvibex;
 using UnityEngine.EventSystems;

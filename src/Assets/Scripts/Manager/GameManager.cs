@@ -3,7 +3,6 @@ using DG.Tweening;
 using UnityEngine;
 using System.Collections;
 using Garvibex.UI;
-using JsonFx.Json;
 
 namespace Garvibex
 {

@@ -1,4 +1,3 @@
-using UniRx;
 using DG.Tweening;
 
 using UnityEngine;

@@ -1,4 +1,3 @@
-using UniRx;
 using PelviRio;
 using Garvibex.Battle;
 
@@ -60,7 +59,7 @@ namespace Garvibex.PlotScene
 
 						if (IsBattlePlayer && m_Manager.Battlemain != null)
 						{
-							GameData.CharacterData charInfo = GameData.CharacterDataManager.Instance.GetData(CharacterInfoId);
+							CharacterData charInfo = CharacterDataManager.Instance.GetData(CharacterInfoId);
 							if (charInfo != null)
 							{
 								Coordinate coord = new Coordinate((int)PlayerCoordinate.x,(int)PlayerCoordinate.y);
@@ -111,14 +110,14 @@ namespace Garvibex.PlotScene
 
             if (IsBattlePlayer)
             {
-                GameData.CharacterData charInfo = GameData.CharacterDataManager.Instance.GetData(CharacterInfoId);
+                CharacterData charInfo = CharacterDataManager.Instance.GetData(CharacterInfoId);
                 if (charInfo != null)
                 {
                     ModelId = charInfo.ModelId;
                 }
             }
 
-            GameData.CharModelData model = GameData.CharModelDataManager.Instance.GetData(ModelId);
+            CharModelData model = CharModelDataManager.Instance.GetData(ModelId);
             if (model != null)
             {
                 returnObj = Singleton<AssetManager>.Instance.LoadInstance(model.ModelName);

@@ -1,5 +1,3 @@
-using UniRx;
-using GameData;
 
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using PelviRio;
-using UniRx;
 
 using UnityEngine;
 
@@ -23,7 +22,7 @@ namespace Garvibex.PlotScene
 
         public override void RunPlot(int index)
         {
-            var data = GameData.ParticleDataManager.Instance.GetData(EffectId);
+            var data = ParticleDataManager.Instance.GetData(EffectId);
             if (data != null && data.Id == EffectId)
             {
                 ParticleFactory.CreatParticle(EffectId, m_Manager.Root, Position, Vector3.zero);

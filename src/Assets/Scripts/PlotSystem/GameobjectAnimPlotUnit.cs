@@ -1,7 +1,4 @@
 using PelviRio;
-using UniRx;
-using Utility;
-using GameData;
 using UnityEngine;
 using Garvibex.UI;
 

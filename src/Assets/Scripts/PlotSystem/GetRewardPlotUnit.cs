@@ -1,5 +1,4 @@
 using PelviRio;
-using UniRx;
 using Garvibex.UI;
 
 using UnityEngine;
@@ -24,7 +23,7 @@ namespace Garvibex.PlotScene
 
         public override void RunPlot(int index)
         {
-            GameData.ItemData data = GameData.ItemDataManager.Instance.GetData(m_Itemid);
+            ItemData data = ItemDataManager.Instance.GetData(m_Itemid);
             if (data != null)
             {
                 Singleton<GameUIManager>.Instance.OpenGetRewardPanel(new UserItemData(m_Itemid, m_ItemCount),false);

@@ -1,5 +1,4 @@
 using PelviRio;
-using UniRx;
 using Garvibex.UI;
 
 using UnityEngine;

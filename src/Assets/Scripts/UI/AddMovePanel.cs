@@ -149,7 +149,7 @@ namespace Garvibex.UI
             m_AddMoveTitle.enabled = false;
             m_BetTitle.enabled = false;
 
-            if (arg.failtype == BattleFailType.bet)
+            if (arg.failtype == LevelFailReasonType.BatFly)
             {
                 tContent = GameUtility.GetString(StringType.AddMove_BetTip);
                 m_BuyItemObj.SetActive(true);

@@ -2,7 +2,6 @@ using UnityEngine;
 using PelviRio.UI;
 using UnityEngine.UI;
 using PelviRio;
-using Garvibex.SDK;
 
 namespace Garvibex.UI
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using PelviRio;
-using Utility;
 using Garvibex.Battle;
 namespace Garvibex
 {

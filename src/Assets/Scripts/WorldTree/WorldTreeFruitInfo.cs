@@ -3,8 +3,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 using System;
 using PelviRio;
-using Eppz;
-using PelviRio.AdsRewardListener.Source;
 namespace Garvibex.UI
 {
     public class WorldTreeFruitInfo : UIPanelBase

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Garvibex.Client.UI;
 using PelviRio;
 using Garvibex.UI;
 using DG.Tweening;

@@ -22,6 +22,7 @@ namespace Garvibex.Battle
 		HeavyRun,
 		MoveBack,
 		Show,
-		StateCount
+		StateCount,
+		Null = NullState
 	}
 }

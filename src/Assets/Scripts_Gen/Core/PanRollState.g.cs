@@ -3,6 +3,8 @@ namespace Garvibex.Core
 	public enum PanRollState
 	{
 	    Pan,
-	    Block
+	    Block,
+	    Idle,
+	    Rolled = Pan
 	}
 }

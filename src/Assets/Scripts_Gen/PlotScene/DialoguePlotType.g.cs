@@ -4,6 +4,7 @@ namespace Garvibex.PlotScene
 	{
 	    Normal,
 	    Battle,
-	    Manual
+	    Manual,
+	    Common = Normal
 	}
 }

@@ -4,6 +4,7 @@ namespace Garvibex.PlotScene
 	{
 	    Npc,
 	    Land,
-	    BattleLeader
+	    BattleLeader,
+	    Player = Npc
 	}
 }

@@ -9,7 +9,8 @@ namespace Garvibex.PlotScene
 	public enum PlotDataIdType
 	{
 	    Index,
-	    Id
+	    Id,
+	    Tutorial = Index
 	}
 
 	[Serializable]

@@ -3,6 +3,6 @@ namespace Garvibex.UI
 
 	public interface IRewardItem
 	{
-	    void SetRewardType(UIRewardType type, bool force);
+	    void SetRewardType(UIRewardType type, bool force = false);
 	}
 }

@@ -3,6 +3,7 @@ namespace Garvibex.UI
 	public enum NewMaskItemType
 	{
 	    Sign,
-	    Multi
+	    Multi,
+	    UI_Only = Sign
 	}
 }

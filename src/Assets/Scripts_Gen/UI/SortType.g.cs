@@ -11,6 +11,8 @@ namespace Garvibex.UI
 	    Blue,
 	    Yellow,
 	    Mozu,
-	    Count
+	    Count,
+	    Attack = All,
+	    Max = Count
 	}
 }

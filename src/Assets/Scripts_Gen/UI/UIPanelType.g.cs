@@ -67,6 +67,12 @@ namespace Garvibex.UI
 	    DiamondExPanel,     //钻石兑换面板
 	    NewPlayerGiftPanel, //新手礼包面板
 	    SevenDayRewardPanel, // 七天奖励
-	    AdventurePanel
+	    AdventurePanel,
+	    ActivePanel,
+	    BattleSystemPanel,
+	    CallHallPanel,
+	    CharRewardPanel,
+	    CharacterSystemPanel,
+	    EquipmentSystemPanel
 	}
 }

@@ -5,6 +5,12 @@ namespace Garvibex.UI
 	    None,
 	    CanReward,
 	    InProgress,
-	    Complete
+	    Complete,
+	    Normal,
+	    Gray,
+	    BlueTitle,
+	    PurpleTitle,
+	    SelfRankList,
+	    OtherRankList
 	}
 }

@@ -159,7 +159,7 @@ namespace Garvibex.UI
                 {
                     if (m_Data.ShowCompoundEffect)
                     {
-                        m_CompoundEffect = ParticleFactory.CreatParticle(ParticleType.UIItemCompoundEffect, this.transform);
+                        m_CompoundEffect = ParticleFactory.CreatParticle((int)ParticleType.UIItemCompoundEffect, this.transform);
                         m_CompoundEffect.transform.SetSiblingIndex(1);
                     }
                 }

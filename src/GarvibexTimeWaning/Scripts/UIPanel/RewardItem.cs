@@ -4,13 +4,6 @@ using UnityEngine.UI;
 
 namespace Garvibex.UI
 {
-    #region interface
-    public interface IRewardItem
-    {
-        void SetRewardType(UIRewardType type, bool force = false);
-    }
-    #endregion
-
     public class RewardItemSprite : MonoBehaviour,IRewardItem
     {
         public Image m_Sprite;

@@ -1,6 +1,7 @@
 namespace Garvibex.Battle
 {
     using PelviRio;
+    using Garvibex.Core;
     using CodeStage.AntiCheat.ObscuredTypes;
     using DG.Tweening;
     using System;

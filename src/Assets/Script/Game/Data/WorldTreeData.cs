@@ -1,7 +1,6 @@
 using System;
 
 using PelviRio;
-using PelviRio.Data;
 
 using CodeStage.AntiCheat.ObscuredTypes;
 

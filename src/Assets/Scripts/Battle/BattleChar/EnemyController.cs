@@ -1,5 +1,4 @@
 using Garvibex;
-using Garvibex.Utility;
 using PelviRio;
 using Garvibex.UI;
 using System;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using PelviRio;
-using Garvibex.Utility;
 using Garvibex.UI;
 using Garvibex;
 using Garvibex.Battle;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using PelviRio;
-using Garvibex.UI.GameUILogic;
 using DG.Tweening;
 using Garvibex;
 

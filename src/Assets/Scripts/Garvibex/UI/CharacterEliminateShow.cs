@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using Garvibex.UI.GameUILogic;
 
 namespace Garvibex.UI
 {

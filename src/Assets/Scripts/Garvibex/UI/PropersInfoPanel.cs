@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Garvibex.UI.GameUILogic;
 using PelviRio;
 
 namespace Garvibex.UI

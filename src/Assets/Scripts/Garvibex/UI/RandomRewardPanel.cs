@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using Garvibex.UI.GameUILogic;
 using PelviRio;
 
 namespace Garvibex.UI

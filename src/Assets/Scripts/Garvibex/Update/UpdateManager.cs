@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using DG.Tweening;
-using PelviRio.Resource.Internal;
 using UnityEngine.Networking;
 using Garvibex.UI;
 

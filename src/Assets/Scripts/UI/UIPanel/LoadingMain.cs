@@ -157,7 +157,7 @@ namespace Garvibex
         void StartLoadingLevel(Level level)
         {
             Singleton<AssetManager>.Instance.ClearAsset();
-            if (Singleton<AssetManager>.Instance.CacheType != CacheMode.CacheNone)
+            if (Singleton<AssetManager>.Instance.CacheType != AssetCacheType.NotCache)
             {
                 m_Pancache.Clear();
                 m_CacheList.Clear();
@@ -179,7 +179,7 @@ namespace Garvibex
                 {
                     GameUIManager.Instance.RefreshAllNewMask();
                     AddOnBattleMatesModel();
-                    if (Singleton<AssetManager>.Instance.CacheType != CacheMode.CacheNone)
+                    if (Singleton<AssetManager>.Instance.CacheType != AssetCacheType.NotCache)
                     {
                         AddUICache();
                     }

@@ -1,6 +1,5 @@
 using PelviRio;
 using UnityEngine;
-using DANCI.Data;
 using UnityEngine.UI;
 
 namespace Garvibex.UI

@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using PelviRio;
 using UnityEngine;
-using DANCI.Data;
 using UnityEngine.UI;
 
 namespace Garvibex.UI

@@ -4,7 +4,6 @@ using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 using PelviRio;
-using DANCI.Data;
 
 /// <summary>
 /// 单个栏目显示，用作抽取界面预览

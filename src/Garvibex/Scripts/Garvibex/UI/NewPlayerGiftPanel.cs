@@ -1,6 +1,5 @@
 using UnityEngine;
 using PelviRio;
-using DANCI.Data;
 
 namespace Garvibex.UI
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using PelviRio;
 using UnityEngine.UI;
-using DANCI.Data;
 
 namespace Garvibex.UI
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using PelviRio;
 using System.Collections.Generic;
-using DANCI.Data;
 
 namespace Garvibex.UI
 {

@@ -7,7 +7,6 @@ namespace Garvibex.Core {
 	using Garvibex.UI;
 
 	using PelviRio;
-	using AnimationOrTween;
 
 	using Debug = UnityEngine.Debug;
 

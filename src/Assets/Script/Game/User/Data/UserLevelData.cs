@@ -2,8 +2,6 @@ using PelviRio;
 using System;
 using System.Collections.Generic;
 using SimpleJson;
-using PelviRio.Data;
-using PelviRio.Task;
 
 using CodeStage.AntiCheat.ObscuredTypes;
 using Garvibex.UI;

@@ -1183,7 +1183,7 @@ namespace Garvibex.Core
             ProperManager.CurrentState = null;
             if (m_pan.CheckValidMove())
             {
-                if (m_fsm.CurrentStateID != (int)CoreState.IDLE_STATE)
+                if (m_fsm.CurrentStateID != (int)PSState.Idle)
                 {
                     m_fsm.PerformTransition(new PSToIdleTransition(), this);
                     BlocksManager.CheckGenerateWrapper();
@@ -2921,7 +2921,7 @@ namespace Garvibex.Core
 
         private bool CanUnLock()
         {
-            if (m_fsm.CurrentStateID == (int)CoreState.IDLE_STATE)
+            if (m_fsm.CurrentStateID == (int)PSState.Idle)
             {
                 return true;
             }
@@ -2934,7 +2934,7 @@ namespace Garvibex.Core
         /// <returns></returns>
         public bool CanUseProper()
         {
-            if (m_currentStage == PanStage.Running && m_fsm.CurrentStateID == (int)CoreState.IDLE_STATE)
+            if (m_currentStage == PanStage.Running && m_fsm.CurrentStateID == (int)PSState.Idle)
             {
                 if (ProperManager.CurrentState != null && ProperManager.CurrentState.Stage == ProperStage.Running)
                 {
@@ -3460,7 +3460,7 @@ namespace Garvibex.Core
         public void Click(ICollectable block)
         {
             Coordinate coord = block.Coord;
-            if (m_fsm.CurrentStateID == (int)CoreState.IDLE_STATE)
+            if (m_fsm.CurrentStateID == (int)PSState.Idle)
             {
                 if (!m_isTutorial || (m_isTutorial && m_tutorialValidCoords.Contains(block.Coord)))
                 {
@@ -3489,7 +3489,7 @@ namespace Garvibex.Core
         public void Pick(CoreBlock block)
         {
             Coordinate coord = block.Coord;
-            if (m_pickedWrapper == null && Pan.CanPick(coord) && m_fsm.CurrentStateID == (int)CoreState.IDLE_STATE)
+            if (m_pickedWrapper == null && Pan.CanPick(coord) && m_fsm.CurrentStateID == (int)PSState.Idle)
             {
                 if (!IsTutorial || (IsTutorial && m_tutorialValidCoords.Contains(block.Coord)))
                 {
@@ -3527,7 +3527,7 @@ namespace Garvibex.Core
                 m_pickedWrapper.UnPick();
                 m_pickedWrapper = null;
             }
-            if (m_fsm.CurrentStateID == (int)CoreState.IDLE_STATE && !IsTutorial)
+            if (m_fsm.CurrentStateID == (int)PSState.Idle && !IsTutorial)
             {
                 StartCheckHint();
             }
@@ -3654,7 +3654,7 @@ namespace Garvibex.Core
 
         private void HandleBattleTurnEnd(object sender, BattleTurnEndArg e)
         {
-            if (!RoundEnd && m_fsm.CurrentStateID == (int)CoreState.LOCK_STATE)
+            if (!RoundEnd && m_fsm.CurrentStateID == (int)PSState.Lock)
             {
                 RoundEnd = true;
                 m_blockSwitched = e.IsThisTurnSwitch;

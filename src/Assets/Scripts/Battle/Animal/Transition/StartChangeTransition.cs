@@ -13,7 +13,7 @@ namespace Garvibex.Battle
         /// </summary>
         public int GetUniqueId ()
         {
-            return (int)AnimalTransition.StartChange;
+            return (int)CharacterTransitions.StartChange;
         }
         
         public override string ToString()

@@ -13,7 +13,7 @@ namespace Garvibex.Battle
         /// </summary>
         public int GetUniqueId ()
         {
-            return (int)AnimalTransition.StartEatFood;
+            return (int)CharacterTransitions.StartEatFood;
         }
         
         public override string ToString()

@@ -13,7 +13,7 @@ namespace Garvibex.Battle
         /// </summary>
         public int GetUniqueId ()
         {
-            return (int)AnimalTransition.StartEat;
+            return (int)CharacterTransitions.StartEat;
         }
         
         public override string ToString()

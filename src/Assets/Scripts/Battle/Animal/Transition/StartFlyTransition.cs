@@ -13,7 +13,7 @@ namespace Garvibex.Battle
         /// </summary>
         public int GetUniqueId ()
         {
-            return (int)AnimalTransition.StartFly;
+            return (int)CharacterTransitions.StartFly;
         }
         
         public override string ToString()

@@ -13,7 +13,7 @@ namespace Garvibex.Battle
         /// </summary>
         public int GetUniqueId ()
         {
-            return (int)AnimalTransition.StartJump;
+            return (int)CharacterTransitions.StartJump;
         }
         
         public override string ToString()

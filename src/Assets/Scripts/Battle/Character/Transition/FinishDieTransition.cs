@@ -13,7 +13,7 @@ namespace Garvibex.Battle
         /// </summary>
         public int GetUniqueId ()
         {
-            return (int)CharacterTransition.FinishDie;
+            return (int)CharacterTransitions.FinishDie;
         }
         
         public override string ToString()

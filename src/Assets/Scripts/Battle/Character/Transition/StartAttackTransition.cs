@@ -13,7 +13,7 @@ namespace Garvibex.Battle
         /// </summary>
         public int GetUniqueId ()
         {
-            return (int)CharacterTransition.StartAttack;
+            return (int)CharacterTransitions.StartAttack;
         }
         
         public override string ToString()

@@ -13,7 +13,7 @@ namespace Garvibex.Battle
         /// </summary>
         public int GetUniqueId ()
         {
-            return (int)CharacterTransition.StartConjure;
+            return (int)CharacterTransitions.StartConjure;
         }
         
         public override string ToString()

@@ -13,7 +13,7 @@ namespace Garvibex.Battle
         /// </summary>
         public int GetUniqueId ()
         {
-            return (int)CharacterTransition.StartDie;
+            return (int)CharacterTransitions.StartDie;
         }
         
         public override string ToString()

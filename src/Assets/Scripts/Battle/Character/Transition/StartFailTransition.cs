@@ -13,7 +13,7 @@ namespace Garvibex.Battle
         /// </summary>
         public int GetUniqueId ()
         {
-            return (int)CharacterTransition.StartFail;
+            return (int)CharacterTransitions.StartFail;
         }
         
         public override string ToString()

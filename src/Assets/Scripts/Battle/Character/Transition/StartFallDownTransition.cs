@@ -13,7 +13,7 @@ namespace Garvibex.Battle
         /// </summary>
         public int GetUniqueId ()
         {
-            return (int)CharacterTransition.StartFallDown;
+            return (int)CharacterTransitions.StartFallDown;
         }
         
         public override string ToString()

@@ -13,7 +13,7 @@ namespace Garvibex.Battle
         /// </summary>
         public int GetUniqueId ()
         {
-            return (int)CharacterTransition.StartHeavyAttack;
+            return (int)CharacterTransitions.StartHeavyAttack;
         }
         
         public override string ToString()

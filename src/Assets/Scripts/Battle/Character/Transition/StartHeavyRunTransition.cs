@@ -13,7 +13,7 @@ namespace Garvibex.Battle
         /// </summary>
         public int GetUniqueId ()
         {
-            return (int)CharacterTransition.StartHeavyRun;
+            return (int)CharacterTransitions.StartHeavyRun;
         }
         
         public override string ToString()

@@ -13,7 +13,7 @@ namespace Garvibex.Battle
         /// </summary>
         public int GetUniqueId ()
         {
-            return (int)CharacterTransition.StartHit;
+            return (int)CharacterTransitions.StartHit;
         }
         
         public override string ToString()

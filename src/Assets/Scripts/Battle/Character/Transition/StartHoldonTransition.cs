@@ -13,7 +13,7 @@ namespace Garvibex.Battle
         /// </summary>
         public int GetUniqueId ()
         {
-            return (int)CharacterTransition.StartHoldon;
+            return (int)CharacterTransitions.StartHoldon;
         }
         
         public override string ToString()

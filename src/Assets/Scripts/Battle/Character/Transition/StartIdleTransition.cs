@@ -13,7 +13,7 @@ namespace Garvibex.Battle
         /// </summary>
         public int GetUniqueId ()
         {
-            return (int)CharacterTransition.StartIdle;
+            return (int)CharacterTransitions.StartIdle;
         }
         
         public override string ToString()

@@ -13,7 +13,7 @@ namespace Garvibex.Battle
         /// </summary>
         public int GetUniqueId ()
         {
-            return (int)CharacterTransition.StartMoveBack;
+            return (int)CharacterTransitions.StartMoveBack;
         }
         
         public override string ToString()

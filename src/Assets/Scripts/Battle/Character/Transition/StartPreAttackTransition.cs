@@ -13,7 +13,7 @@ namespace Garvibex.Battle
         /// </summary>
         public int GetUniqueId ()
         {
-            return (int)CharacterTransition.StartPreAttack;
+            return (int)CharacterTransitions.PreAttack;
         }
         
         public override string ToString()

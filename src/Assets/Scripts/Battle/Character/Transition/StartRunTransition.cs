@@ -10,7 +10,7 @@ namespace Garvibex.Battle
         /// </summary>
         public int GetUniqueId ()
         {
-        return (int)CharacterTransition.StartRun;
+        return (int)CharacterTransitions.StartRun;
         }
         
         public override string ToString()

@@ -13,7 +13,7 @@ namespace Garvibex.Battle
         /// </summary>
         public int GetUniqueId ()
         {
-            return (int)CharacterTransition.StartShow;
+            return (int)CharacterTransitions.StartShow;
         }
         
         public override string ToString()

@@ -13,7 +13,7 @@ namespace Garvibex.Battle
         /// </summary>
         public int GetUniqueId ()
         {
-            return (int)CharacterTransition.StartStandup;
+            return (int)CharacterTransitions.StartStandup;
         }
         
         public override string ToString()

@@ -10,7 +10,7 @@ namespace Garvibex.Battle
         /// </summary>
         public int GetUniqueId ()
         {
-            return (int)CharacterTransition.StartTalk;
+            return (int)CharacterTransitions.StartTalk;
         }
         
         public override string ToString()

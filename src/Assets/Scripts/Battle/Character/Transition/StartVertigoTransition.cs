@@ -13,7 +13,7 @@ namespace Garvibex.Battle
         /// </summary>
         public int GetUniqueId ()
         {
-            return (int)CharacterTransition.StartVertigo;
+            return (int)CharacterTransitions.StartVertigo;
         }
         
         public override string ToString()

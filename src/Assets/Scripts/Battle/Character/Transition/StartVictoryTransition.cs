@@ -13,7 +13,7 @@ namespace Garvibex.Battle
         /// </summary>
         public int GetUniqueId ()
         {
-            return (int)CharacterTransition.StartVictory;
+            return (int)CharacterTransitions.StartVictory;
         }
         
         public override string ToString()

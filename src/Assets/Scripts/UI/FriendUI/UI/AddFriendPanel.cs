@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using DG.Tweening;
 using PelviRio;
 using System;
-using Garvibex.Network;
 using PelviRio.UI;
 using CodeStage.AntiCheat.ObscuredTypes;
 namespace Garvibex.UI

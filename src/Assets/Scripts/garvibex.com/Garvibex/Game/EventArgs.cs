@@ -2,7 +2,6 @@ using Garvibex.Battle;
 using Garvibex.Core;
 using Garvibex.UI;
 using PelviRio;
-using CsProtoBuf;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

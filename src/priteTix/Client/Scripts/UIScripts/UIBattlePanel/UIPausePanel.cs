@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 using System.Collections.Generic;
 using DG.Tweening.Core;
-using JsonFx.Json;
 using PelviRio;
 
 namespace Garvibex.UI

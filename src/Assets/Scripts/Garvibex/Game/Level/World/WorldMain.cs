@@ -2,7 +2,6 @@ using UnityEngine;
 using Garvibex.UI;
 using System.Collections.Generic;
 using DG.Tweening;
-using Garvibex.Tutorial;
 using PelviRio;
 
 namespace Garvibex.World

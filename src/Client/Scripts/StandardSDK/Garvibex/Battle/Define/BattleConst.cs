@@ -21,5 +21,6 @@ namespace Garvibex.Battle {
         PassLevel,
         LevelFail,
         StateCount,
+        Fail = LevelFail,
     }
 }

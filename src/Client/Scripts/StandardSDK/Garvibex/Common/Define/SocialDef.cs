@@ -411,6 +411,7 @@ namespace Garvibex {
         PRIDETO_OFFLINE_360Pro = 320236,
         PRIDETO_OFFLINE_KUPAI = 320237,
         PRIDETO_OFFLINE_AIYOUXI = 320238,
+        CH_GALLAVIO_V2,
     }
 
     public enum UnLockEnergyLvType {

@@ -243,5 +243,14 @@ namespace Garvibex {
         VERFIY_CallStore_CallTenMax,
         VERFIY_DiamondEx_NoDiamond,
         GuestLogin_Tip,
+        Active_NoHoildayTip,
+        Active_NoOpenTip,
+        CharStore_CharHad,
+        HighLevelTitle,
+        ItemInfo_Compundable,
+        ItemInfo_SeedLvUp,
+        ItemInfo_Use,
+        NormalLevelTitle,
+        Notice_Read,
 	}
 }

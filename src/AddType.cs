@@ -1,0 +1,9 @@
+namespace Garvibex
+{
+  public enum AddType
+  {
+    None,
+    Move,
+    Time,
+  }
+}

@@ -1,0 +1,10 @@
+namespace Garvibex
+{
+  public enum AnalysisEventType
+  {
+    Base,
+    Normal,
+    Purchase,
+    Reward,
+  }
+}

@@ -1,0 +1,9 @@
+namespace Garvibex
+{
+  public enum AssetCacheType
+  {
+    NotCache,
+    CacheInScene,
+    CacheAll,
+  }
+}

@@ -1,0 +1,10 @@
+namespace Garvibex
+{
+  public enum AssetSaveFolder
+  {
+    resources,
+    sandBox,
+    streamingAssets,
+    buildinconfig,
+  }
+}

@@ -1,0 +1,8 @@
+namespace Garvibex.Core
+{
+	public enum PanLayer
+	{
+	    Pan,
+	    Block
+	}
+}

@@ -1,0 +1,7 @@
+namespace Garvibex.Core
+{
+	public static class StateId
+	{
+	    public const int WaitAction = (int)PSState.Idle;
+	}
+}

@@ -1,0 +1,6 @@
+namespace Garvibex
+{
+  public enum AvatarBodyType
+  {
+  }
+}

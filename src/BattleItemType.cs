@@ -1,0 +1,8 @@
+namespace Garvibex
+{
+  public enum BattleItemType
+  {
+    None,
+    AddMove,
+  }
+}

@@ -1,0 +1,10 @@
+namespace Garvibex
+{
+  public enum BlockHeadType
+  {
+    Cube = 14,
+    PanBlock = 16,
+    SpecialBlock = 20,
+    BuffBlock = 70,
+  }
+}
