@@ -155,7 +155,7 @@ namespace Garvibex.Core
                     else
                     {
                         TriggerDelegate    turnFunc   = m_pan.GetTriggerFunc(turnData.TurnRange);
-                        TriggerInput        input   = new TriggerInput(father, FindBlockMethods.Reserved);
+                        TriggerInput        input   = new TriggerInput(father, (int)FindBlockMethods.Reserved);
                         List<Coordinate>        possIbleCoords   = turnFunc(input);
 
                         while(toBeInjectedBlocks.Count < turnData.TurnRangeArg1)

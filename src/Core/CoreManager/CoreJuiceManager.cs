@@ -49,7 +49,7 @@ namespace Garvibex.Core
 
                     List<Coordinate> victims = kv.Value;
 
-                    TriggerInput input = new TriggerInput(trigger.Coord, m_pan[trigger.Coord], FindBlockMethods.None);
+                    TriggerInput input = new TriggerInput(trigger.Coord, m_pan[trigger.Coord], (int)FindBlockMethods.None);
                     if (trigger.Method == FindBlockMethods.SameColor)
                     {
                         if (unit.TriggerBlock[1] != null)
@@ -71,7 +71,7 @@ namespace Garvibex.Core
                     {
                         Coordinate coord = trigger.Coord;
                         FindBlockMethods method = trigger.Method;
-                        TriggerInput tempInput = new TriggerInput(coord, m_pan[coord], FindBlockMethods.None);
+                        TriggerInput tempInput = new TriggerInput(coord, m_pan[coord], (int)FindBlockMethods.None);
                         List<List<Coordinate>> coordGroups = m_pan.GetTriggerExplodeBlocksAndGroup(tempInput, method);
 
                         for (int gI = 0; gI < coordGroups.Count; gI++)

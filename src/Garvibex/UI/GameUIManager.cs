@@ -1760,6 +1760,11 @@ namespace Garvibex.UI
             OpenTipMessagePanel(GameUtility.GetString(title), GameUtility.GetString(content), okcallback);
         }
 
+        public void OpenWorldTreePanel()
+        {
+            OpenPanel<WorldTreePanel>(UIPanelType.WorldTreePanel);
+        }
+
         public void OpenSlotPanel()
         {
             if (TimeManager.Instance.HadServerTime())

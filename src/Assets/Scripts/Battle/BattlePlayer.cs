@@ -515,7 +515,7 @@ namespace Garvibex.Battle
             }
         }
         
-        public bool IsSkillCanUseByTriggerValue(int triggervalue,bool use,bool triggervaluemustequal)
+        public bool IsSkillCanUseByTriggerValue(int triggervalue,bool use,bool triggervaluemustequal = false)
         {
             bool canuse=false;
             

@@ -239,7 +239,7 @@ namespace Garvibex.UI
                         if (idata.IsNewNotice
                             && (idata.ItemType == ItemType.Character || idata.ItemType == ItemType.Weapon || idata.ItemType == ItemType.Equipment))
                         {
-                            GameUIManager.Instance.OpenNewChar(idata);
+                            GameUIManager.Instance.OpenNewChar(idata, null);
                         }
                         else
                         {

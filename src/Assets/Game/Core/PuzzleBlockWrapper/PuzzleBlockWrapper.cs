@@ -498,7 +498,7 @@ namespace Garvibex.Core
             }
         }
 
-        public void RemoveAnimator(bool shouldImmediately)
+        public void RemoveAnimator(bool shouldImmediately = true)
         {
             this.StopAllCoroutines();
             if (m_emotionAnimator != null)

@@ -558,7 +558,7 @@ namespace Garvibex.UI
                         ItemData itemdata = ItemDataManager.Instance.GetData(piecedata.CompoundItemId);
                         if (itemdata.IsNewNotice && (itemdata.ItemType == ItemType.Character || itemdata.ItemType == ItemType.Weapon || itemdata.ItemType == ItemType.Equipment))
                         {
-                            Singleton<GameUIManager>.Instance.OpenNewChar(itemdata);
+                            Singleton<GameUIManager>.Instance.OpenNewChar(itemdata, null);
                         }
                         else
                         {

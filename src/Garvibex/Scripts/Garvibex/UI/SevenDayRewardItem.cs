@@ -26,7 +26,7 @@ namespace Garvibex.UI
                 m_Data = data;
                 m_State = state;
 
-                m_RewardItems.InitItem(new PackageItemData(m_Data.Reward[0]));
+                m_RewardItems.InitItem(new PackageItemData(m_Data.Reward[0], null));
 
                 if (m_State == SignState.HadGet)
                 {

@@ -7,6 +7,29 @@ using PelviRio;
 
 namespace Garvibex.UI
 {
+    /// <summary>
+    /// The card of the seed chosen in the world tree's seed list: its name, fruit, reward and growing time,
+    /// shown while the player picks a place to plant it.
+    /// </summary>
+    public class WorldTreeSeedInfo : UIPanelBase
+    {
+        public Text m_SeedName;
+
+        public WorldTreeLvUpInfo m_Info;
+
+        public void InitInfo(ItemData data)
+        {
+            if(data != null && data.ItemType == ItemType.Seed)
+            {
+                m_SeedName.text = data.ItemName;
+
+                m_Info.InitInfo(data);
+
+                ShowPanelDirect(UIPanelType.None, false);
+            }
+        }
+    }
+
     public class SeedCompare : IComparer<EquipItemData>
     {
         public int Compare(EquipItemData x, EquipItemData y)

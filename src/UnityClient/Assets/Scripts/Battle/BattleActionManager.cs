@@ -378,7 +378,7 @@ namespace Garvibex.Battle {
 						BattleBuffData tData = BattleBuffDataManager.Instance.GetData(skilldata.TypeArg1);
 						if (tData != null) {
 							List<BattleAction> tOneAction = new List<BattleAction>();
-							int tValue = tData.GetBuffValue(new DamageOperationArg(player.Controller,tMover.Controller));
+							int tValue = tData.GetBuffValue(new DamageOperationArg(player.Controller,tMover.Controller,0));
 							if(tData.IsDebuff(tValue) && tMover.Controller.IsHaveBuffByType(BattleBuffType.UnDamage)) {
 								List<BuffUseInfo> tbuffList = tMover.Controller.FindBuffCheck(BuffCheckTime.BeHit);
 								tOneAction.Add(new CharBuffAction(tMover.Controller,tbuffList));
@@ -1034,7 +1034,7 @@ namespace Garvibex.Battle {
 		public void MultiSkillPreShowAction(List<BattleMovePlayer> players,MultiSkillManager manager) {
 			if(manager != null) {
 				HideUI(true);
-				manager.StartShow(players);
+				manager.StartShow(players,ShowTimeStart);
 			}
 		}
 
@@ -1072,7 +1072,7 @@ namespace Garvibex.Battle {
 				}
 			}
 			if(m_ShowTimeManager != null) {
-				m_ShowTimeManager.StartShow(players,actions,duration);
+				m_ShowTimeManager.StartShow(players,actions,duration,null);
 			}
 		}
 		#endregion

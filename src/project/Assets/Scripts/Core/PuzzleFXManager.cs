@@ -451,7 +451,7 @@ namespace Garvibex.Core {
 			obj.SetActive(false);
 		}
 
-		public GameObject PlayGeneralBlockFXFromPool(Coordinate coord,string fxName,Transform parentTransform, float playTime ,Callback<GameObject> cb) {
+		public GameObject PlayGeneralBlockFXFromPool(Coordinate coord,string fxName,Transform parentTransform, float playTime ,Callback<GameObject> cb = null) {
 			Vector3 worldPos = m_panScene.CoordinateToWorldPosition(coord);
 			return PlayGeneralBlockFXFromPool(worldPos, fxName, parentTransform, playTime, cb);
 		}

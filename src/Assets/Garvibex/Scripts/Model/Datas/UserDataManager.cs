@@ -459,8 +459,7 @@ namespace Garvibex
 
         void HandleHttpCB(object sender, HttpCallBackArg e)
         {
-            string id = e.message.GetId();
-            if (id == TrySyncUserDataCmd.Id)
+            if (e.message is TrySyncUserDataCmd)
             {
                 TrySyncUserDataCmd recvTrySyncCmd = (TrySyncUserDataCmd)e.message;
                 if (recvTrySyncCmd.code == CmdCode.RespondSuccess)
@@ -498,7 +497,7 @@ namespace Garvibex
                     }
                 }
             }
-            else if (id == FetchUserDataCmd.Id)
+            else if (e.message is FetchUserDataCmd)
             {
 
                 FetchUserDataCmd recvFetchCmd = (FetchUserDataCmd)e.message;
@@ -595,7 +594,7 @@ namespace Garvibex
                     }
                 }
             }
-            else if (id == UploadAllUserDataCmd.Id)
+            else if (e.message is UploadAllUserDataCmd)
             {
                 UploadAllUserDataCmd recvUploadCmd = (UploadAllUserDataCmd)e.message;
                 if (recvUploadCmd.ShowResult == 1)
@@ -617,7 +616,7 @@ namespace Garvibex
                 }
 
             }
-            else if (id == FetchSocialProgressCmd.Id)
+            else if (e.message is FetchSocialProgressCmd)
             {
                 FetchSocialProgressCmd recvFetchSocialCmd = (FetchSocialProgressCmd)e.message;
                 PlatFormManager.Instance.FetchSocialProgressCallBack(recvFetchSocialCmd);

@@ -1060,7 +1060,7 @@ namespace Garvibex.Core
             {
                 CoreMatchListUnit unit1 = m_pan.CheckMatchSingle(m_switchingPair[0].Block.Coord);
                 CoreMatchListUnit unit2 = m_pan.CheckMatchSingle(m_switchingPair[1].Block.Coord);
-                if (unit1.Method != FindBlockMethods.None || unit2.Method != FindBlockMethods.None)
+                if (unit1.Method != MatchMethod.MatchNone || unit2.Method != MatchMethod.MatchNone)
                 {
                     PlaceTwoWrapper(m_switchingPair[0], m_switchingPair[1]);
                     m_pan.AddMatchedUnit(unit1);
@@ -1742,9 +1742,9 @@ namespace Garvibex.Core
                 RageManager.AddRage(command.counter.MatchableCount);
             }
             FireCollectCommand(command);
-            EliminateArg arg = new EliminateArg();
-            arg.Counter = command.counter.Counter;
-            PelviRio.Singleton<EventSystem>.Instance.FireEliminateEvent(this, arg);
+            EliminateArg eliminateArg = new EliminateArg();
+            eliminateArg.Counter = command.counter.Counter;
+            PelviRio.Singleton<EventSystem>.Instance.FireEliminateEvent(this, eliminateArg);
             m_timer.AddTimerEvent(maxTime, () => { node.SetEnd(); });
             PerformShieldEffect(command.counter);
             List<Coordinate> existCoords = m_pan.GetAllBlockCoordinates();
@@ -2589,8 +2589,8 @@ namespace Garvibex.Core
                         seq.Append(t7).OnComplete(() => { fallEndFunc(); });
                     }
 
-                    bool shouldCollect = block.ShouldCollectNow();
-                    if (!shouldCollect)
+                    bool shouldCollectNow = block.ShouldCollectNow();
+                    if (!shouldCollectNow)
                     {
                         Tweener t3 = wrapper.transform.DOScale(FallEndScale, FallEndScaleDuration);
                         Tweener t5 = wrapper.transform.DOScale(FallEndScale1, FallEndScale1Duration);

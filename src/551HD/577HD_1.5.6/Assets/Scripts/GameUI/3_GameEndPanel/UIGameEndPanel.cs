@@ -288,12 +288,12 @@ namespace Garvibex.UI
                     Singleton<UserDataManager>.Instance.WriterToFile(UserDataType.InfoData);
 
                     Singleton<UserDataManager>.Instance.AddItem(llist);
-                    Singleton<GameUIManager>.Instance.OpenRandomRewardPanel(llist, GameUtility.GetString(StringType.Level0_RewardName));
+                    Singleton<GameUIManager>.Instance.OpenRandomRewardPanel(llist, GameUtility.GetString(StringType.Level0_RewardName), false);
                 }
             }
 
 
-            Singleton<UserDataManager>.Instance.UploadAll(true);
+            Singleton<UserDataManager>.Instance.UploadAll(true, false);
         }
 
         void ShowAnimEnd()
@@ -389,8 +389,8 @@ namespace Garvibex.UI
                 {
                     Singleton<UserDataManager>.Instance.AddEnergy(-m_CurrentArg.data.LevelCost);
                 }
-                Singleton<EventSystem>.Instance.FireResetGamePuzzleEvent(this);
-                Singleton<EventSystem>.Instance.FireResetGameBattleEvent(this);
+                Singleton<EventSystem>.Instance.FireResetGamePuzzleEvent(this, null);
+                Singleton<EventSystem>.Instance.FireResetGameBattleEvent(this, null);
                 ClearBG();
                 Singleton<GameAnalysisManager>.Instance.SendLevelStartEvent();
             }
@@ -407,8 +407,8 @@ namespace Garvibex.UI
             if (Singleton<UserDataManager>.Instance.UserCurrencyData.Energy >= m_CurrentArg.data.LevelCost)
             {
                 Singleton<UserDataManager>.Instance.AddEnergy(-m_CurrentArg.data.LevelCost);
-                Singleton<EventSystem>.Instance.FireResetGamePuzzleEvent(this);
-                Singleton<EventSystem>.Instance.FireResetGameBattleEvent(this);
+                Singleton<EventSystem>.Instance.FireResetGamePuzzleEvent(this, null);
+                Singleton<EventSystem>.Instance.FireResetGameBattleEvent(this, null);
                 ClearBG();
                 Singleton<GameAnalysisManager>.Instance.SendLevelStartEvent();
             }

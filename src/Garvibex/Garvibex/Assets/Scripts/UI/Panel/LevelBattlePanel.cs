@@ -31,7 +31,7 @@ namespace Garvibex.UI
 
         private void RefreshCharGird()
         {
-            List<GameCharacterData> onbattlelist = UserDataManager.Instance.UserCharacterData.GetAllOnBattleCharacter();
+            List<GameCharacterData> onbattlelist = UserDataManager.Instance.UserCharacterData.GetAllOnBattleCharacter(false);
             List<GameCharacterData> offbattlelist = UserDataManager.Instance.UserCharacterData.OffBattleCharacter;
             int toggle = GameUtility.GetBlockTypeBySortType(m_SelectSort);
             m_BattleGird.ClearData();

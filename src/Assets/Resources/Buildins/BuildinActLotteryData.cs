@@ -1,0 +1,7 @@
+namespace Garvibex{
+
+public class BuildinActLotteryData
+{
+	public string ActLotteryData = "id,item_id,count,LevelPercent";
+}
+}

@@ -1,0 +1,7 @@
+namespace Garvibex{
+
+public class BuildinAutoMoveData
+{
+	public string AutoMoveData = "Id,Description,AutoMoveType,MovePattern";
+}
+}

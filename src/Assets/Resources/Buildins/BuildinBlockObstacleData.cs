@@ -1,0 +1,7 @@
+namespace Garvibex{
+
+public class BuildinBlockObstacleData
+{
+	public string BlockObstacleData = "id,description";
+}
+}

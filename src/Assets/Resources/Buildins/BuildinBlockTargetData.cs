@@ -1,0 +1,7 @@
+namespace Garvibex{
+
+public class BuildinBlockTargetData
+{
+	public string BlockTargetData = "id,description,MatchIDs";
+}
+}

@@ -1,0 +1,7 @@
+namespace Garvibex{
+
+public class BuildinBlockTriggerData
+{
+	public string BlockTriggerData = "id,description";
+}
+}

@@ -1,0 +1,7 @@
+namespace Garvibex{
+
+public class BuildinCodeRewardData
+{
+	public string CodeRewardData = "Id,Code,Reward";
+}
+}

@@ -1,0 +1,7 @@
+namespace Garvibex{
+
+public class BuildinDialogData
+{
+	public string DialogData = "Id,DialogString,DialogSound";
+}
+}

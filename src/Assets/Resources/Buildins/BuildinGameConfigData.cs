@@ -1,0 +1,7 @@
+namespace Garvibex{
+
+public class BuildinGameConfigData
+{
+	public string GameConfigData = "ReplyEnergyTime,BuyEnergyCoin,Portrait,CallOneStoreCost,CallTenStoreCost,CallTenDefaultDisCount,CallTenDisCountString,FreeCallTime,DivinationCost,CallDivCardAgainCost,FinishLearnCost,LearnSixHourCost,LearnTwelveHourCost,DivCardWeaponRP,DivCardEquipRP,DivCardCharRP,DivCardPieceRP,HighLevelCanPlayTime,HighLevelBuyTimeCost,HighLevelCanBuyTime,SkillCostBlock,PassLevel1_Android,PassLevel1_IOS,LearnRewardItemSix,LearnRewardItemTwelve,MingFruitCanGetTime,WorldTreeFinishCost,FailCountBeforeAdjust,FailMinPercentage,WantedBuyTimeCost,WantedCanPlayTime,WantedCanBuyTime,SharedReward,WeekBattleCanPlayTime,WeekBattleCanBuyTime,WeekBattleBuyTimeCost,OpenLevelCount,CashItemPercent,OpenCodePanel,ShowQQ,AdCanPlayTime,AdCanAddMoveTime^300,10,1|2|3,10,90,90,181001,24,10,5,10,5,10,1,1,1,1,3,10,3,3,90001\"100|90002\"10,90001\"100|90002\"10,0,0,8,1,3,30,10,3,3,90002|5,3,3,10,30,0.1|0.2|0.3,0,0,5,5";
+}
+}

@@ -1,0 +1,7 @@
+namespace Garvibex{
+
+public class BuildinGroupEquipData
+{
+	public string GroupEquipData = "Id,GroupUserLimit,LevelSceneList,EffectList";
+}
+}

@@ -1,0 +1,7 @@
+namespace Garvibex{
+
+public class BuildinIAPData
+{
+	public string IAPData = "Id,ProductName,Price,IAPType,NameId,Des,Count,UniPayCode,EgamePayCode,MiguPayCode,GoogleplayName,OrderCode";
+}
+}

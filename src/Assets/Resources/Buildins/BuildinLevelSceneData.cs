@@ -1,0 +1,7 @@
+namespace Garvibex{
+
+public class BuildinLevelSceneData
+{
+	public string LevelSceneData = "id,SceneNameId,SceneLevel,StartLevel";
+}
+}

@@ -1,0 +1,7 @@
+namespace Garvibex{
+
+public class BuildinLvUpRewardData
+{
+	public string LvUpRewardData = "Id,LearnBlockType,LearnProgress,LvUpReward";
+}
+}

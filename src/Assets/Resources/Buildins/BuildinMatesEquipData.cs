@@ -1,0 +1,7 @@
+namespace Garvibex{
+
+public class BuildinMatesEquipData
+{
+	public string MatesEquipData = "Id,MatesUserLimit,List,Effect";
+}
+}

@@ -1,0 +1,7 @@
+namespace Garvibex{
+
+public class BuildinMingFruitData
+{
+	public string MingFruitData = "Id,ItemId,GetRewardTime,Percent";
+}
+}

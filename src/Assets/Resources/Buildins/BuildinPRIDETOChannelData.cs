@@ -1,0 +1,7 @@
+namespace Garvibex{
+
+public class BuildinPRIDETOChannelData
+{
+	public string PRIDETOChannelData = "Id,ChannelEnName,ChannelId,ChannelName";
+}
+}

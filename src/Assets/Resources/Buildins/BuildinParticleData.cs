@@ -1,0 +1,7 @@
+namespace Garvibex{
+
+public class BuildinParticleData
+{
+	public string ParticleData = "Id,ParticleName,RunTime";
+}
+}

@@ -1,0 +1,7 @@
+namespace Garvibex{
+
+public class BuildinSensitiveWordsData
+{
+	public string SensitiveWordsData = "SensitiveWords";
+}
+}

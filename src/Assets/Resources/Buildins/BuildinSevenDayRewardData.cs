@@ -1,0 +1,7 @@
+namespace Garvibex{
+
+public class BuildinSevenDayRewardData
+{
+	public string SevenDayRewardData = "Id,Reward";
+}
+}

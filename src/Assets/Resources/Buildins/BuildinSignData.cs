@@ -1,0 +1,7 @@
+namespace Garvibex{
+
+public class BuildinSignData
+{
+	public string SignData = "Id,DateTime,FirstReward,SecondReward,ThirdReward";
+}
+}

@@ -1,0 +1,7 @@
+namespace Garvibex{
+
+public class BuildinSpeLoginRewardData
+{
+	public string SpeLoginRewardData = "Id,Reward";
+}
+}

@@ -1,0 +1,7 @@
+namespace Garvibex{
+
+public class BuildinSpeLotteryData
+{
+	public string SpeLotteryData = "id,item_id,count,LevelPercent";
+}
+}

@@ -1,0 +1,7 @@
+namespace Garvibex{
+
+public class BuildinStarQuestData
+{
+	public string StarQuestData = "Id,LevelScene,NeedCount,Reward,IconName";
+}
+}

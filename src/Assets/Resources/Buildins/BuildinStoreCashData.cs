@@ -1,0 +1,7 @@
+namespace Garvibex{
+
+public class BuildinStoreCashData
+{
+	public string StoreCashData = "Id,ItemId,Count,Price,ShowDate,CanBuyMaxCount";
+}
+}

@@ -1,0 +1,7 @@
+namespace Garvibex{
+
+public class BuildinStoreGiftBoxData
+{
+	public string StoreGiftBoxData = "Id,ItemId,Price";
+}
+}

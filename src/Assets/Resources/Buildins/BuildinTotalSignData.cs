@@ -1,0 +1,7 @@
+namespace Garvibex{
+
+public class BuildinTotalSignData
+{
+	public string TotalSignData = "Id,DateTime,NeedCount,Reward";
+}
+}

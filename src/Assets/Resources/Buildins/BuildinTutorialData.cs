@@ -1,0 +1,7 @@
+namespace Garvibex{
+
+public class BuildinTutorialData
+{
+	public string TutorialData = "Id,StartType,LevelIndex,TutorialType";
+}
+}

@@ -1,0 +1,7 @@
+namespace Garvibex{
+
+public class BuildinWorldTreeUnLockData
+{
+	public string WorldTreeUnLockData = "Id,UnLockLevel";
+}
+}

@@ -1,0 +1,7 @@
+namespace Garvibex{
+
+public class BuildinlevelResCacheData
+{
+	public string levelResCacheData = "Id,HighCacheData,NormalCacheData,SpriteCacheData";
+}
+}

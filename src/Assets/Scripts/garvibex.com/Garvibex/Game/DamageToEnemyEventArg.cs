@@ -1,0 +1,10 @@
+using System;
+
+namespace Garvibex
+{
+    public class DamageToEnemyEventArg : EventArgs
+    {
+        public int Damage;
+        public int EffectId;
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace Garvibex
+{
+    public class EliminateArg : EventArgs
+    {
+        // Eliminated blocks: block type -> count.
+        public Dictionary<int, int> Counter;
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace Garvibex
+{
+    public class EnterPuzzleMoveArg : EventArgs
+    {
+    }
+}
