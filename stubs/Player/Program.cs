@@ -156,7 +156,7 @@ namespace Garvibex.Player
             return "typed into " + path;
         }
 
-        // The screen as text: the scene, then each active object that shows a text, a button or a panel.
+        // The screen as text: the scene, then each active object, with its visible texts, buttons, sliders and panels.
         public static string Show()
         {
             StringBuilder sb = new StringBuilder();
@@ -174,26 +174,27 @@ namespace Garvibex.Player
             {
                 return;
             }
-            List<string> shown = new List<string>();
+            sb.Append('\n').Append(path);
             foreach (Component c in t.gameObject.GetComponents<Component>())
             {
                 Text text = c as Text;
+                Slider slider = c as Slider;
                 if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
                 {
-                    shown.Add("\"" + text.text + "\"");
+                    sb.Append(" \"").Append(text.text).Append('"');
+                }
+                else if (slider != null)
+                {
+                    sb.Append(" [slider ").Append(slider.value.ToString("0.00", CultureInfo.InvariantCulture)).Append(']');
                 }
                 else if (c is Button)
                 {
-                    shown.Add("[button]");
+                    sb.Append(" [button]");
                 }
                 else if (c != null && c.GetType().BaseType != null && c.GetType().BaseType.Name == "UIPanelBase")
                 {
-                    shown.Add("[panel " + c.GetType().Name + "]");
+                    sb.Append(" [panel ").Append(c.GetType().Name).Append(']');
                 }
-            }
-            if (shown.Count > 0)
-            {
-                sb.Append('\n').Append(path).Append(": ").Append(string.Join(" ", shown));
             }
             foreach (Transform child in t)
             {

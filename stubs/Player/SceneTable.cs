@@ -22,11 +22,18 @@ namespace Garvibex.Player
         // Prefabs whose component has another name, and the components one prefab carries together.
         private static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
         {
-            { "GameManager", new[] { "GameManager", "GameUIManager", "AudioManager", "ScreenShotManager" } },
+            { "GameManager", new[] { "GameManager", "GameUIManager", "AudioManager", "AudioSource", "ScreenShotManager" } },
             { "GameEndPanel", new[] { "UIGameEndPanel" } },
         };
 
+        // Values that a scene sets on its components' serialized fields: scene, component, field, value.
+        private static readonly object[][] SceneValues =
+        {
+            new object[] { "Main", "Scene0Manager", "Scene0LoadingTip", new List<int> { 186001, 186002, 186003, 186004, 186005 } },
+        };
+
         private static readonly Dictionary<string, Type> GameTypes = typeof(Garvibex.GameManager).Assembly.GetTypes()
+            .Concat(typeof(Component).Assembly.GetTypes())
             .Where(t => typeof(Component).IsAssignableFrom(t))
             .GroupBy(t => t.Name)
             .ToDictionary(g => g.Key, g => g.First());
@@ -50,7 +57,13 @@ namespace Garvibex.Player
             {
                 components = new[] { name };
             }
-            EngineHost.Build(name, Resolve(components));
+            GameObject scene = EngineHost.Build(name, Resolve(components));
+            CloseChildPanels(scene);
+            foreach (object[] value in SceneValues.Where(v => (string)v[0] == name))
+            {
+                Component component = scene.GetComponent(FindType((string)value[1]));
+                component.GetType().GetField((string)value[2]).SetValue(component, value[3]);
+            }
         }
 
         private static GameObject BuildPrefab(string path)
@@ -62,7 +75,21 @@ namespace Garvibex.Player
                 components = new[] { name };
             }
             Type[] types = Resolve(components);
-            return EngineHost.BuildPrefab(name, types);
+            GameObject prefab = EngineHost.BuildPrefab(name, types);
+            CloseChildPanels(prefab);
+            return prefab;
+        }
+
+        // A panel placed in a scene or prefab starts closed, until the game shows it.
+        private static void CloseChildPanels(GameObject root)
+        {
+            foreach (Component c in root.GetComponentsInChildren<Component>(true))
+            {
+                if (c.gameObject != root && c.GetType().BaseType != null && c.GetType().BaseType.Name == "UIPanelBase")
+                {
+                    c.gameObject.SetActive(false);
+                }
+            }
         }
 
         private static Type[] Resolve(string[] names)
