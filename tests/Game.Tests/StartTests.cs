@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Garvibex;
+using Garvibex.Player;
+using GameServer = Garvibex.Server.GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The start (J01, J05): the title scene, init, the guest login and the way into the world, as the Player runs it.
+    public class StartTests : IDisposable
+    {
+        private readonly GameServer m_Server = new GameServer();
+        private readonly string m_Data = Path.Combine(Path.GetTempPath(), "garvibex-tests", Guid.NewGuid().ToString("N"));
+        private readonly List<string> m_Scenes = new List<string>();
+
+        public StartTests()
+        {
+            EngineHost.Reset();
+            m_Server.Start(0);
+        }
+
+        public void Dispose()
+        {
+            m_Server.Stop();
+            EngineHost.Reset();
+            Directory.Delete(m_Data, true);
+        }
+
+        private void StartPlayer(string server)
+        {
+            Program.Start(server, m_Data);
+            Action<string> build = EngineHost.SceneBuilder;
+            EngineHost.SceneBuilder = name =>
+            {
+                m_Scenes.Add(name);
+                build(name);
+            };
+            EngineHost.RunSeconds(2f);
+        }
+
+        [Fact]
+        public void GuestLoginGoesThroughLoadingToTheWorldMap()
+        {
+            StartPlayer(m_Server.Url);
+            Assert.True(GameManager.Instance.InitOk);
+            Assert.Contains("m_SliderText \"", Program.Show());
+
+            Program.Run("call Scene0Manager GuestLoginButtonClick");
+            EngineHost.RunSeconds(3f);
+
+            Assert.Equal(new List<string> { "Loading", "World" }, m_Scenes);
+            Assert.Equal("World", EngineHost.ActiveScene);
+            Assert.Contains("fetchudid", m_Server.GetReceivedCommands());
+            Assert.Contains("trysyncuserdata", m_Server.GetReceivedCommands());
+            Assert.Matches("^1[0-9]{7}$", UserDataManager.Instance.UserInfoData.UDID.ToString());
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
+        public void StartedAgainWithTheSameDataTheGameReadsItsSaveBack()
+        {
+            StartPlayer(m_Server.Url);
+            Program.Run("call Scene0Manager GuestLoginButtonClick");
+            EngineHost.RunSeconds(3f);
+            UserDataManager.Instance.AddCoin(25);
+            string udid = UserDataManager.Instance.UserInfoData.UDID.ToString();
+            int coin = UserDataManager.Instance.UserCurrencyData.Coin;
+            int fetched = m_Server.GetReceivedCommands().FindAll(c => c == "fetchudid").Count;
+
+            EngineHost.Reset();
+            StartPlayer(m_Server.Url);
+
+            Assert.Equal(udid, UserDataManager.Instance.UserInfoData.UDID.ToString());
+            Assert.Equal(coin, (int)UserDataManager.Instance.UserCurrencyData.Coin);
+            Assert.Equal(fetched, m_Server.GetReceivedCommands().FindAll(c => c == "fetchudid").Count);
+        }
+
+        [Fact]
+        public void WithNoServerInitCompletesAndTheGuestPlaysOffline()
+        {
+            m_Server.Stop();
+            StartPlayer(m_Server.Url);
+            Assert.True(GameManager.Instance.InitOk);
+
+            Program.Run("call Scene0Manager GuestLoginButtonClick");
+            EngineHost.RunSeconds(3f);
+
+            Assert.Equal("World", EngineHost.ActiveScene);
+            Assert.True(string.IsNullOrEmpty(UserDataManager.Instance.UserInfoData.UDID.ToString()));
+        }
+    }
+}
