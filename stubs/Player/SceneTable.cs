@@ -1,9 +1,11 @@
 // The host's part (stand-in for Unity's player): how scenes and prefabs are built here, since Unity's scene and
 // prefab files are not in the project. A scene or prefab is a GameObject carrying the game's component of the same
 // name; this table names the exceptions. Serialized fields are filled with blank children by EngineHost.Build.
+// A world map prefab (the one a MapLandData row names) is more than one object: BuildMapLand makes its structure.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Garvibex.World;
 using UnityEngine;
 
 namespace Garvibex.Player
@@ -15,7 +17,7 @@ namespace Garvibex.Player
         {
             { "Main", new[] { "Scene0Manager" } },
             { "Loading", new[] { "LoadingMain" } },
-            { "World", new[] { "WorldMain", "WorldMainPanel" } },
+            { "World", new[] { "WorldMain", "WorldMainPanel", "UICurrencyPanel" } },
             { "Battle", new[] { "BattleMain" } },
         };
 
@@ -24,6 +26,7 @@ namespace Garvibex.Player
         {
             { "GameManager", new[] { "GameManager", "GameUIManager", "AudioManager", "AudioSource", "ScreenShotManager" } },
             { "GameEndPanel", new[] { "UIGameEndPanel" } },
+            { "LevelCurrent", new[] { "Animator", "Image" } },
         };
 
         // Values that a scene sets on its components' serialized fields: scene, component, field, value.
@@ -31,6 +34,11 @@ namespace Garvibex.Player
         {
             new object[] { "Main", "Scene0Manager", "Scene0LoadingTip", new List<int> { 186001, 186002, 186003, 186004, 186005 } },
         };
+
+        // The world map's level-button anchors: how many stand on one land (a quarter turn of the map), and how far
+        // from the map's axis.
+        private const int AnchorsPerLand = 5;
+        private const float AnchorRadius = 100f;
 
         private static readonly Dictionary<string, Type> GameTypes = typeof(Garvibex.GameManager).Assembly.GetTypes()
             .Concat(typeof(Component).Assembly.GetTypes())
@@ -69,6 +77,11 @@ namespace Garvibex.Player
         private static GameObject BuildPrefab(string path)
         {
             string name = path.Substring(path.LastIndexOf('/') + 1);
+            MapLandData mapLand = MapLandDataManager.Instance.GetAllData().FirstOrDefault(d => d.MapLandObj == name);
+            if (mapLand != null)
+            {
+                return BuildMapLand(name, mapLand);
+            }
             string[] components;
             if (!Prefabs.TryGetValue(name, out components))
             {
@@ -78,6 +91,32 @@ namespace Garvibex.Player
             GameObject prefab = EngineHost.BuildPrefab(name, types);
             CloseChildPanels(prefab);
             return prefab;
+        }
+
+        // The world map of one MapLandData row: a MapLandManager whose children are lands (MapLandObj), each a quarter
+        // turn of the map, holding in turn the anchors of the buttons the map shows: the start portal (past the first
+        // map), one for each level from FromLevel to EndLevel, then the end portal. An anchor is tagged LevelButton,
+        // carries a Renderer, and sits on the land at an angle that grows with its place in the land.
+        private static GameObject BuildMapLand(string name, MapLandData data)
+        {
+            GameObject root = EngineHost.BuildPrefab(name, typeof(MapLandManager));
+            int count = (data.FromLevel > 1 ? 1 : 0) + (data.EndLevel - data.FromLevel + 1) + 1;
+            GameObject land = null;
+            for (int i = 0; i < count; i++)
+            {
+                if (i % AnchorsPerLand == 0)
+                {
+                    land = EngineHost.BuildPrefab("Land" + (i / AnchorsPerLand + 1), typeof(MapLandObj));
+                    land.transform.SetParent(root.transform, false);
+                }
+                float angle = (i % AnchorsPerLand) * 90f / AnchorsPerLand * Mathf.Deg2Rad;
+                GameObject anchor = new GameObject("LevelAnchor" + (i + 1));
+                anchor.transform.SetParent(land.transform, false);
+                anchor.transform.localPosition = new Vector3(0f, AnchorRadius * Mathf.Sin(angle), AnchorRadius * Mathf.Cos(angle));
+                anchor.tag = "LevelButton";
+                anchor.AddComponent<MeshRenderer>();
+            }
+            return root;
         }
 
         // A panel placed in a scene or prefab starts closed, until the game shows it.

@@ -57,6 +57,13 @@ namespace Game.Tests
             Assert.Contains("trysyncuserdata", m_Server.GetReceivedCommands());
             Assert.Matches("^1[0-9]{7}$", UserDataManager.Instance.UserInfoData.UDID.ToString());
             Assert.Empty(EngineHost.Exceptions);
+
+            string screen = Program.Show();
+            Assert.Contains("LevelButton0/m_LevelText \"1\"", screen);
+            Assert.Contains("LevelButton0/m_StarText \"0/3\"", screen);
+            Assert.Contains("LevelButton14/m_LevelText \"15\"", screen);
+            Assert.Contains("m_Energy \"30/30\"", screen);
+            Assert.Contains("m_Coin1 \"0\"", screen);
         }
 
         [Fact]
