@@ -97,7 +97,7 @@ namespace Garvibex.Player
             }
             catch (Exception e)
             {
-                return "error: " + (e.InnerException ?? e).Message;
+                return "error: " + (e.InnerException ?? e);
             }
         }
 

@@ -86,6 +86,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AfterASocialLoginTheNextStartShowsTheStartButton()
+        {
+            StartPlayer(m_Server.Url);
+            Program.Run("call Scene0Manager SocialLoginButtonClick");
+            EngineHost.RunSeconds(3f);
+            Assert.Equal("World", EngineHost.ActiveScene);
+
+            EngineHost.Reset();
+            m_Scenes.Clear();
+            StartPlayer(m_Server.Url);
+            Assert.Contains("Main/m_StartGameObj", Program.Show());
+
+            Program.Run("call Scene0Manager StartGameButtonClick");
+            EngineHost.RunSeconds(3f);
+            Assert.Equal(new List<string> { "Loading", "World" }, m_Scenes);
+        }
+
+        [Fact]
         public void WithNoServerInitCompletesAndTheGuestPlaysOffline()
         {
             m_Server.Stop();
