@@ -17,6 +17,11 @@ namespace Garvibex.UI
         private bool m_StarCanUnLock;
         private int m_NeedCoinValue;
 
+        public override void InitPanelWithOutArg()
+        {
+            InitPanel();
+        }
+
         public void InitPanel()
         {
             UnLockLevelData data = UnLockLevelDataManager.Instance.GetData(Singleton<UserDataManager>.Instance.UserLevelData.TryUnLockLevel);

@@ -1,46 +1,14 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using Garvibex;
 using Garvibex.Player;
-using GameServer = Garvibex.Server.GameServer;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
     // The start (J01, J05): the title scene, init, the guest login and the way into the world, as the Player runs it.
-    public class StartTests : IDisposable
+    public class StartTests : PlayerTests
     {
-        private readonly GameServer m_Server = new GameServer();
-        private readonly string m_Data = Path.Combine(Path.GetTempPath(), "garvibex-tests", Guid.NewGuid().ToString("N"));
-        private readonly List<string> m_Scenes = new List<string>();
-
-        public StartTests()
-        {
-            EngineHost.Reset();
-            m_Server.Start(0);
-        }
-
-        public void Dispose()
-        {
-            m_Server.Stop();
-            EngineHost.Reset();
-            Directory.Delete(m_Data, true);
-        }
-
-        private void StartPlayer(string server)
-        {
-            Program.Start(server, m_Data);
-            Action<string> build = EngineHost.SceneBuilder;
-            EngineHost.SceneBuilder = name =>
-            {
-                m_Scenes.Add(name);
-                build(name);
-            };
-            EngineHost.RunSeconds(2f);
-        }
-
         [Fact]
         public void GuestLoginGoesThroughLoadingToTheWorldMap()
         {

@@ -2,6 +2,6 @@ namespace Garvibex{
 
 public class BuildinUnLockLevelData
 {
-	public string UnLockLevelData = "Id,UnLockLevelScene,UnLockType,NeedCoin,NeedStar,NeedLevelLandIndex^1,1,1,0,0,0^2,2,1,0,0,1";
+	public string UnLockLevelData = "Id,UnLockLevelScene,UnLockType,NeedCoin,NeedStar,NeedLevelLandIndex^1,1,1,0,0,0^2,2,2,500,30,1";
 }
 }

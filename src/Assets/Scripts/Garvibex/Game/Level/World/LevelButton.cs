@@ -144,7 +144,7 @@ namespace Garvibex.World
         }
 
         /// <summary>
-        /// 点击关卡按钮: 打开关卡界面或使用传送门
+        /// 点击关卡按钮: 打开关卡界面或使用传送门; 锁住的传送门在下一区域需要解锁时打开解锁界面
         /// </summary>
         public void OnLevelButtonClick()
         {
@@ -168,7 +168,14 @@ namespace Garvibex.World
                     m_World.ChangeLastMap();
                     break;
                 case LevelButtonType.EndPortal:
-                    m_World.ChangeNextMap();
+                    if (m_IsLock && UserDataManager.Instance.UserLevelData.CanUnLockType() == UnLockType.NeedRequest)
+                    {
+                        GameUIManager.Instance.OpenPanel<UnLockPanel>(UIPanelType.UnLockPanel);
+                    }
+                    else
+                    {
+                        m_World.ChangeNextMap();
+                    }
                     break;
                 default:
                     GameDebug.LogWarning("LevelButton click without type:" + transform.name);

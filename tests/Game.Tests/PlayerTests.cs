@@ -1,0 +1,43 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Garvibex.Player;
+using GameServer = Garvibex.Server.GameServer;
+using UnityEngine;
+
+namespace Game.Tests
+{
+    // What the tests of the Player share: the server stand-in on a free loopback port, a data folder of their own,
+    // the engine reset before and after, and the scenes built since the start.
+    public abstract class PlayerTests : IDisposable
+    {
+        protected readonly GameServer m_Server = new GameServer();
+        protected readonly string m_Data = Path.Combine(Path.GetTempPath(), "garvibex-tests", Guid.NewGuid().ToString("N"));
+        protected readonly List<string> m_Scenes = new List<string>();
+
+        protected PlayerTests()
+        {
+            EngineHost.Reset();
+            m_Server.Start(0);
+        }
+
+        public void Dispose()
+        {
+            m_Server.Stop();
+            EngineHost.Reset();
+            Directory.Delete(m_Data, true);
+        }
+
+        protected void StartPlayer(string server)
+        {
+            Program.Start(server, m_Data);
+            Action<string> build = EngineHost.SceneBuilder;
+            EngineHost.SceneBuilder = name =>
+            {
+                m_Scenes.Add(name);
+                build(name);
+            };
+            EngineHost.RunSeconds(2f);
+        }
+    }
+}
