@@ -156,7 +156,7 @@ namespace Garvibex.Player
             return "typed into " + path;
         }
 
-        // The screen as text: the scene, then each active object, with its visible texts, buttons, sliders and panels.
+        // The screen as text: the scene, then each active object, with its visible texts, images, buttons, sliders and panels.
         public static string Show()
         {
             StringBuilder sb = new StringBuilder();
@@ -179,9 +179,14 @@ namespace Garvibex.Player
             {
                 Text text = c as Text;
                 Slider slider = c as Slider;
+                Image image = c as Image;
                 if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
                 {
                     sb.Append(" \"").Append(text.text).Append('"');
+                }
+                else if (image != null && image.enabled && image.sprite != null)
+                {
+                    sb.Append(" [image ").Append(image.sprite.name).Append(']');
                 }
                 else if (slider != null)
                 {
