@@ -49,6 +49,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void StartStaysWithTooLittleEnergyOrOnlyTheHero()
+        {
+            EnterWorld();
+            Program.Run("click World/m_LevelButtonPanel/LevelButton0");
+            UserDataManager.Instance.AddEnergy(-27);
+
+            Program.Run("call LevelPanel OnLevelButtonDown");
+            EngineHost.RunSeconds(1f);
+            Assert.Contains("EnergyPanel [panel EnergyPanel]", Program.Show());
+            Assert.Equal(3, (int)UserDataManager.Instance.UserCurrencyData.Energy);
+
+            UserDataManager.Instance.AddEnergy(27);
+            foreach (GameCharacterData mate in UserDataManager.Instance.UserCharacterData.GetAllOnBattleCharacter(false))
+            {
+                UserDataManager.Instance.UserCharacterData.SetCharacterOffBattle(mate);
+            }
+            Program.Run("call LevelPanel OnLevelButtonDown");
+            Assert.Contains("\"The hero cannot fight alone: add a hero to the team\"", Program.Show());
+            EngineHost.RunSeconds(3f);
+            Assert.Equal(30, (int)UserDataManager.Instance.UserCurrencyData.Energy);
+            Assert.Equal("World", EngineHost.ActiveScene);
+        }
+
+        [Fact]
         public void TheLockedEndPortalOpensUnLockPanelWhereCoinsUnlockTheSecondRegion()
         {
             EnterWorld();
