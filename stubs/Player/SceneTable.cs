@@ -24,7 +24,7 @@ namespace Garvibex.Player
             { "Main", new[] { "Scene0Manager" } },
             { "Loading", new[] { "LoadingMain" } },
             { "World", new[] { "WorldMain", "WorldMainPanel", "UICurrencyPanel" } },
-            { "Battle", new[] { "BattleMain" } },
+            { "Battle", new[] { "BattleMain", "UIGameLimitManager", "UIScoreBar" } },
         };
 
         // Prefabs whose component has another name, and the components one prefab carries together.
@@ -34,12 +34,59 @@ namespace Garvibex.Player
             { "GameEndPanel", new[] { "UIGameEndPanel" } },
             { "LevelCurrent", new[] { "Animator", "Image" } },
             { "AvatarRender", new[] { "AvatarRenderItem" } },
+            { "BattleLand_1", new[] { "BattleLevelLandManager" } },
+            { "NormalCamera", new[] { "Camera" } },
+            { "Battle_HpShow", new[] { "UICharHpController" } },
+            { "FX_Score", new[] { "Text" } },
+            { "Battle_DamageShow", new[] { "CharacterDamageShow", "Text" } },
+            { "SkillPreCamera", new[] { "Camera" } },
+            { "SkillFollowCamera", new[] { "Camera" } },
+            { "Block_Warrior", new[] { "PuzzleBlockWrapper" } },
+            { "Block_Sniper", new[] { "PuzzleBlockWrapper" } },
+            { "Block_Wizard", new[] { "PuzzleBlockWrapper" } },
+            { "Block_Healer", new[] { "PuzzleBlockWrapper" } },
+            { "Block_Supporter", new[] { "PuzzleBlockWrapper" } },
+            { "Block_Assassin", new[] { "PuzzleBlockWrapper" } },
+            { "Block_MatchFive", new[] { "PuzzleBlockWrapper" } },
+        };
+
+        // Prefabs of one kind, named by a prefix: prefix, components, the children that the game's code finds on the root
+        // by their place (GetChild), name or tag ("#Tag": a child of that name and tag).
+        // A board's edge image (Image_Left, ...) holds its flash, shield, boss flash and booster flash; a character's
+        // model (Char_<model id>, "_NW" without weapon) its animator, avatar, HP bar anchor, weapon and hit points.
+        private static readonly object[][] PrefabKinds =
+        {
+            new object[] { "Image_", new[] { "Image" }, new[] { "Flash", "Shield", "BossFlash", "PropersFlash" } },
+            new object[] { "Battle_EliminateCount_", new[] { "CharacterEliminateShow" }, new string[0] },
+            new object[] { "Char_", new[] { "Animator", "AvatarController" }, new[] { "HP_postion", "EffectScale", "#CharWeapon", "#CharHitPos" } },
         };
 
         // Values that a scene sets on its components' serialized fields: scene, component, field, value.
         private static readonly object[][] SceneValues =
         {
             new object[] { "Main", "Scene0Manager", "Scene0LoadingTip", new List<int> { 186001, 186002, 186003, 186004, 186005 } },
+        };
+
+        // The scene's objects that a serializable class inside a component points at: scene, component, the class's field,
+        // its field, the object's path under the scene's root. The board's moving layers are its block and pan roots.
+        private static readonly object[][] SceneLinks =
+        {
+            new object[] { "Battle", "PuzzlePanScene", "moveVars", "MoveBlock", "m_PanManager/BlockRoot" },
+            new object[] { "Battle", "PuzzlePanScene", "moveVars", "MovePan", "m_PanManager/PanRoot" },
+            new object[] { "Battle", "PuzzlePanScene", "moveVars", "MoveOthers", "m_PanManager/MovePanRoot" },
+        };
+
+        // The names that the game's code finds a scene's objects by (GameObject.Find): scene, path under the root, name.
+        private static readonly object[][] SceneNames =
+        {
+            new object[] { "Battle", "m_PanManager", "PANRoot" },
+        };
+
+        // The game's components that a scene's file holds on the objects its root's fields point at: scene, the
+        // object's path under the root, component. The battle's centre holds the places of the mates and the enemy.
+        private static readonly object[][] SceneParts =
+        {
+            new object[] { "Battle", "m_BattleCenterPos", "BattleCenterManager" },
         };
 
         // Components that the game's code finds beside another one (GetComponent) on the objects of Unity's prefabs:
@@ -64,6 +111,13 @@ namespace Garvibex.Player
             new object[] { "LevelPanel", "m_RankPanel/m_Toggle", "ToggleManager", "m_ToggleItem", (int)RankType.World },
             // UnLockPanel: the three friends whose help unlocks a region.
             new object[] { "UnLockPanel", "", "UnLockPanel", "m_FriendIcon", 3 },
+            // A character's HP bar: the block types its skills show (the leader shows up to six).
+            new object[] { "Battle_HpShow", "", "UICharHpController", "m_MateSkill", 6 },
+            // The battle's centre: the places of the leader and of the four mates behind.
+            new object[] { "Battle", "m_BattleCenterPos", "BattleCenterManager", "m_MatePos", 5 },
+            // The score bar's three stars and their fills.
+            new object[] { "Battle", "", "UIScoreBar", "m_Star", 3 },
+            new object[] { "Battle", "", "UIScoreBar", "m_StarFill", 3 },
         };
 
         // Values that a prefab sets on its serialized fields: prefab, path, component, field, value.
@@ -103,13 +157,34 @@ namespace Garvibex.Player
             {
                 components = new[] { name };
             }
-            GameObject scene = EngineHost.Build(name, Resolve(components));
-            Furnish(name, scene);
+            GameObject scene = EngineHost.Build(name, root =>
+            {
+                Link(name, root);
+                foreach (object[] part in SceneParts.Where(p => (string)p[0] == name))
+                {
+                    EngineHost.AddFilled(root.transform.Find((string)part[1]).gameObject, FindType((string)part[2]));
+                }
+                Furnish(name, root);
+                foreach (object[] rename in SceneNames.Where(n => (string)n[0] == name))
+                {
+                    root.transform.Find((string)rename[1]).name = (string)rename[2];
+                }
+            }, Resolve(components));
             CloseChildPanels(scene);
             foreach (object[] value in SceneValues.Where(v => (string)v[0] == name))
             {
                 Component component = scene.GetComponent(FindType((string)value[1]));
                 component.GetType().GetField((string)value[2]).SetValue(component, value[3]);
+            }
+        }
+
+        private static void Link(string name, GameObject scene)
+        {
+            foreach (object[] link in SceneLinks.Where(l => (string)l[0] == name))
+            {
+                Component component = scene.GetComponentsInChildren<Component>(true).First(c => c.GetType().Name == (string)link[1]);
+                object holder = component.GetType().GetField((string)link[2]).GetValue(component);
+                holder.GetType().GetField((string)link[3]).SetValue(holder, scene.transform.Find((string)link[4]));
             }
         }
 
@@ -124,7 +199,8 @@ namespace Garvibex.Player
             string[] components;
             if (!Prefabs.TryGetValue(name, out components))
             {
-                components = new[] { name };
+                object[] kind = PrefabKinds.FirstOrDefault(k => name.StartsWith((string)k[0], StringComparison.Ordinal));
+                components = kind != null ? (string[])kind[1] : new[] { name };
             }
             Type[] types = Resolve(components);
             GameObject prefab = EngineHost.BuildPrefab(name, types);
@@ -164,18 +240,42 @@ namespace Garvibex.Player
         // then each object's companions (a scroll view's content is a child of its own).
         private static void Furnish(string name, GameObject root)
         {
+            foreach (object[] kind in PrefabKinds.Where(k => name.StartsWith((string)k[0], StringComparison.Ordinal)))
+            {
+                foreach (string child in (string[])kind[2])
+                {
+                    GameObject go = new GameObject(child.TrimStart('#'));
+                    go.transform.SetParent(root.transform, false);
+                    if (child[0] == '#')
+                    {
+                        go.tag = go.name;
+                    }
+                }
+            }
             foreach (object[] list in PrefabLists.Where(l => (string)l[0] == name))
             {
                 Component component = FindComponent(root, (string)list[1], (string)list[2]);
                 FieldInfo field = component.GetType().GetField((string)list[3]);
-                Type itemType = field.FieldType.GetGenericArguments()[0];
-                IList items = (IList)field.GetValue(component);
-                for (int i = 0; i < (int)list[4]; i++)
+                int count = (int)list[4];
+                Type itemType = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType.GetGenericArguments()[0];
+                IList items = field.FieldType.IsArray ? Array.CreateInstance(itemType, count) : (IList)field.GetValue(component);
+                for (int i = 0; i < count; i++)
                 {
-                    GameObject item = EngineHost.BuildPrefab(itemType.Name + (i + 1), itemType);
+                    bool plain = itemType == typeof(Transform) || itemType == typeof(GameObject);
+                    GameObject item = new GameObject((plain ? field.Name : itemType.Name) + (i + 1));
                     item.transform.SetParent(component.transform, false);
-                    items.Add(item.GetComponent(itemType));
+                    object value = itemType == typeof(GameObject) ? item : itemType == typeof(Transform) ? (object)item.transform
+                        : EngineHost.AddFilled(item, itemType);
+                    if (field.FieldType.IsArray)
+                    {
+                        items[i] = value;
+                    }
+                    else
+                    {
+                        items.Add(value);
+                    }
                 }
+                field.SetValue(component, items);
             }
             foreach (object[] value in PrefabValues.Where(v => (string)v[0] == name))
             {

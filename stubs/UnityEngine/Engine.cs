@@ -1070,7 +1070,7 @@ namespace UnityEngine
 
         // ---- Build (scenes and prefabs) ----
 
-        public static GameObject Build(string name, Type[] components, bool asset)
+        public static GameObject Build(string name, Type[] components, bool asset, Action<GameObject> wire = null)
         {
             GameObject go = new GameObject(name);
             go.m_Dormant = true;
@@ -1079,6 +1079,10 @@ namespace UnityEngine
                 AddComponent(go, type, true);
             }
             Fill(go, new HashSet<Type>(components), 0);
+            if (wire != null)
+            {
+                wire(go);
+            }
             go.m_Dormant = false;
             if (asset)
             {
@@ -1089,6 +1093,13 @@ namespace UnityEngine
                 Activate(go);
             }
             return go;
+        }
+
+        public static Component AddFilled(GameObject go, Type type)
+        {
+            Component component = AddComponent(go, type, true);
+            Fill(go, new HashSet<Type> { type }, 1);
+            return component;
         }
 
         // Gives each null serialized field what loading a scene or prefab would: a blank child object for an

@@ -117,10 +117,24 @@ namespace UnityEngine
             return Engine.Build(name, components, false);
         }
 
+        // The same, with the references that the scene's file sets beyond the blank fill: wire runs on the filled
+        // object before Awake, as Unity sets a scene's saved references before it wakes its objects.
+        public static GameObject Build(string name, Action<GameObject> wire, params Type[] components)
+        {
+            return Engine.Build(name, components, false, wire);
+        }
+
         // Makes a prefab the same way, as an asset: outside the scene, no messages; Instantiate makes live copies.
         public static GameObject BuildPrefab(string name, params Type[] components)
         {
             return Engine.Build(name, components, true);
+        }
+
+        // Adds a component that a scene's or prefab's file holds on one of its objects: its null serialized fields are
+        // filled as Build fills them. Awake runs when the object next wakes (at once if it is already live).
+        public static Component AddFilled(GameObject go, Type type)
+        {
+            return Engine.AddFilled(go, type);
         }
 
         private static string FindResourcesRoot()
