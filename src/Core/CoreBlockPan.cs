@@ -1147,7 +1147,9 @@ namespace Garvibex.Core
         #region Fall / Generate
         /// <summary>
         /// Lets the blocks fall into the empty cells and refills the board from the top with the spawner.
-        /// FalledBlocks holds the path of each block that moved (new blocks are in GeneratedBlocks too).
+        /// A cell under a block that does not fall gets the block of an upper corner, which slides in; the column that
+        /// block left falls again. FalledBlocks holds the path of each block that moved, from where it lands up to where
+        /// it was (FallPath turns it round before it is played; new blocks are in GeneratedBlocks too).
         /// </summary>
         public void Generate()
         {
@@ -1156,86 +1158,149 @@ namespace Garvibex.Core
             m_explodeSquareCoords.Clear();
             m_eliminateUnits.Clear();
             m_explodeManager.Clear();
+            int[] spawnY = new int[CoreDefine.PANWIDTH];
             for (int x = 0; x < CoreDefine.PANWIDTH; x++)
             {
-                int depth = 0;
-                int spawnY = CoreDefine.PANHEIGHT;
-                for (int y = 0; y < CoreDefine.PANHEIGHT; y++)
+                spawnY[x] = CoreDefine.PANHEIGHT;
+                FallColumn(x, spawnY);
+            }
+            bool slid = true;
+            while (slid)
+            {
+                slid = false;
+                for (int y = 0; y < CoreDefine.PANHEIGHT && !slid; y++)
                 {
-                    Coordinate target = new Coordinate(x, y);
-                    if (!CanPlaceBlock(target) || m_movePanManager.IsCoordinateHadMovePan(target))
+                    for (int x = 0; x < CoreDefine.PANWIDTH && !slid; x++)
                     {
-                        continue;
+                        slid = SlideIn(new Coordinate(x, y), spawnY);
                     }
-                    m_explodeSquareCoords.Add(target);
-                    FallPath path = new FallPath(this);
-                    path.RootCoord = new Coordinate(target);
-                    path.AddNode(new Coordinate(target));
-                    CoreBlock source = null;
-                    Coordinate current = target;
-                    bool blocked = false;
-                    while (source == null && !blocked)
-                    {
-                        CoreCoordChain chain = m_coordChain[current.x, current.y];
-                        if (chain.FromCoords.Count == 0)
-                        {
-                            break;
-                        }
-                        Coordinate from = chain.FromCoords[0];
-                        for (int k = current.y + 1; k < from.y; k++)
-                        {
-                            path.AddNode(new Coordinate(x, k));
-                        }
-                        path.AddNode(new Coordinate(from));
-                        CoreBlock block = m_blockArray[from.x, from.y];
-                        if (block != null)
-                        {
-                            if (block.CanFall && !m_movePanManager.IsCoordinateHadMovePan(from))
-                            {
-                                source = block;
-                                m_blockArray[from.x, from.y] = null;
-                            }
-                            else
-                            {
-                                blocked = true;
-                            }
-                        }
-                        current = from;
-                    }
-                    if (blocked)
-                    {
-                        continue;
-                    }
-                    if (source == null)
-                    {
-                        if (!IsColumnOpenAbove(current))
-                        {
-                            continue;
-                        }
-                        for (int k = current.y + 1; k < spawnY; k++)
-                        {
-                            path.AddNode(new Coordinate(x, k));
-                        }
-                        Coordinate spawnCoord = new Coordinate(x, spawnY);
-                        path.AddNode(spawnCoord);
-                        source = m_spawner.Spawn(spawnCoord, target);
-                        spawnY++;
-                        m_generatedBlocks[new Coordinate(target)] = source;
-                    }
-                    if (m_falledBlocks.ContainsKey(source))
-                    {
-                        continue;
-                    }
-                    path.FromBlock = source;
-                    path.Depth = depth++;
-                    source.State = BlockState.Falling;
-                    PlaceBlock(source, target);
-                    if (m_generatedBlocks.ContainsValue(source))
-                    {
-                        OnBlockGenerated(source, BlockGenerateFromType.Spawn);
-                    }
-                    m_falledBlocks.Add(source, path);
                 }
+            }
+        }
+
+        private void FallColumn(int x, int[] spawnY)
+        {
+            for (int y = 0; y < CoreDefine.PANHEIGHT; y++)
+            {
+                Coordinate target = new Coordinate(x, y);
+                if (!CanPlaceBlock(target) || m_movePanManager.IsCoordinateHadMovePan(target))
+                {
+                    continue;
+                }
+                if (!m_explodeSquareCoords.Contains(target))
+                {
+                    m_explodeSquareCoords.Add(target);
+                }
+                List<Coordinate> nodes = new List<Coordinate> { new Coordinate(target) };
+                CoreBlock source = null;
+                Coordinate current = target;
+                bool blocked = false;
+                while (source == null && !blocked)
+                {
+                    CoreCoordChain chain = m_coordChain[current.x, current.y];
+                    if (chain.FromCoords.Count == 0)
+                    {
+                        break;
+                    }
+                    Coordinate from = chain.FromCoords[0];
+                    for (int k = current.y + 1; k < from.y; k++)
+                    {
+                        nodes.Add(new Coordinate(x, k));
+                    }
+                    nodes.Add(new Coordinate(from));
+                    CoreBlock block = m_blockArray[from.x, from.y];
+                    if (block != null)
+                    {
+                        if (block.CanFall && !m_movePanManager.IsCoordinateHadMovePan(from))
+                        {
+                            source = block;
+                            m_blockArray[from.x, from.y] = null;
+                        }
+                        else
+                        {
+                            blocked = true;
+                        }
+                    }
+                    current = from;
+                }
+                if (blocked)
+                {
+                    continue;
+                }
+                if (source == null)
+                {
+                    if (!IsColumnOpenAbove(current))
+                    {
+                        continue;
+                    }
+                    for (int k = current.y + 1; k < spawnY[x]; k++)
+                    {
+                        nodes.Add(new Coordinate(x, k));
+                    }
+                    Coordinate spawnCoord = new Coordinate(x, spawnY[x]);
+                    nodes.Add(spawnCoord);
+                    source = m_spawner.Spawn(spawnCoord, target);
+                    spawnY[x]++;
+                    m_generatedBlocks[new Coordinate(target)] = source;
+                }
+                AddFall(source, nodes, target);
+            }
+        }
+
+        /// <summary>An empty cell that nothing falls into straight takes the block of an upper corner.</summary>
+        private bool SlideIn(Coordinate target, int[] spawnY)
+        {
+            if (!CanPlaceBlock(target) || m_movePanManager.IsCoordinateHadMovePan(target))
+            {
+                return false;
+            }
+            for (int dx = -1; dx <= 1; dx += 2)
+            {
+                Coordinate from = new Coordinate(target.x + dx, target.y + 1);
+                CoreBlock block = this[from];
+                if (block == null || !block.CanFall || m_movePanManager.IsCoordinateHadMovePan(from) || !CanFallCross(from))
+                {
+                    continue;
+                }
+                m_blockArray[from.x, from.y] = null;
+                AddFall(block, new List<Coordinate> { new Coordinate(target), new Coordinate(from) }, target);
+                FallColumn(from.x, spawnY);
+                return true;
+            }
+            return false;
+        }
+
+        private void AddFall(CoreBlock block, List<Coordinate> nodes, Coordinate target)
+        {
+            List<FallPathNode> path = new List<FallPathNode>();
+            for (int i = 0; i < nodes.Count; i++)
+            {
+                path.Add(new FallPathNode(nodes[i], Direction.Up));
+            }
+            FallPath fall;
+            if (m_falledBlocks.TryGetValue(block, out fall))
+            {
+                // It slides on from where it had fallen to.
+                path.RemoveAt(path.Count - 1);
+                path.AddRange(fall.Nodes);
+            }
+            else
+            {
+                fall = new FallPath(this);
+                fall.FromBlock = block;
+                foreach (FallPath other in m_falledBlocks.Values)
+                {
+                    fall.Depth += other.RootCoord.x == target.x ? 1 : 0;
+                }
+                m_falledBlocks.Add(block, fall);
+            }
+            fall.RootCoord = new Coordinate(target);
+            fall.SetNodes(path);
+            block.State = BlockState.Falling;
+            PlaceBlock(block, target);
+            if (path.Count == nodes.Count && m_generatedBlocks.ContainsValue(block))
+            {
+                OnBlockGenerated(block, BlockGenerateFromType.Spawn);
             }
         }
 

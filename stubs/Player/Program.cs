@@ -1,6 +1,6 @@
 // The host's part (stand-in for Unity's player): starts the game's Main scene and runs its frames, then takes
 // typed commands from standard input, one a line:
-//   frames N | wait S | call TYPE METHOD [ARG] | click PATH | type PATH TEXT | show | quit
+//   frames N | wait S | call TYPE METHOD [ARG] | click PATH | type PATH TEXT | drag X Y DIR | tap X Y | show | quit
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -8,7 +8,10 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using Garvibex;
+using Garvibex.Core;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Garvibex.Player
@@ -89,6 +92,9 @@ namespace Garvibex.Player
                         return Click(parts[1]);
                     case "type":
                         return Type(parts[1], parts.Length > 2 ? parts[2] : string.Empty);
+                    case "drag":
+                    case "tap":
+                        return Touch(line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
                     case "show":
                         return Show();
                     default:
@@ -156,6 +162,101 @@ namespace Garvibex.Player
             return "typed into " + path;
         }
 
+        // The board's directions of a drag: one cell left, right, up or down (y grows upwards, as on the board).
+        private static readonly Dictionary<string, Vector2> Directions = new Dictionary<string, Vector2>
+        {
+            { "left", new Vector2(-1f, 0f) }, { "right", new Vector2(1f, 0f) }, { "up", new Vector2(0f, 1f) }, { "down", new Vector2(0f, -1f) },
+        };
+
+        // A finger on the board's block at (X, Y), as Unity's EventSystem sends it to the block's handlers: "drag X Y DIR"
+        // presses, moves one cell towards DIR and lets go; "tap X Y" presses, lets go and clicks.
+        private static string Touch(string[] args)
+        {
+            PuzzlePanScene scene = UnityEngine.Object.FindObjectOfType<PuzzlePanScene>();
+            int x = int.Parse(args[1], CultureInfo.InvariantCulture);
+            int y = int.Parse(args[2], CultureInfo.InvariantCulture);
+            CoreBlock block = scene == null || scene.Pan == null ? null : scene.Pan[new Coordinate(x, y)];
+            if (block == null || block.Wrapper == null)
+            {
+                return "no block at " + x + "," + y;
+            }
+            GameObject go = block.Wrapper.gameObject;
+            Vector2 press = new Vector2(x, y) * CoreDefine.BLOCKLENTH;
+            PointerEventData data = new PointerEventData { pressPosition = press, position = press };
+            Send<IPointerDownHandler>(go, h => h.OnPointerDown(data));
+            if (args[0] == "drag")
+            {
+                data.delta = Directions[args[3]] * CoreDefine.BLOCKLENTH;
+                data.position = press + data.delta;
+                Send<IDragHandler>(go, h => h.OnDrag(data));
+            }
+            Send<IPointerUpHandler>(go, h => h.OnPointerUp(data));
+            if (args[0] == "tap")
+            {
+                Send<IPointerClickHandler>(go, h => h.OnPointerClick(data));
+            }
+            EngineHost.RunFrame();
+            return (args[0] == "drag" ? "dragged " : "tapped ") + string.Join(" ", args.Skip(1));
+        }
+
+        private static void Send<T>(GameObject go, Action<T> handler) where T : class
+        {
+            foreach (T target in go.GetComponents<Component>().OfType<T>().ToList())
+            {
+                handler(target);
+            }
+        }
+
+        // The board as a grid, its top row first: each block's match type and the mark of what its explosion clears
+        // (- row, | column, x the diagonals, o a 5x5 square, * a colour), "~" a block under a buff (ice, chain, ...),
+        // "." an empty cell, "#" no cell.
+        private static void ShowBoard(StringBuilder sb)
+        {
+            PuzzlePanScene scene = UnityEngine.Object.FindObjectOfType<PuzzlePanScene>();
+            if (scene == null || scene.Pan == null)
+            {
+                return;
+            }
+            sb.Append("\nboard (").Append((PSState)scene.Fsm.CurrentStateID).Append("):");
+            for (int y = CoreDefine.PANHEIGHT - 1; y >= 0; y--)
+            {
+                sb.Append("\n").Append(y).Append(' ');
+                for (int x = 0; x < CoreDefine.PANWIDTH; x++)
+                {
+                    sb.Append(Cell(scene.Pan, new Coordinate(x, y)).PadLeft(4));
+                }
+            }
+            sb.Append("\n  ");
+            for (int x = 0; x < CoreDefine.PANWIDTH; x++)
+            {
+                sb.Append(x.ToString(CultureInfo.InvariantCulture).PadLeft(4));
+            }
+        }
+
+        private static string Cell(CoreBlockPan pan, Coordinate coord)
+        {
+            if (!pan.IsValidCoord(coord))
+            {
+                return "#";
+            }
+            CoreBlock block = pan[coord];
+            if (block == null)
+            {
+                return ".";
+            }
+            string color = (CoreDefine.IsMatchable(block.MatchType) ? block.MatchType.ToString().Substring(0, 2) : "")
+                + (block.IsBuffEffected ? "~" : "");
+            switch (block.Data.ExplodeData.ExplodeType)
+            {
+                case FindBlockMethods.Row: return color + "-";
+                case FindBlockMethods.Column: return color + "|";
+                case FindBlockMethods.X: return color + "x";
+                case FindBlockMethods.SquareBig: return color + "o";
+                case FindBlockMethods.SameColor: return color + "*";
+                default: return color.Length > 0 ? color : block.ID.ToString(CultureInfo.InvariantCulture);
+            }
+        }
+
         // The screen as text: the scene, then each active object, with its visible texts, images, buttons, sliders and panels.
         public static string Show()
         {
@@ -165,6 +266,7 @@ namespace Garvibex.Player
             {
                 Walk(root.transform, root.name, sb);
             }
+            ShowBoard(sb);
             return sb.ToString();
         }
 

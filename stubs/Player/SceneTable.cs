@@ -38,6 +38,7 @@ namespace Garvibex.Player
             { "NormalCamera", new[] { "Camera" } },
             { "Battle_HpShow", new[] { "UICharHpController" } },
             { "FX_Score", new[] { "Text" } },
+            { "Pre_Buff_Normal", new[] { "Image" } },
             { "Battle_DamageShow", new[] { "CharacterDamageShow", "Text" } },
             { "SkillPreCamera", new[] { "Camera" } },
             { "SkillFollowCamera", new[] { "Camera" } },
@@ -115,6 +116,10 @@ namespace Garvibex.Player
             new object[] { "Battle_HpShow", "", "UICharHpController", "m_MateSkill", 6 },
             // The battle's centre: the places of the leader and of the four mates behind.
             new object[] { "Battle", "m_BattleCenterPos", "BattleCenterManager", "m_MatePos", 5 },
+            // The battle's target panel: the level's goals (the enemy and up to three blocks to collect), and the team.
+            new object[] { "Battle", "m_PanManager/TargetPanel", "BattleTargetPanel", "m_TargetObjList", 4 },
+            new object[] { "Battle", "m_PanManager/TargetPanel", "BattleTargetPanel", "m_TargetTop", 4 },
+            new object[] { "Battle", "m_PanManager/TargetPanel", "BattleTargetPanel", "m_CharInfo", 4 },
             // The score bar's three stars and their fills.
             new object[] { "Battle", "", "UIScoreBar", "m_Star", 3 },
             new object[] { "Battle", "", "UIScoreBar", "m_StarFill", 3 },
@@ -261,11 +266,11 @@ namespace Garvibex.Player
                 IList items = field.FieldType.IsArray ? Array.CreateInstance(itemType, count) : (IList)field.GetValue(component);
                 for (int i = 0; i < count; i++)
                 {
-                    bool plain = itemType == typeof(Transform) || itemType == typeof(GameObject);
+                    bool plain = itemType == typeof(Transform) || itemType == typeof(GameObject) || !typeof(Component).IsAssignableFrom(itemType);
                     GameObject item = new GameObject((plain ? field.Name : itemType.Name) + (i + 1));
                     item.transform.SetParent(component.transform, false);
                     object value = itemType == typeof(GameObject) ? item : itemType == typeof(Transform) ? (object)item.transform
-                        : EngineHost.AddFilled(item, itemType);
+                        : plain ? Serialized(itemType, item) : EngineHost.AddFilled(item, itemType);
                     if (field.FieldType.IsArray)
                     {
                         items[i] = value;
@@ -303,18 +308,33 @@ namespace Garvibex.Player
             }
         }
 
+        // An item of a [Serializable] class: its components stand on the item's object, each on a child of its own.
+        private static object Serialized(Type type, GameObject item)
+        {
+            object value = Activator.CreateInstance(type);
+            foreach (FieldInfo field in type.GetFields().Where(f => typeof(Component).IsAssignableFrom(f.FieldType)))
+            {
+                GameObject child = new GameObject(field.Name);
+                child.transform.SetParent(item.transform, false);
+                field.SetValue(value, EngineHost.AddFilled(child, field.FieldType));
+            }
+            return value;
+        }
+
         private static Component FindComponent(GameObject root, string path, string component)
         {
             Transform t = path.Length == 0 ? root.transform : root.transform.Find(path);
             return t.GetComponent(FindType(component));
         }
 
-        // A panel placed in a scene or prefab starts closed, until the game shows it.
+        // A panel placed in a scene or prefab starts closed, until the game shows it; but the battle's target panel,
+        // part of the battle's screen, shows the level's goals from the start.
         private static void CloseChildPanels(GameObject root)
         {
             foreach (Component c in root.GetComponentsInChildren<Component>(true))
             {
-                if (c.gameObject != root && c.GetType().BaseType != null && c.GetType().BaseType.Name == "UIPanelBase")
+                if (c.gameObject != root && c.GetType().BaseType != null && c.GetType().BaseType.Name == "UIPanelBase"
+                    && c.GetType().Name != "BattleTargetPanel")
                 {
                     c.gameObject.SetActive(false);
                 }

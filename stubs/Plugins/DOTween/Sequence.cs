@@ -1,7 +1,8 @@
 // Stand-in for DOTween: Sequence, a tween that plays its parts in time order. Append puts a part after everything
 // so far, Join at the same time as the last part added, Insert at a given time; intervals and callbacks take their
 // place the same way. A part is started (takes its start values) when the sequence's time reaches it.
-// A sequence plays once (the game sets no loops on one).
+// A sequence plays once (the game sets no loops on one). As in DOTween, a speed-based tween is not allowed inside a
+// sequence: its speed is taken as its duration.
 using System.Collections.Generic;
 
 namespace DG.Tweening
@@ -84,6 +85,11 @@ namespace DG.Tweening
                 }
                 // The part now runs on the sequence's clock, not on its own.
                 t.m_Parent = this;
+                Tweener tweener = t as Tweener;
+                if (tweener != null)
+                {
+                    tweener.m_SpeedBased = false;
+                }
             }
             m_Steps.Add(new Step { Kind = kind, Tween = t, Callback = callback, Time = time });
             m_Parts = null;

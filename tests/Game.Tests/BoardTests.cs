@@ -1,0 +1,154 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Garvibex;
+using Garvibex.Battle;
+using Garvibex.Core;
+using Garvibex.Player;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The puzzle board (J08) in the Battle scene, moved with the Player's drag. Level 1's board is laid out in its
+    // LevelPanData row (an iced block at (0,3), four Warriors in row 4 once (2,5) is dragged down); level 2's has no
+    // possible move.
+    public class BoardTests : PlayerTests
+    {
+        private PuzzlePanScene m_Scene;
+
+        private void EnterBattle(int level)
+        {
+            StartPlayer(m_Server.Url);
+            Program.Run("call Scene0Manager GuestLoginButtonClick");
+            EngineHost.RunSeconds(3f);
+            if (level > 1)
+            {
+                UserDataManager.Instance.UserLevelData.ResetLevel(level - 1);
+                UserDataManager.Instance.UserLevelData.RefreshGameManagerCurrentLevel();
+                LevelManager.Instance.LoadLevel(Level.World);
+                EngineHost.RunSeconds(4f);
+            }
+            Program.Run("click World/m_LevelButtonPanel/LevelButton" + (level - 1));
+            Program.Run("call LevelPanel OnLevelButtonDown");
+            EngineHost.RunSeconds(4f);
+            m_Scene = UnityEngine.Object.FindObjectOfType<PuzzlePanScene>();
+            WaitForPlayer();
+        }
+
+        // Runs frames until the board waits for the player's next move.
+        private void WaitForPlayer()
+        {
+            BattleMain battle = UnityEngine.Object.FindObjectOfType<BattleMain>();
+            for (int i = 0; i < 600 && !(m_Scene.Fsm.CurrentStateID == (int)PSState.Idle && battle.InitBattleOk
+                && battle.CurrentState.GetUniqueId() == (int)BattleState.PlayerMove); i++)
+            {
+                EngineHost.RunFrame();
+            }
+            Assert.Equal(PSState.Idle, (PSState)m_Scene.Fsm.CurrentStateID);
+        }
+
+        private CoreBlock At(int x, int y)
+        {
+            return m_Scene.Pan[new Coordinate(x, y)];
+        }
+
+        private List<CoreBlock> Blocks()
+        {
+            return m_Scene.Pan.ValidCoords.Select(c => m_Scene.Pan[c]).ToList();
+        }
+
+        private static string Hud(string name)
+        {
+            string line = Program.Show().Split('\n').First(l => l.StartsWith("Battle/" + name + " ", StringComparison.Ordinal));
+            return line.Substring(line.IndexOf('"')).Trim('"');
+        }
+
+        [Fact]
+        public void ADragThatLinesUpThreeEliminatesThemTheColumnFallsAndAMoveIsSpent()
+        {
+            EnterBattle(1);
+            string before = Program.Show();
+            Assert.Contains("board (Idle):\n8   Wa  Sn  Wi  He  Wa  Sn  Wi  He  Wa\n", before);
+            Assert.Equal("20", Hud("m_GameLimitValue"));
+            Assert.Equal("0", Hud("m_TotalScore"));
+            CoreBlock[] matched = { At(1, 4), At(2, 3), At(2, 5) };
+            CoreBlock moved = At(2, 4);
+            CoreBlock fell = At(2, 6);
+
+            Assert.Equal("dragged 1 4 right", Program.Run("drag 1 4 right"));
+            WaitForPlayer();
+
+            Assert.DoesNotContain(Blocks(), b => matched.Contains(b));
+            Assert.Same(moved, At(1, 4));
+            Assert.Same(fell, At(2, 3));
+            EngineHost.RunSeconds(1f);
+            Assert.All(Blocks(), b => Assert.Equal((Vector3)CoreUtility.CoordinateToPosition(b.Coord), b.Wrapper.transform.localPosition));
+            Assert.Equal(81, Blocks().Count(b => b != null));
+            Assert.Equal("19", Hud("m_GameLimitValue"));
+            Assert.True(int.Parse(Hud("m_TotalScore")) > 0);
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
+        public void ADragThatLinesUpNothingSwapsBackAndOneOntoAFixedCellOrOffTheBoardDoesNothing()
+        {
+            EnterBattle(1);
+            List<CoreBlock> board = Blocks();
+
+            Program.Run("drag 0 8 right");
+            WaitForPlayer();
+            Assert.Equal(board, Blocks());
+
+            Assert.True(At(0, 3).IsBuffEffected);
+            Assert.Contains("\n3  Wi~  He", Program.Show());
+            Program.Run("drag 0 2 up");
+            WaitForPlayer();
+            Assert.Equal(board, Blocks());
+
+            Program.Run("drag 0 0 left");
+            Program.Run("drag 8 8 up");
+            WaitForPlayer();
+            Assert.Equal(board, Blocks());
+            Assert.Equal("20", Hud("m_GameLimitValue"));
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
+        public void FourInARowMakesTheColumnBlockOfItsColourAndSettingItOffClearsTheColumn()
+        {
+            EnterBattle(1);
+            Program.Run("drag 2 5 down");
+            WaitForPlayer();
+
+            CoreBlock special = At(2, 4);
+            Assert.Equal((int)BlockType.Skill_Warrior_MatchV, special.ID);
+            Assert.Equal(FindBlockMethods.Column, special.Data.ExplodeData.ExplodeType);
+            Assert.Contains("\n4   Wi  He Wa|  Sn", Program.Show());
+
+            // The Warrior at (3,2) taken to (2,2) lines up Warriors from (2,1) to the column block at (2,4): the whole
+            // column goes (the Wizard that (2,2) held is now at (3,2)).
+            List<CoreBlock> column = Enumerable.Range(0, 9).Where(y => y != 2).Select(y => At(2, y)).Concat(new[] { At(3, 2) }).ToList();
+            Program.Run("drag 3 2 left");
+            WaitForPlayer();
+
+            Assert.DoesNotContain(Blocks(), b => column.Contains(b));
+            Assert.Equal(81, Blocks().Count(b => b != null));
+            Assert.Equal("18", Hud("m_GameLimitValue"));
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
+        public void ABoardWithNoPossibleMoveIsReshuffled()
+        {
+            EnterBattle(2);
+
+            // The level's layout, (x + 2y) mod 4 of its four colours, has no move; the board the player gets has one.
+            BlockType[] colours = { BlockType.Warrior, BlockType.Sniper, BlockType.Wizard, BlockType.Healer };
+            Assert.Contains(m_Scene.Pan.ValidCoords, c => At(c.x, c.y).ID != (int)colours[(c.x + 2 * c.y) % 4]);
+            Assert.True(m_Scene.Pan.CheckValidMove());
+            Assert.Equal("20", Hud("m_GameLimitValue"));
+            Assert.Empty(EngineHost.Exceptions);
+        }
+    }
+}
