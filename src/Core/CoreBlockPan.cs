@@ -1039,6 +1039,8 @@ namespace Garvibex.Core
             {
                 return null;
             }
+            // the colours eliminated this round make the mates of those colours attack (FetchCommands at its end)
+            m_skillSpawner.AddBlockRange(unit.EliTarget.Counter.Counter);
             return unit;
         }
 
