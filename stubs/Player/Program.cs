@@ -169,7 +169,8 @@ namespace Garvibex.Player
         };
 
         // A finger on the board's block at (X, Y), as Unity's EventSystem sends it to the block's handlers: "drag X Y DIR"
-        // presses, moves one cell towards DIR and lets go; "tap X Y" presses, lets go and clicks.
+        // presses, moves one cell towards DIR and lets go; "tap X Y" presses, lets go and clicks. The game's screen lock,
+        // a full-screen blocker when it shows, stops it.
         private static string Touch(string[] args)
         {
             PuzzlePanScene scene = UnityEngine.Object.FindObjectOfType<PuzzlePanScene>();
@@ -179,6 +180,11 @@ namespace Garvibex.Player
             if (block == null || block.Wrapper == null)
             {
                 return "no block at " + x + "," + y;
+            }
+            Garvibex.UI.GameUIManager ui = UnityEngine.Object.FindObjectOfType<Garvibex.UI.GameUIManager>();
+            if (ui != null && ui.m_ScreenLock.activeInHierarchy)
+            {
+                return "the screen is locked";
             }
             GameObject go = block.Wrapper.gameObject;
             Vector2 press = new Vector2(x, y) * CoreDefine.BLOCKLENTH;

@@ -62,6 +62,12 @@ namespace Garvibex.Player
             new object[] { "Char_", new[] { "Animator", "AvatarController" }, new[] { "HP_postion", "EffectScale", "#CharWeapon", "#CharHitPos" } },
         };
 
+        // The panels of a scene that stand on objects of their own beside its root, and hide themselves when they start.
+        private static readonly Dictionary<string, string[]> ScenePanels = new Dictionary<string, string[]>
+        {
+            { "Battle", new[] { "AddMovePanel" } },
+        };
+
         // Values that a scene sets on its components' serialized fields: scene, component, field, value.
         private static readonly object[][] SceneValues =
         {
@@ -112,6 +118,10 @@ namespace Garvibex.Player
             new object[] { "LevelPanel", "m_RankPanel/m_Toggle", "ToggleManager", "m_ToggleItem", (int)RankType.World },
             // UnLockPanel: the three friends whose help unlocks a region.
             new object[] { "UnLockPanel", "", "UnLockPanel", "m_FriendIcon", 3 },
+            // GameEndPanel: its three stars and their effects, and the rank panel's toggles (as LevelPanel's).
+            new object[] { "GameEndPanel", "", "UIGameEndPanel", "m_stars", 3 },
+            new object[] { "GameEndPanel", "", "UIGameEndPanel", "m_StarFx", 3 },
+            new object[] { "GameEndPanel", "m_RankPanle/m_Toggle", "ToggleManager", "m_ToggleItem", (int)RankType.World },
             // A character's HP bar: the block types its skills show (the leader shows up to six).
             new object[] { "Battle_HpShow", "", "UICharHpController", "m_MateSkill", 6 },
             // The battle's centre: the places of the leader and of the four mates behind.
@@ -130,6 +140,7 @@ namespace Garvibex.Player
         {
             new object[] { "LevelPanel", "m_LevelBattlePanel/m_BattleGird", "UGUI_Gird", "m_ItemPrefabName", "LevelBattlePanelItem" },
             new object[] { "LevelPanel", "m_RankPanel/m_Gird", "UGUI_Gird", "m_ItemPrefabName", "RankItem" },
+            new object[] { "GameEndPanel", "m_RankPanle/m_Gird", "UGUI_Gird", "m_ItemPrefabName", "RankItem" },
         };
 
         // The world map's level-button anchors: how many stand on one land (a quarter turn of the map), and how far
@@ -161,6 +172,14 @@ namespace Garvibex.Player
             if (!Scenes.TryGetValue(name, out components))
             {
                 components = new[] { name };
+            }
+            string[] panels;
+            if (ScenePanels.TryGetValue(name, out panels))
+            {
+                foreach (Type panel in Resolve(panels))
+                {
+                    EngineHost.Build(panel.Name, panel);
+                }
             }
             GameObject scene = EngineHost.Build(name, root =>
             {

@@ -2,6 +2,6 @@ namespace Garvibex{
 
 public class BuildinStoreItemData
 {
-	public string StoreItemData = "Id,ItemId,Count,Price,StartTime,EndTime,DisCount,DisCountStr";
+	public string StoreItemData = "Id,ItemId,Count,Price,StartTime,EndTime,DisCount,DisCountStr^1,90016,1,60,,,0,";
 }
 }

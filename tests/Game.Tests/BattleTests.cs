@@ -5,15 +5,18 @@ using Garvibex;
 using Garvibex.Battle;
 using Garvibex.Core;
 using Garvibex.Player;
+using Garvibex.UI;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 
 namespace Game.Tests
 {
-    // The puzzle board (J08) in the Battle scene, moved with the Player's drag. Level 1's board is laid out in its
-    // LevelPanData row (an iced block at (0,3), four Warriors in row 4 once (2,5) is dragged down); level 2's has no
-    // possible move.
-    public class BoardTests : PlayerTests
+    // The puzzle board (J08) in the Battle scene, moved with the Player's drag, the battle it drives (J09) and the
+    // level's end (J13). Level 1's board is laid out in its LevelPanData row (an iced block at (0,3), four Warriors in
+    // row 4 once (2,5) is dragged down); level 2's has no possible move, and five moves against an enemy too strong
+    // for them.
+    public class BattleTests : PlayerTests
     {
         private PuzzlePanScene m_Scene;
 
@@ -147,7 +150,104 @@ namespace Game.Tests
             BlockType[] colours = { BlockType.Warrior, BlockType.Sniper, BlockType.Wizard, BlockType.Healer };
             Assert.Contains(m_Scene.Pan.ValidCoords, c => At(c.x, c.y).ID != (int)colours[(c.x + 2 * c.y) % 4]);
             Assert.True(m_Scene.Pan.CheckValidMove());
-            Assert.Equal("20", Hud("m_GameLimitValue"));
+            Assert.Equal("5", Hud("m_GameLimitValue"));
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        // Drags the pair of blocks the board names as a move that matches, then waits for the battle to answer.
+        private void PlayAMove()
+        {
+            Assert.True(m_Scene.Pan.CheckValidMove());
+            Coordinate a = m_Scene.Pan.ValidMatchPair[0].Coord;
+            Coordinate b = m_Scene.Pan.ValidMatchPair[1].Coord;
+            string dir = b.x > a.x ? "right" : b.x < a.x ? "left" : b.y > a.y ? "up" : "down";
+            Assert.StartsWith("dragged", Program.Run("drag " + a.x + " " + a.y + " " + dir));
+            for (int i = 0; i < 600 && !(m_Scene.Fsm.CurrentStateID == (int)PSState.Idle && Battle.IsPlayerActionEnd
+                && Battle.PlayerActionsCount == 0) && Object.FindObjectOfType<UIGameEndPanel>() == null; i++)
+            {
+                EngineHost.RunFrame();
+            }
+            EngineHost.RunSeconds(1f);
+        }
+
+        private BattleMain Battle
+        {
+            get { return Object.FindObjectOfType<BattleMain>(); }
+        }
+
+        [Fact]
+        public void BeatingTheEnemyOpensTheWinPanelSavesTheStarsAndRewardsAndOpensTheNextLevel()
+        {
+            EnterBattle(1);
+            EnemyController enemy = Battle.Enemy;
+            int energy = UserDataManager.Instance.UserCurrencyData.Energy;
+            PlayAMove();
+            Assert.True(enemy.CurrentHp < enemy.CharInfo.Hp);
+
+            for (int i = 0; i < 15 && Object.FindObjectOfType<UIGameEndPanel>() == null; i++)
+            {
+                PlayAMove();
+            }
+            EngineHost.RunSeconds(5f);
+            Assert.Equal(0, enemy.CurrentHp);
+            UIGameEndPanel panel = Object.FindObjectOfType<UIGameEndPanel>();
+            Assert.True(panel.m_SuccessPanel.activeSelf);
+            int score = int.Parse(panel.m_ScoreLable.text);
+            LevelData level = LevelDataManager.Instance.GetData(150001);
+            int stars = score >= level.Star3Score ? 3 : score >= level.Star2Score ? 2 : score >= level.Star1Score ? 1 : 0;
+            Assert.Equal(stars, UserDataManager.Instance.UserLevelData.GetStarByLevelId(150001));
+            Assert.Equal(stars, panel.m_stars.Count(s => s.enabled));
+            // Two energy a new star, one less on the first win; the first win's reward of 10 cash.
+            Assert.Equal((stars * 2 - 1).ToString(), panel.m_HealLabel.text);
+            Assert.Equal(energy + stars * 2 - 1, (int)UserDataManager.Instance.UserCurrencyData.Energy);
+            Assert.Equal(10, (int)UserDataManager.Instance.UserCurrencyData.Cash);
+            Assert.Contains("updatescore", m_Server.GetReceivedCommands());
+
+            Program.Run("call UIGameEndPanel NextButtonClick");
+            EngineHost.RunSeconds(6f);
+            string map = Program.Show();
+            Assert.Equal("World", EngineHost.ActiveScene);
+            Assert.Contains("LevelButton0/m_StarText \"" + stars + "/3\"", map);
+            Assert.Contains("LevelPanel/m_currentLevel \"Level 2\"", map);
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
+        public void OutOfMovesGivingUpLosesReplayStartsAgainAndExitKeepsTheRecord()
+        {
+            EnterBattle(2);
+            for (int i = 0; i < 5; i++)
+            {
+                PlayAMove();
+            }
+            Assert.Equal("0", Hud("m_GameLimitValue"));
+            Assert.Contains("AddMovePanel [panel AddMovePanel]", Program.Show());
+
+            Program.Run("call AddMovePanel ExitButtonClick");
+            EngineHost.RunSeconds(5f);
+            UIGameEndPanel panel = Object.FindObjectOfType<UIGameEndPanel>();
+            Assert.True(panel.m_FailPanel.activeSelf);
+            Assert.False(panel.m_SuccessPanel.activeSelf);
+
+            int energy = UserDataManager.Instance.UserCurrencyData.Energy;
+            Program.Run("call UIGameEndPanel OnResetButtonClick");
+            Program.Run("call ConfBoxPanel OnOKButtonClick");
+            WaitForPlayer();
+            Assert.Equal(energy - 5, (int)UserDataManager.Instance.UserCurrencyData.Energy);
+            Assert.Equal("5", Hud("m_GameLimitValue"));
+            Assert.Null(Object.FindObjectOfType<UIGameEndPanel>());
+
+            for (int i = 0; i < 5; i++)
+            {
+                PlayAMove();
+            }
+            Program.Run("call AddMovePanel ExitButtonClick");
+            EngineHost.RunSeconds(5f);
+            Program.Run("call UIGameEndPanel OnExitButtonClick");
+            EngineHost.RunSeconds(6f);
+            Assert.Equal("World", EngineHost.ActiveScene);
+            Assert.Equal(0, UserDataManager.Instance.UserLevelData.GetStarByLevelId(150002));
+            Assert.Contains("LevelButton1/m_StarText \"0/3\"", Program.Show());
             Assert.Empty(EngineHost.Exceptions);
         }
     }
