@@ -141,6 +141,8 @@ namespace Garvibex.Player
             new object[] { "LevelPanel", "m_LevelBattlePanel/m_BattleGird", "UGUI_Gird", "m_ItemPrefabName", "LevelBattlePanelItem" },
             new object[] { "LevelPanel", "m_RankPanel/m_Gird", "UGUI_Gird", "m_ItemPrefabName", "RankItem" },
             new object[] { "GameEndPanel", "m_RankPanle/m_Gird", "UGUI_Gird", "m_ItemPrefabName", "RankItem" },
+            // A character's HP bar starts full.
+            new object[] { "Battle_HpShow", "m_HpUI", "Slider", "value", 1f },
         };
 
         // The world map's level-button anchors: how many stand on one land (a quarter turn of the map), and how far
@@ -304,7 +306,15 @@ namespace Garvibex.Player
             foreach (object[] value in PrefabValues.Where(v => (string)v[0] == name))
             {
                 Component component = FindComponent(root, (string)value[1], (string)value[2]);
-                component.GetType().GetField((string)value[3]).SetValue(component, value[4]);
+                FieldInfo field = component.GetType().GetField((string)value[3]);
+                if (field != null)
+                {
+                    field.SetValue(component, value[4]);
+                }
+                else
+                {
+                    component.GetType().GetProperty((string)value[3]).SetValue(component, value[4]);
+                }
             }
             foreach (Component c in root.GetComponentsInChildren<Component>(true))
             {
