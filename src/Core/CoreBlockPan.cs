@@ -846,11 +846,17 @@ namespace Garvibex.Core
 
         public void AddMatchedUnit(CoreMatchListUnit unit)
         {
-            if (unit == null || unit.MatchList.Count == 0)
+            if (unit == null)
             {
                 return;
             }
-            if (unit.Method == MatchMethod.MatchNone)
+            // a prop's unit names its cells, not a line
+            if (unit.Coords.Count > 0)
+            {
+                m_matchedUnits.Add(unit);
+                return;
+            }
+            if (unit.MatchList.Count == 0 || unit.Method == MatchMethod.MatchNone)
             {
                 return;
             }
@@ -988,6 +994,11 @@ namespace Garvibex.Core
             }
             else
             {
+                // a prop's cells (the hammer's block, ...)
+                for (int i = 0; i < match.Coords.Count; i++)
+                {
+                    normals.Add(EliminateAt(new Coordinate(match.Coords[i]), null, done, useFan, toExplode));
+                }
                 List<Coordinate> neighbours = new List<Coordinate>();
                 for (int i = 0; i < match.MatchList.Count; i++)
                 {

@@ -38,6 +38,7 @@ namespace Garvibex.Player
             { "NormalCamera", new[] { "Camera" } },
             { "Battle_HpShow", new[] { "UICharHpController" } },
             { "FX_Score", new[] { "Text" } },
+            { "FX_ProperItem_Fly", new[] { "ProperItemEffect", "Image" } },
             { "Pre_Buff_Normal", new[] { "Image" } },
             { "Battle_DamageShow", new[] { "CharacterDamageShow", "Text" } },
             { "SkillPreCamera", new[] { "Camera" } },
@@ -94,6 +95,13 @@ namespace Garvibex.Player
         private static readonly object[][] SceneParts =
         {
             new object[] { "Battle", "m_BattleCenterPos", "BattleCenterManager" },
+            new object[] { "Battle", "m_PanManager/ProperManager/m_InfoPanel", "PropersInfoPanel" },
+        };
+
+        // The buttons that a scene or prefab wires to a method of the component beside them: component, method.
+        private static readonly Dictionary<string, string> ButtonHandlers = new Dictionary<string, string>
+        {
+            { "UIBattleItem", "OnClick" },
         };
 
         // Components that the game's code finds beside another one (GetComponent) on the objects of Unity's prefabs:
@@ -130,6 +138,8 @@ namespace Garvibex.Player
             new object[] { "Battle", "m_PanManager/TargetPanel", "BattleTargetPanel", "m_TargetObjList", 4 },
             new object[] { "Battle", "m_PanManager/TargetPanel", "BattleTargetPanel", "m_TargetTop", 4 },
             new object[] { "Battle", "m_PanManager/TargetPanel", "BattleTargetPanel", "m_CharInfo", 4 },
+            // The battle's items: hammer, rainbow chick, firecracker, lucky star (their item ids below).
+            new object[] { "Battle", "m_PanManager/ProperManager", "PuzzleProperManager", "m_Items", 4 },
             // The score bar's three stars and their fills.
             new object[] { "Battle", "", "UIScoreBar", "m_Star", 3 },
             new object[] { "Battle", "", "UIScoreBar", "m_StarFill", 3 },
@@ -141,6 +151,12 @@ namespace Garvibex.Player
             new object[] { "LevelPanel", "m_LevelBattlePanel/m_BattleGird", "UGUI_Gird", "m_ItemPrefabName", "LevelBattlePanelItem" },
             new object[] { "LevelPanel", "m_RankPanel/m_Gird", "UGUI_Gird", "m_ItemPrefabName", "RankItem" },
             new object[] { "GameEndPanel", "m_RankPanle/m_Gird", "UGUI_Gird", "m_ItemPrefabName", "RankItem" },
+            // The battle's items, each an item id, and the five-moves item.
+            new object[] { "Battle", "m_PanManager/ProperManager/UIBattleItem1", "UIBattleItem", "m_ItemId", 90015 },
+            new object[] { "Battle", "m_PanManager/ProperManager/UIBattleItem2", "UIBattleItem", "m_ItemId", 90014 },
+            new object[] { "Battle", "m_PanManager/ProperManager/UIBattleItem3", "UIBattleItem", "m_ItemId", 90017 },
+            new object[] { "Battle", "m_PanManager/ProperManager/UIBattleItem4", "UIBattleItem", "m_ItemId", 90018 },
+            new object[] { "Battle", "m_PanManager/ProperManager/m_AddMoveItem", "UIBattleItem", "m_ItemId", 90016 },
             // A character's HP bar starts full.
             new object[] { "Battle_HpShow", "m_HpUI", "Slider", "value", 1f },
         };
@@ -314,6 +330,17 @@ namespace Garvibex.Player
                 else
                 {
                     component.GetType().GetProperty((string)value[3]).SetValue(component, value[4]);
+                }
+            }
+            foreach (Component c in root.GetComponentsInChildren<Component>(true))
+            {
+                string handler;
+                if (c != null && ButtonHandlers.TryGetValue(c.GetType().Name, out handler))
+                {
+                    Button button = c.gameObject.GetComponent<Button>() ?? c.gameObject.AddComponent<Button>();
+                    MethodInfo method = c.GetType().GetMethod(handler, Type.EmptyTypes);
+                    Component target = c;
+                    button.onClick.AddListener(() => method.Invoke(target, null));
                 }
             }
             foreach (Component c in root.GetComponentsInChildren<Component>(true))

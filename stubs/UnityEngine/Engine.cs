@@ -1097,8 +1097,16 @@ namespace UnityEngine
 
         public static Component AddFilled(GameObject go, Type type)
         {
-            Component component = AddComponent(go, type, true);
-            Fill(go, new HashSet<Type> { type }, 1);
+            Component component = go.GetComponent(type) ?? AddComponent(go, type, true);
+            HashSet<Type> chain = new HashSet<Type> { type };
+            for (Transform t = go.m_Transform.parent; t is object; t = t.parent)
+            {
+                foreach (Component above in t.gameObject.m_Components)
+                {
+                    chain.Add(above.GetType());
+                }
+            }
+            Fill(go, chain, 1);
             return component;
         }
 
@@ -1152,7 +1160,17 @@ namespace UnityEngine
                         field.SetValue(component, sibling);
                         continue;
                     }
-                    if (fieldType.IsAbstract || depth >= MaxBuildDepth || InChain(chain, fieldType))
+                    if (InChain(chain, fieldType))
+                    {
+                        // The one being built above: the reference a scene's file keeps to it.
+                        Component above = FindAbove(go, fieldType);
+                        if (above is object)
+                        {
+                            field.SetValue(component, above);
+                        }
+                        continue;
+                    }
+                    if (fieldType.IsAbstract || depth >= MaxBuildDepth)
                     {
                         continue;
                     }
@@ -1184,6 +1202,21 @@ namespace UnityEngine
                 if (!ReferenceEquals(component, owner) && type.IsInstanceOfType(component))
                 {
                     return component;
+                }
+            }
+            return null;
+        }
+
+        private static Component FindAbove(GameObject go, Type type)
+        {
+            for (Transform t = go.m_Transform.parent; t is object; t = t.parent)
+            {
+                foreach (Component component in t.gameObject.m_Components)
+                {
+                    if (type.IsInstanceOfType(component))
+                    {
+                        return component;
+                    }
                 }
             }
             return null;

@@ -130,8 +130,9 @@ namespace UnityEngine
             return Engine.Build(name, components, true);
         }
 
-        // Adds a component that a scene's or prefab's file holds on one of its objects: its null serialized fields are
-        // filled as Build fills them. Awake runs when the object next wakes (at once if it is already live).
+        // Adds a component that a scene's or prefab's file holds on one of its objects (or takes the one it has, deeper
+        // than Build fills): its null serialized fields are filled as Build fills them. Awake runs when the object next
+        // wakes (at once if it is already live).
         public static Component AddFilled(GameObject go, Type type)
         {
             return Engine.AddFilled(go, type);
