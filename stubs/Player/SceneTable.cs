@@ -63,10 +63,11 @@ namespace Garvibex.Player
             new object[] { "Char_", new[] { "Animator", "AvatarController" }, new[] { "HP_postion", "EffectScale", "#CharWeapon", "#CharHitPos" } },
         };
 
-        // The panels of a scene that stand on objects of their own beside its root, and hide themselves when they start.
+        // The panels of a scene that stand on objects of their own beside its root: the extra-moves offer, which hides
+        // itself when it starts, and the pause button with its menu.
         private static readonly Dictionary<string, string[]> ScenePanels = new Dictionary<string, string[]>
         {
-            { "Battle", new[] { "AddMovePanel" } },
+            { "Battle", new[] { "AddMovePanel", "UIPausePanel" } },
         };
 
         // Values that a scene sets on its components' serialized fields: scene, component, field, value.
@@ -138,6 +139,8 @@ namespace Garvibex.Player
             new object[] { "Battle", "m_PanManager/TargetPanel", "BattleTargetPanel", "m_TargetObjList", 4 },
             new object[] { "Battle", "m_PanManager/TargetPanel", "BattleTargetPanel", "m_TargetTop", 4 },
             new object[] { "Battle", "m_PanManager/TargetPanel", "BattleTargetPanel", "m_CharInfo", 4 },
+            // The pause menu's buttons: sound, music, resume, quit, restart.
+            new object[] { "UIPausePanel", "", "UIPausePanel", "m_PanelButton", 5 },
             // The battle's items: hammer, rainbow chick, firecracker, lucky star (their item ids below).
             new object[] { "Battle", "m_PanManager/ProperManager", "PuzzleProperManager", "m_Items", 4 },
             // The score bar's three stars and their fills.
@@ -196,7 +199,7 @@ namespace Garvibex.Player
             {
                 foreach (Type panel in Resolve(panels))
                 {
-                    EngineHost.Build(panel.Name, panel);
+                    EngineHost.Build(panel.Name, root => Furnish(panel.Name, root), panel);
                 }
             }
             GameObject scene = EngineHost.Build(name, root =>

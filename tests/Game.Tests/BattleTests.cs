@@ -20,11 +20,14 @@ namespace Game.Tests
     {
         private PuzzlePanScene m_Scene;
 
-        private void EnterBattle(int level)
+        private void EnterBattle(int level, bool start = true)
         {
-            StartPlayer(m_Server.Url);
-            Program.Run("call Scene0Manager GuestLoginButtonClick");
-            EngineHost.RunSeconds(3f);
+            if (start)
+            {
+                StartPlayer(m_Server.Url);
+                Program.Run("call Scene0Manager GuestLoginButtonClick");
+                EngineHost.RunSeconds(3f);
+            }
             if (level > 1)
             {
                 UserDataManager.Instance.UserLevelData.ResetLevel(level - 1);
@@ -248,6 +251,98 @@ namespace Game.Tests
             Assert.Equal("World", EngineHost.ActiveScene);
             Assert.Equal(0, UserDataManager.Instance.UserLevelData.GetStarByLevelId(150002));
             Assert.Contains("LevelButton1/m_StarText \"0/3\"", Program.Show());
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        // In battle (J10-J12): the items, the pause menu, the extra moves.
+
+        [Fact]
+        public void TheHammerClearsTheBlockItIsAimedAtAndOneMoreIsBoughtWithCoins()
+        {
+            StartPlayer(m_Server.Url);
+            Program.Run("call Scene0Manager GuestLoginButtonClick");
+            EngineHost.RunSeconds(3f);
+            UserDataManager.Instance.AddItem(90015, 1);
+            EnterBattle(1, false);
+            CoreBlock aimed = At(4, 4);
+            CoreBlock above = At(4, 5);
+
+            Program.Run("click Battle/PANRoot/ProperManager/UIBattleItem1");
+            Assert.Equal("tapped 4 4", Program.Run("tap 4 4"));
+            EngineHost.RunSeconds(1.5f);
+            WaitForPlayer();
+            Assert.DoesNotContain(aimed, Blocks());
+            Assert.Same(above, At(4, 4));
+            Assert.Equal(0, UserDataManager.Instance.UserPackageData.GetItemCount(90015));
+            Assert.Equal("20", Hud("m_GameLimitValue"));
+
+            // None left: the item offers to buy one, for 100 coins.
+            Program.Run("click Battle/PANRoot/ProperManager/UIBattleItem1");
+            Assert.Contains("BuyItemPanel/m_ItemTotalPrice \"100\"", Program.Show());
+            Program.Run("call BuyItemPanel OnBuyButtonClick");
+            Assert.Contains("ConfBoxPanel/m_Text \"Not enough coins\"", Program.Show());
+            Program.Run("call ConfBoxPanel OnCancelButtonClick");
+            UserDataManager.Instance.AddCoin(150);
+            Program.Run("click Battle/PANRoot/ProperManager/UIBattleItem1");
+            Program.Run("call BuyItemPanel OnBuyButtonClick");
+            Assert.Equal(1, UserDataManager.Instance.UserPackageData.GetItemCount(90015));
+            Assert.Equal(50, (int)UserDataManager.Instance.UserCurrencyData.Coin);
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
+        public void PauseResumesOrRestartsTheLevelForItsEnergyAndQuitsToTheMap()
+        {
+            EnterBattle(1);
+            Program.Run("call UIPausePanel Init");
+            Program.Run("call UIPausePanel Resume");
+            PlayAMove();
+            Assert.Equal("19", Hud("m_GameLimitValue"));
+
+            int energy = UserDataManager.Instance.UserCurrencyData.Energy;
+            Program.Run("call UIPausePanel Init");
+            Program.Run("call UIPausePanel ResetButtonDown");
+            Program.Run("call ConfBoxPanel OnOKButtonClick");
+            WaitForPlayer();
+            Assert.Equal(energy - 5, (int)UserDataManager.Instance.UserCurrencyData.Energy);
+            Assert.Equal("20", Hud("m_GameLimitValue"));
+            Assert.Contains("board (Idle):\n8   Wa  Sn  Wi  He  Wa  Sn  Wi  He  Wa\n", Program.Show());
+
+            Program.Run("call UIPausePanel Init");
+            Program.Run("call UIPausePanel Return");
+            Program.Run("call ConfBoxPanel OnOKButtonClick");
+            EngineHost.RunSeconds(4f);
+            Assert.Equal("World", EngineHost.ActiveScene);
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
+        public void WithNoMovesLeftCoinsOrAnAdGiveFiveMore()
+        {
+            EnterBattle(2);
+            for (int i = 0; i < 5; i++)
+            {
+                PlayAMove();
+            }
+            Assert.Contains("AddMovePanel/m_ItemPrice \"60\"", Program.Show());
+            Program.Run("call AddMovePanel BuyItemButtonClick");
+            Assert.Contains("ConfBoxPanel/m_Text \"Not enough coins\"", Program.Show());
+            Program.Run("call ConfBoxPanel OnCancelButtonClick");
+            UserDataManager.Instance.AddCoin(100);
+            Program.Run("call AddMovePanel BuyItemButtonClick");
+            Assert.Equal(40, (int)UserDataManager.Instance.UserCurrencyData.Coin);
+            Assert.Equal("5", Hud("m_GameLimitValue"));
+
+            for (int i = 0; i < 5; i++)
+            {
+                PlayAMove();
+            }
+            Program.Run("call AddMovePanel OnPlayAdButtonClick");
+            EngineHost.RunSeconds(1f);
+            Assert.Equal("5", Hud("m_GameLimitValue"));
+            Assert.Equal(1, UserDataManager.Instance.UserInfoData.AdAddMoveTime);
+            PlayAMove();
+            Assert.Equal("4", Hud("m_GameLimitValue"));
             Assert.Empty(EngineHost.Exceptions);
         }
     }
