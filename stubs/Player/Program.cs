@@ -1,6 +1,6 @@
 // The host's part (stand-in for Unity's player): starts the game's Main scene and runs its frames, then takes
 // typed commands from standard input, one a line:
-//   frames N | wait S | call TYPE METHOD [ARG] | click PATH | type PATH TEXT | drag X Y DIR | tap X Y | show | quit
+//   frames N | wait S | call TYPE METHOD [ARG] | click PATH | type PATH TEXT | drag X Y DIR | tap X Y | back | show | quit
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -95,6 +95,9 @@ namespace Garvibex.Player
                     case "drag":
                     case "tap":
                         return Touch(line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+                    case "back":
+                        EngineHost.PressKey(KeyCode.Escape);
+                        return "pressed back";
                     case "show":
                         return Show();
                     default:

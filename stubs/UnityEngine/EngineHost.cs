@@ -50,6 +50,14 @@ namespace UnityEngine
             Engine.RunFrame();
         }
 
+        // Presses a key (Android's back button is Escape): it is down for the next frame.
+        public static void PressKey(KeyCode key)
+        {
+            Input.s_KeyDown = key;
+            Engine.RunFrame();
+            Input.s_KeyDown = KeyCode.None;
+        }
+
         public static void RunFrames(int count)
         {
             for (int i = 0; i < count; i++)

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: Input. There is no screen to touch and no keyboard: no touches, no keys down.
+// Stand-in for the Unity engine: Input. There is no screen to touch: no touches. A key is down for the one frame
+// after the host presses it (EngineHost.PressKey).
 namespace UnityEngine
 {
     public enum TouchPhase
@@ -35,9 +36,11 @@ namespace UnityEngine
             throw new UnityException("Index out of bounds: there is no touch " + index + ".");
         }
 
+        internal static KeyCode s_KeyDown;
+
         public static bool GetKeyDown(KeyCode key)
         {
-            return false;
+            return key != KeyCode.None && key == s_KeyDown;
         }
     }
 }
