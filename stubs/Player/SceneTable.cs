@@ -103,6 +103,9 @@ namespace Garvibex.Player
         private static readonly Dictionary<string, string> ButtonHandlers = new Dictionary<string, string>
         {
             { "UIBattleItem", "OnClick" },
+            { "StoreItemItem", "OnClick" },
+            { "StoreCoinItem", "OnClick" },
+            { "StoreCashItem", "OnClick" },
         };
 
         // Components that the game's code finds beside another one (GetComponent) on the objects of Unity's prefabs:
@@ -139,6 +142,9 @@ namespace Garvibex.Player
             new object[] { "Battle", "m_PanManager/TargetPanel", "BattleTargetPanel", "m_TargetObjList", 4 },
             new object[] { "Battle", "m_PanManager/TargetPanel", "BattleTargetPanel", "m_TargetTop", 4 },
             new object[] { "Battle", "m_PanManager/TargetPanel", "BattleTargetPanel", "m_CharInfo", 4 },
+            // StorePanel: the toggles of its tabs (StoreType Cash to Item) and the gift boxes.
+            new object[] { "StorePanel", "m_ToggleManager", "ToggleManager", "m_ToggleItem", 4 },
+            new object[] { "StorePanel", "", "StorePanel", "m_GiftBox", 3 },
             // The pause menu's buttons: sound, music, resume, quit, restart.
             new object[] { "UIPausePanel", "", "UIPausePanel", "m_PanelButton", 5 },
             // The battle's items: hammer, rainbow chick, firecracker, lucky star (their item ids below).
@@ -154,6 +160,9 @@ namespace Garvibex.Player
             new object[] { "LevelPanel", "m_LevelBattlePanel/m_BattleGird", "UGUI_Gird", "m_ItemPrefabName", "LevelBattlePanelItem" },
             new object[] { "LevelPanel", "m_RankPanel/m_Gird", "UGUI_Gird", "m_ItemPrefabName", "RankItem" },
             new object[] { "GameEndPanel", "m_RankPanle/m_Gird", "UGUI_Gird", "m_ItemPrefabName", "RankItem" },
+            new object[] { "StorePanel", "m_CashGird", "UGUI_Gird", "m_ItemPrefabName", "StoreCashItem" },
+            new object[] { "StorePanel", "m_ItemGird", "UGUI_Gird", "m_ItemPrefabName", "StoreItemItem" },
+            new object[] { "StorePanel", "m_CoinGird", "UGUI_Gird", "m_ItemPrefabName", "StoreCoinItem" },
             // The battle's items, each an item id, and the five-moves item.
             new object[] { "Battle", "m_PanManager/ProperManager/UIBattleItem1", "UIBattleItem", "m_ItemId", 90015 },
             new object[] { "Battle", "m_PanManager/ProperManager/UIBattleItem2", "UIBattleItem", "m_ItemId", 90014 },
