@@ -113,6 +113,7 @@ namespace Garvibex.Player
         private static readonly Dictionary<string, string[]> Companions = new Dictionary<string, string[]>
         {
             { "AvatarRenderImage", new[] { "RawImage" } },
+            { "IAPPriceLoader", new[] { "Text" } },
             { "UGUI_Gird", new[] { "ScrollRect" } },
             { "ToggleBaseItem", new[] { "Image", "Button" } },
         };
@@ -351,8 +352,7 @@ namespace Garvibex.Player
                 {
                     Button button = c.gameObject.GetComponent<Button>() ?? c.gameObject.AddComponent<Button>();
                     MethodInfo method = c.GetType().GetMethod(handler, Type.EmptyTypes);
-                    Component target = c;
-                    button.onClick.AddListener(() => method.Invoke(target, null));
+                    button.onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), c, method));
                 }
             }
             foreach (Component c in root.GetComponentsInChildren<Component>(true))

@@ -961,6 +961,12 @@ namespace UnityEngine
                 return map.TryGetValue(value, out existing) ? existing : value;
             }
             Type type = value.GetType();
+            Delegate call = value as Delegate;
+            if (call is object && call.Target is object && map.TryGetValue(call.Target, out existing))
+            {
+                // A listener that a prefab wired to a method of its own points at the copy, as Unity's persistent calls do.
+                return Delegate.CreateDelegate(type, existing, call.Method);
+            }
             if (type.IsValueType || value is string || value is Delegate || value is Type)
             {
                 return value;
