@@ -107,7 +107,9 @@ namespace Garvibex
             }
             else
             {
+                // not paid: nothing to check, nothing given
                 Singleton<GameUIManager>.Instance.ScreenLoading(false);
+                Singleton<GameUIManager>.Instance.ShowMessage(StringType.IAP_CheckReceiptFail);
             }
         }
 
