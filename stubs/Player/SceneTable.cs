@@ -146,6 +146,8 @@ namespace Garvibex.Player
             // StorePanel: the toggles of its tabs (StoreType Cash to Item) and the gift boxes.
             new object[] { "StorePanel", "m_ToggleManager", "ToggleManager", "m_ToggleItem", 4 },
             new object[] { "StorePanel", "", "StorePanel", "m_GiftBox", 3 },
+            // EnergyPanel: the small, middle and big energy potions (their item ids below).
+            new object[] { "EnergyPanel", "", "EnergyPanel", "m_Items", 3 },
             // The pause menu's buttons: sound, music, resume, quit, restart.
             new object[] { "UIPausePanel", "", "UIPausePanel", "m_PanelButton", 5 },
             // The battle's items: hammer, rainbow chick, firecracker, lucky star (their item ids below).
@@ -164,6 +166,9 @@ namespace Garvibex.Player
             new object[] { "StorePanel", "m_CashGird", "UGUI_Gird", "m_ItemPrefabName", "StoreCashItem" },
             new object[] { "StorePanel", "m_ItemGird", "UGUI_Gird", "m_ItemPrefabName", "StoreItemItem" },
             new object[] { "StorePanel", "m_CoinGird", "UGUI_Gird", "m_ItemPrefabName", "StoreCoinItem" },
+            new object[] { "EnergyPanel", "EnergyItem1", "EnergyItem", "m_ItemId", 90004 },
+            new object[] { "EnergyPanel", "EnergyItem2", "EnergyItem", "m_ItemId", 90005 },
+            new object[] { "EnergyPanel", "EnergyItem3", "EnergyItem", "m_ItemId", 90006 },
             // The battle's items, each an item id, and the five-moves item.
             new object[] { "Battle", "m_PanManager/ProperManager/UIBattleItem1", "UIBattleItem", "m_ItemId", 90015 },
             new object[] { "Battle", "m_PanManager/ProperManager/UIBattleItem2", "UIBattleItem", "m_ItemId", 90014 },
