@@ -106,6 +106,8 @@ namespace Garvibex.Player
             { "StoreItemItem", "OnClick" },
             { "StoreCoinItem", "OnClick" },
             { "StoreCashItem", "OnClick" },
+            { "CharSelectItem", "OnClick" },
+            { "EquipItem", "OnClick" },
         };
 
         // Components that the game's code finds beside another one (GetComponent) on the objects of Unity's prefabs:
@@ -146,6 +148,9 @@ namespace Garvibex.Player
             // StorePanel: the toggles of its tabs (StoreType Cash to Item) and the gift boxes.
             new object[] { "StorePanel", "m_ToggleManager", "ToggleManager", "m_ToggleItem", 4 },
             new object[] { "StorePanel", "", "StorePanel", "m_GiftBox", 3 },
+            // CharSystemPanel: the toggles that sort the heroes (SortType All to Mozu) and the hero's block types (six).
+            new object[] { "CharSystemPanel", "m_ToggleManager", "ToggleManager", "m_ToggleItem", (int)SortType.Mozu },
+            new object[] { "CharSystemPanel", "", "CharSystemPanel", "m_CharBlock", 6 },
             // EnergyPanel: the small, middle and big energy potions (their item ids below).
             new object[] { "EnergyPanel", "", "EnergyPanel", "m_Items", 3 },
             // The pause menu's buttons: sound, music, resume, quit, restart.
@@ -164,6 +169,8 @@ namespace Garvibex.Player
             new object[] { "LevelPanel", "m_RankPanel/m_Gird", "UGUI_Gird", "m_ItemPrefabName", "RankItem" },
             new object[] { "GameEndPanel", "m_RankPanle/m_Gird", "UGUI_Gird", "m_ItemPrefabName", "RankItem" },
             new object[] { "StorePanel", "m_CashGird", "UGUI_Gird", "m_ItemPrefabName", "StoreCashItem" },
+            new object[] { "CharSystemPanel", "m_CharGird", "UGUI_Gird", "m_ItemPrefabName", "CharSelectItem" },
+            new object[] { "CharSystemPanel", "m_PackageGird", "UGUI_Gird", "m_ItemPrefabName", "EquipItem" },
             new object[] { "StorePanel", "m_ItemGird", "UGUI_Gird", "m_ItemPrefabName", "StoreItemItem" },
             new object[] { "StorePanel", "m_CoinGird", "UGUI_Gird", "m_ItemPrefabName", "StoreCoinItem" },
             new object[] { "EnergyPanel", "EnergyItem1", "EnergyItem", "m_ItemId", 90004 },
