@@ -1,6 +1,6 @@
 // The host's part (stand-in for Unity's player): starts the game's Main scene and runs its frames, then takes
 // typed commands from standard input, one a line:
-//   frames N | wait S | call TYPE METHOD [ARG] | click PATH | type PATH TEXT | drag X Y DIR | tap X Y | back | show | quit
+//   frames N | wait S | call TYPE METHOD [ARG...] | click PATH | type PATH TEXT | drag X Y DIR | tap X Y | back | show | quit
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -112,7 +112,7 @@ namespace Garvibex.Player
 
         private static string Call(string typeName, string rest)
         {
-            string[] parts = rest.Split(new[] { ' ' }, 2);
+            string[] parts = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             Type type = SceneTable.FindType(typeName);
             UnityEngine.Object target = type == null ? null : UnityEngine.Object.FindObjectOfType(type);
             if (target == null)
@@ -120,12 +120,14 @@ namespace Garvibex.Player
                 return "no live " + typeName;
             }
             MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance)
-                .FirstOrDefault(m => m.Name == parts[0] && m.GetParameters().Length == (parts.Length > 1 ? 1 : 0));
+                .Where(m => m.Name == parts[0] && m.GetParameters().Count(p => !p.IsOptional) < parts.Length && m.GetParameters().Length >= parts.Length - 1)
+                .OrderBy(m => m.GetParameters().Length).FirstOrDefault();
             if (method == null)
             {
                 return "no method " + typeName + "." + parts[0];
             }
-            object[] values = parts.Length > 1 ? new[] { Convert(parts[1], method.GetParameters()[0].ParameterType) } : new object[0];
+            object[] values = method.GetParameters()
+                .Select(p => p.Position + 1 < parts.Length ? Convert(parts[p.Position + 1], p.ParameterType) : p.DefaultValue).ToArray();
             method.Invoke(target, values);
             EngineHost.RunFrame();
             return "called " + typeName + "." + parts[0];

@@ -99,7 +99,8 @@ namespace Garvibex.Player
             new object[] { "Battle", "m_PanManager/ProperManager/m_InfoPanel", "PropersInfoPanel" },
         };
 
-        // The buttons that a scene or prefab wires to a method of the component beside them: component, method.
+        // The buttons that a scene or prefab wires to a method of the component beside them: component, method (or the
+        // component's button field and the method).
         private static readonly Dictionary<string, string> ButtonHandlers = new Dictionary<string, string>
         {
             { "UIBattleItem", "OnClick" },
@@ -108,6 +109,8 @@ namespace Garvibex.Player
             { "StoreCashItem", "OnClick" },
             { "CharSelectItem", "OnClick" },
             { "EquipItem", "OnClick" },
+            { "PackageItem", "OnClick" },
+            { "QuickGainItem", "m_Button.OnClick" },
         };
 
         // Components that the game's code finds beside another one (GetComponent) on the objects of Unity's prefabs:
@@ -151,6 +154,8 @@ namespace Garvibex.Player
             // CharSystemPanel: the toggles that sort the heroes (SortType All to Mozu) and the hero's block types (six).
             new object[] { "CharSystemPanel", "m_ToggleManager", "ToggleManager", "m_ToggleItem", (int)SortType.Mozu },
             new object[] { "CharSystemPanel", "", "CharSystemPanel", "m_CharBlock", 6 },
+            // PackagePanel: the toggles of its tabs (PackageSelectType All to Piece).
+            new object[] { "PackagePanel", "m_ToggleManager", "ToggleManager", "m_ToggleItem", (int)PackageSelectType.Piece },
             // EnergyPanel: the small, middle and big energy potions (their item ids below).
             new object[] { "EnergyPanel", "", "EnergyPanel", "m_Items", 3 },
             // The pause menu's buttons: sound, music, resume, quit, restart.
@@ -171,6 +176,8 @@ namespace Garvibex.Player
             new object[] { "StorePanel", "m_CashGird", "UGUI_Gird", "m_ItemPrefabName", "StoreCashItem" },
             new object[] { "CharSystemPanel", "m_CharGird", "UGUI_Gird", "m_ItemPrefabName", "CharSelectItem" },
             new object[] { "CharSystemPanel", "m_PackageGird", "UGUI_Gird", "m_ItemPrefabName", "EquipItem" },
+            new object[] { "PackagePanel", "m_Gird", "UGUI_Gird", "m_ItemPrefabName", "PackageItem" },
+            new object[] { "QuickGainPanel", "m_Gird", "UGUI_Gird", "m_ItemPrefabName", "QuickGainItem" },
             new object[] { "StorePanel", "m_ItemGird", "UGUI_Gird", "m_ItemPrefabName", "StoreItemItem" },
             new object[] { "StorePanel", "m_CoinGird", "UGUI_Gird", "m_ItemPrefabName", "StoreCoinItem" },
             new object[] { "EnergyPanel", "EnergyItem1", "EnergyItem", "m_ItemId", 90004 },
@@ -362,8 +369,10 @@ namespace Garvibex.Player
                 string handler;
                 if (c != null && ButtonHandlers.TryGetValue(c.GetType().Name, out handler))
                 {
-                    Button button = c.gameObject.GetComponent<Button>() ?? c.gameObject.AddComponent<Button>();
-                    MethodInfo method = c.GetType().GetMethod(handler, Type.EmptyTypes);
+                    string[] parts = handler.Split('.');
+                    Button button = parts.Length > 1 ? (Button)c.GetType().GetField(parts[0]).GetValue(c)
+                        : c.gameObject.GetComponent<Button>() ?? c.gameObject.AddComponent<Button>();
+                    MethodInfo method = c.GetType().GetMethod(parts[parts.Length - 1], Type.EmptyTypes);
                     button.onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), c, method));
                 }
             }

@@ -37,5 +37,33 @@ namespace Game.Tests
                 .Find(c => (int)c.DataId == 60003).EquipId);
             Assert.Empty(EngineHost.Exceptions);
         }
+            [Fact]
+        public void TheBackpackOpensARandomBoxAndQuickGainStartsALevelThatDropsAPiece()
+        {
+            EnterWorld();
+            UserDataManager.Instance.AddItem(90051, 1);
+            UserDataManager.Instance.AddItem(91306, 3);
+            UserDataManager.Instance.UserLevelData.SetAndSaveLevelRecord(150001, 1000, 1);
+            Program.Run("call WorldMainPanel OnPackageButtonClick");
+            const string grid = "click GameManager/m_Canvas/PackagePanel/m_Gird/Content/";
+            Program.Run(grid + "Item0");
+            Assert.Contains("m_PackageInfoPanel/m_ItemName \"Treasure Box\"", Program.Show());
+            Program.Run("call PackageInfo OnClick");
+            Program.Run("call ConfBoxPanel OnOKButtonClick");
+            var package = UserDataManager.Instance.UserPackageData.GetALLItemInPackage(false);
+            Assert.DoesNotContain(package, i => i.EquipItemId == 90051);
+            Assert.Contains(package, i => i.EquipItemId == 90004 || i.EquipItemId == 90005);
+
+            // Three of the five pieces: the backpack offers to find more, in the levels that drop them.
+            Program.Run(grid + "Item1");
+            Program.Run("call PackageInfo OnClick");
+            string gain = Program.Show();
+            Assert.Contains("QuickGainPanel/m_Gird/Content/Item0/m_LevelDefaultText \"Level 1\"", gain);
+            Assert.Contains("QuickGainPanel/m_Gird/Content/Item1/m_LevelDefaultText \"Level 2\"", gain);
+            Assert.DoesNotContain("QuickGainPanel/m_Gird/Content/Item1/m_Button [button]", gain);
+            Program.Run("click GameManager/m_FrontCanvas/QuickGainPanel/m_Gird/Content/Item0/m_Button");
+            Assert.Contains("LevelPanel/m_currentLevel \"Level 1\"", Program.Show());
+            Assert.Empty(EngineHost.Exceptions);
+        }
     }
 }

@@ -2,6 +2,6 @@ namespace Garvibex{
 
 public class BuildinParticleData
 {
-	public string ParticleData = "Id,ParticleName,RunTime";
+	public string ParticleData = "Id,ParticleName,RunTime^40050,FX_compose,-1";
 }
 }
