@@ -156,6 +156,8 @@ namespace Garvibex.Player
             new object[] { "CharSystemPanel", "", "CharSystemPanel", "m_CharBlock", 6 },
             // PackagePanel: the toggles of its tabs (PackageSelectType All to Piece).
             new object[] { "PackagePanel", "m_ToggleManager", "ToggleManager", "m_ToggleItem", (int)PackageSelectType.Piece },
+            // LvUpSystemPanel: one image for each block type the hero learns (its HeroLvUpData rows).
+            new object[] { "LvUpSystemPanel", "", "LvUpSystemPanel", "m_BlockItem", 6 },
             // EnergyPanel: the small, middle and big energy potions (their item ids below).
             new object[] { "EnergyPanel", "", "EnergyPanel", "m_Items", 3 },
             // The pause menu's buttons: sound, music, resume, quit, restart.

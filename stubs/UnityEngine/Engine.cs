@@ -14,7 +14,7 @@ namespace UnityEngine
         private const double FrameTimeExact = 1.0 / 30.0;
         private const double TimeEpsilon = 1e-6;
         // How deep EngineHost.Build makes blank children for null serialized fields.
-        private const int MaxBuildDepth = 3;
+        private const int MaxBuildDepth = 4;
         private const BindingFlags DeclaredFields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
         private static readonly List<GameObject> s_Objects = new List<GameObject>();

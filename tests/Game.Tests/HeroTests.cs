@@ -65,5 +65,36 @@ namespace Game.Tests
             Assert.Contains("LevelPanel/m_currentLevel \"Level 1\"", Program.Show());
             Assert.Empty(EngineHost.Exceptions);
         }
+            [Fact]
+        public void ATrainingSessionEndsAfterItsGameTimeAndFinishingEarlyTakesCoins()
+        {
+            EnterWorld();
+            UserDataManager.Instance.AddCash(20);
+            HeroData hero = UserDataManager.Instance.UserCharacterData.HeroData;
+            Program.Run("call GameUIManager OpenLvUpSystemPanel");
+            Program.Run("call LvUpSystemPanel LearnNewBlockTypeButtonClick");
+            Assert.Equal(BlockType.Assassin, hero.InProgressLearnBlock);
+            // The first tenth takes 0.1 h: a study of 1 gem buys 12 minutes, and ends when the 6 are learned.
+            Program.Run("call LvUpSystemPanel LearnSixHourButtonClick");
+            Assert.Equal(19, (int)UserDataManager.Instance.UserCurrencyData.Cash);
+            Assert.Contains("LvUpSystemPanel/m_QuickEndObj/m_ValueText \"10\"", Program.Show());
+            EngineHost.RunSeconds(300f);
+            Assert.Equal(0, (int)hero.LearnProgress);
+            EngineHost.RunSeconds(120f);
+            Assert.Equal(1, (int)hero.LearnProgress);
+            Assert.Contains("LvUpSystemPanel/m_NowBlockProgress \"10%\"", Program.Show());
+
+            // Both rewards claimed, the next tenth (1 h) is studied and finished at once for 10 coins.
+            int coins = (int)UserDataManager.Instance.UserCurrencyData.Coin;
+            Program.Run("click GameManager/m_FrontCanvas/LvUpSystemPanel/m_LvUpRewardItem/m_PackageItem");
+            Assert.Equal(coins + 100, (int)UserDataManager.Instance.UserCurrencyData.Coin);
+            Program.Run("call LvUpSystemPanel GetLearnRewardClick");
+            Program.Run("call LvUpSystemPanel LearnSixHourButtonClick");
+            Assert.Equal(14, (int)UserDataManager.Instance.UserCurrencyData.Cash);
+            Program.Run("call LvUpSystemPanel QuickLearnEndButtonClick");
+            Assert.Equal(coins + 90, (int)UserDataManager.Instance.UserCurrencyData.Coin);
+            Assert.Equal(2, (int)hero.LearnProgress);
+            Assert.Empty(EngineHost.Exceptions);
+        }
     }
 }
