@@ -158,6 +158,8 @@ namespace Garvibex.Player
             new object[] { "PackagePanel", "m_ToggleManager", "ToggleManager", "m_ToggleItem", (int)PackageSelectType.Piece },
             // LvUpSystemPanel: one image for each block type the hero learns (its HeroLvUpData rows).
             new object[] { "LvUpSystemPanel", "", "LvUpSystemPanel", "m_BlockItem", 6 },
+            // CharStorePanel: the toggles of the hero's info and its equipment preview.
+            new object[] { "CharStorePanel", "m_ToggleManager", "ToggleManager", "m_ToggleItem", 2 },
             // EnergyPanel: the small, middle and big energy potions (their item ids below).
             new object[] { "EnergyPanel", "", "EnergyPanel", "m_Items", 3 },
             // The pause menu's buttons: sound, music, resume, quit, restart.
@@ -169,7 +171,8 @@ namespace Garvibex.Player
             new object[] { "Battle", "", "UIScoreBar", "m_StarFill", 3 },
         };
 
-        // Values that a prefab sets on its serialized fields: prefab, path, component, field, value.
+        // Values that a prefab sets on its serialized fields: prefab, path, component, field, value (a prefab's path for a
+        // GameObject field).
         private static readonly object[][] PrefabValues =
         {
             new object[] { "LevelPanel", "m_LevelBattlePanel/m_BattleGird", "UGUI_Gird", "m_ItemPrefabName", "LevelBattlePanelItem" },
@@ -180,6 +183,8 @@ namespace Garvibex.Player
             new object[] { "CharSystemPanel", "m_PackageGird", "UGUI_Gird", "m_ItemPrefabName", "EquipItem" },
             new object[] { "PackagePanel", "m_Gird", "UGUI_Gird", "m_ItemPrefabName", "PackageItem" },
             new object[] { "QuickGainPanel", "m_Gird", "UGUI_Gird", "m_ItemPrefabName", "QuickGainItem" },
+            // The heroes' collection: the prefab of a hero shown on its turning stand.
+            new object[] { "CharStorePanel", "", "CharStorePanel", "m_CharPrefab", "UI/CharSystemShowItem" },
             new object[] { "StorePanel", "m_ItemGird", "UGUI_Gird", "m_ItemPrefabName", "StoreItemItem" },
             new object[] { "StorePanel", "m_CoinGird", "UGUI_Gird", "m_ItemPrefabName", "StoreCoinItem" },
             new object[] { "EnergyPanel", "EnergyItem1", "EnergyItem", "m_ItemId", 90004 },
@@ -357,7 +362,11 @@ namespace Garvibex.Player
             {
                 Component component = FindComponent(root, (string)value[1], (string)value[2]);
                 FieldInfo field = component.GetType().GetField((string)value[3]);
-                if (field != null)
+                if (field != null && field.FieldType == typeof(GameObject))
+                {
+                    field.SetValue(component, Resources.Load<GameObject>((string)value[4]));
+                }
+                else if (field != null)
                 {
                     field.SetValue(component, value[4]);
                 }

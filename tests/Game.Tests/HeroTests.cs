@@ -96,5 +96,27 @@ namespace Game.Tests
             Assert.Equal(2, (int)hero.LearnProgress);
             Assert.Empty(EngineHost.Exceptions);
         }
+            [Fact]
+        public void AHeroCompoundedFromItsPiecesJoinsTheRosterAndIsShown()
+        {
+            EnterWorld();
+            UserDataManager.Instance.AddItem(92106, 10);
+            Program.Run("call WorldMainPanel OnCharStoreButtonClick");
+            Assert.Contains("CharStorePanel/m_PieceSliderText \"10/10\"", Program.Show());
+            Program.Run("call CharStorePanel OnButtonClick");
+            Assert.Contains("ConfBoxPanel/m_Text \"Use 20 gems to call Biluochun?\"", Program.Show());
+            Program.Run("call ConfBoxPanel OnOKButtonClick");
+            Assert.Contains("ConfBoxPanel/m_Text \"Not enough gems\"", Program.Show());
+            Assert.Null(UserDataManager.Instance.UserCharacterData.GetCharacterHad(60006));
+
+            UserDataManager.Instance.AddCash(30);
+            Program.Run("call CharStorePanel OnButtonClick");
+            Program.Run("call ConfBoxPanel OnOKButtonClick");
+            Assert.NotNull(UserDataManager.Instance.UserCharacterData.GetCharacterHad(60006));
+            Assert.Equal(10, (int)UserDataManager.Instance.UserCurrencyData.Cash);
+            Assert.Equal(0, (int)UserDataManager.Instance.UserPackageData.GetPieceCountByCharId(60006).Count);
+            Assert.Contains("NewCharPanel/m_CharName \"Biluochun\"", Program.Show());
+            Assert.Empty(EngineHost.Exceptions);
+        }
     }
 }
