@@ -120,7 +120,8 @@ namespace Garvibex.Player
                 return "no live " + typeName;
             }
             MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance)
-                .Where(m => m.Name == parts[0] && m.GetParameters().Count(p => !p.IsOptional) < parts.Length && m.GetParameters().Length >= parts.Length - 1)
+                .Where(m => m.Name == parts[0] && m.GetParameters().Count(p => !p.IsOptional) < parts.Length && m.GetParameters().Length >= parts.Length - 1
+                    && m.GetParameters().Take(parts.Length - 1).All(p => p.ParameterType.IsPrimitive || p.ParameterType.IsEnum || p.ParameterType == typeof(string)))
                 .OrderBy(m => m.GetParameters().Length).FirstOrDefault();
             if (method == null)
             {
