@@ -1,6 +1,6 @@
 // The host's part (stand-in for Unity's player): starts the game's Main scene and runs its frames, then takes
 // typed commands from standard input, one a line:
-//   frames N | wait S | call TYPE METHOD [ARG...] | click PATH | type PATH TEXT | drag X Y DIR | tap X Y | back | show | quit
+//   frames N | wait S | sleep S | call TYPE METHOD [ARG...] | click PATH | type PATH TEXT | drag X Y DIR | tap X Y | back | show | quit
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -86,6 +86,9 @@ namespace Garvibex.Player
                     case "wait":
                         EngineHost.RunSeconds(float.Parse(parts[1], CultureInfo.InvariantCulture));
                         return "ran " + parts[1] + " s";
+                    case "sleep":
+                        EngineHost.Sleep(float.Parse(parts[1], CultureInfo.InvariantCulture));
+                        return "slept " + parts[1] + " s";
                     case "call":
                         return Call(parts[1], parts[2]);
                     case "click":

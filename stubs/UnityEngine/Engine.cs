@@ -28,6 +28,8 @@ namespace UnityEngine
 
         public static int FrameCount;
         public static double GameTime;
+        // The time the device spent with the game in the background (EngineHost.Sleep), which only the real-time clock counts.
+        public static double SleptTime;
         public static bool InFrame;
         public static string ActiveScene = string.Empty;
 
@@ -811,6 +813,7 @@ namespace UnityEngine
             s_PendingLoads.Clear();
             FrameCount = 0;
             GameTime = 0.0;
+            SleptTime = 0.0;
             ActiveScene = string.Empty;
             Resources.ClearCache();
         }

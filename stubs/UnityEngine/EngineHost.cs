@@ -87,6 +87,16 @@ namespace UnityEngine
             Engine.SendToAll(true, paused);
         }
 
+        // The game goes to the background for that many seconds, as when the player leaves the app: it is paused, the
+        // real-time clock moves on without frames, and it resumes.
+        public static void Sleep(float seconds)
+        {
+            SendApplicationPause(true);
+            Engine.SleptTime += seconds;
+            SendApplicationPause(false);
+            RunFrame();
+        }
+
         public static void SendApplicationFocus(bool focused)
         {
             Engine.SendToAll(false, focused);

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: the device (Screen, SystemInfo, SleepTimeout, Handheld) and the Android bridge
-// (AndroidJavaClass/AndroidJavaObject: calls do nothing and return defaults, as there is no Java side here).
+// (AndroidJavaClass/AndroidJavaObject: calls do nothing and return defaults, as there is no Java side here, but the
+// device's uptime).
 namespace UnityEngine
 {
     public static class Screen
@@ -69,6 +70,11 @@ namespace UnityEngine
 
         public ReturnType Call<ReturnType>(string methodName, params object[] args)
         {
+            // The game's Java side gives the device's uptime, which here is the real-time clock since the game started.
+            if (methodName == "getDeviceRunningSeconds")
+            {
+                return (ReturnType)System.Convert.ChangeType(Time.realtimeSinceStartup, typeof(ReturnType));
+            }
             return default(ReturnType);
         }
 

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: Time. Game time advances by a fixed step of 1/30 s each frame that EngineHost runs;
-// nothing waits in real time, so realtimeSinceStartup is game time too.
+// nothing waits in real time, so realtimeSinceStartup is game time too, plus the time the game slept in the background.
 namespace UnityEngine
 {
     public static class Time
@@ -39,7 +39,7 @@ namespace UnityEngine
         {
             get
             {
-                return (float)Engine.GameTime;
+                return (float)(Engine.GameTime + Engine.SleptTime);
             }
         }
 
