@@ -160,6 +160,8 @@ namespace Garvibex.Player
             new object[] { "LvUpSystemPanel", "", "LvUpSystemPanel", "m_BlockItem", 6 },
             // CharStorePanel: the toggles of the hero's info and its equipment preview.
             new object[] { "CharStorePanel", "m_ToggleManager", "ToggleManager", "m_ToggleItem", 2 },
+            // DivinationPanel: the points the daily card flies through to its place.
+            new object[] { "DivinationPanel", "", "DivinationPanel", "m_CardFlyPos", 3 },
             // EnergyPanel: the small, middle and big energy potions (their item ids below).
             new object[] { "EnergyPanel", "", "EnergyPanel", "m_Items", 3 },
             // The pause menu's buttons: sound, music, resume, quit, restart.
@@ -182,6 +184,8 @@ namespace Garvibex.Player
             new object[] { "CharSystemPanel", "m_CharGird", "UGUI_Gird", "m_ItemPrefabName", "CharSelectItem" },
             new object[] { "CharSystemPanel", "m_PackageGird", "UGUI_Gird", "m_ItemPrefabName", "EquipItem" },
             new object[] { "PackagePanel", "m_Gird", "UGUI_Gird", "m_ItemPrefabName", "PackageItem" },
+            new object[] { "DivinationPanel", "m_ExChangePanel/m_Gird", "UGUI_Gird", "m_ItemPrefabName", "PackageItem" },
+            new object[] { "DivinationPanel", "m_ExChangePanel/m_ExtraGird", "UGUI_Gird", "m_ItemPrefabName", "PackageItem" },
             new object[] { "QuickGainPanel", "m_Gird", "UGUI_Gird", "m_ItemPrefabName", "QuickGainItem" },
             // The heroes' collection: the prefab of a hero shown on its turning stand.
             new object[] { "CharStorePanel", "", "CharStorePanel", "m_CharPrefab", "UI/CharSystemShowItem" },

@@ -56,5 +56,32 @@ namespace Game.Tests
             Assert.Equal(1090, Coins);
             Assert.Empty(EngineHost.Exceptions);
         }
+            [Fact]
+        public void ADivinationSpendsItsCrystalsForARewardAndSurplusPiecesBecomeCrystals()
+        {
+            EnterWorld();
+            // Biluochun and the bracer owned: their pieces are surplus (5 and 2 crystals each).
+            UserDataManager.Instance.AddItem(92006, 1);
+            UserDataManager.Instance.AddItem(91305, 1);
+            UserDataManager.Instance.AddItem(92106, 3);
+            UserDataManager.Instance.AddItem(91306, 2);
+            Program.Run("call GameUIManager OpenDivinationPanel");
+            Program.Run("call DivinationPanel OnDiviButtonClick");
+            Assert.Contains("MessagePanel/m_Text \"Not enough divination crystals\"", Program.Show());
+
+            Program.Run("call DivinationPanel OnExchangeButtonClick");
+            Assert.Contains("m_ExChangePanel/m_ExchangeValue \"19\"", Program.Show());
+            Program.Run("call ExChangePanel OnExChangeButtonClick");
+            Assert.Equal(19, (int)UserDataManager.Instance.UserCurrencyData.DiCash);
+            Assert.Equal(0, UserDataManager.Instance.UserPackageData.GetItemCount(92106));
+
+            // One divination: 10 crystals for a bracer piece, a Biluochun piece or 200 coins, and an energy potion.
+            int before = PackageCount + Coins;
+            Program.Run("call DivinationPanel OnDiviButtonClick");
+            Assert.Equal(9, (int)UserDataManager.Instance.UserCurrencyData.DiCash);
+            int gained = PackageCount + Coins - before;
+            Assert.True(gained == 2 || gained == 201, "gained " + gained);
+            Assert.Empty(EngineHost.Exceptions);
+        }
     }
 }
