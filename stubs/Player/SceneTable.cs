@@ -111,6 +111,8 @@ namespace Garvibex.Player
             { "EquipItem", "OnClick" },
             { "PackageItem", "OnClick" },
             { "QuickGainItem", "m_Button.OnClick" },
+            { "WorldTreePlantPos", "OnPlantPosClick" },
+            { "WorldTreeFruit", "OnFruitClick" },
         };
 
         // Components that the game's code finds beside another one (GetComponent) on the objects of Unity's prefabs:
@@ -162,6 +164,8 @@ namespace Garvibex.Player
             new object[] { "CharStorePanel", "m_ToggleManager", "ToggleManager", "m_ToggleItem", 2 },
             // DivinationPanel: the points the daily card flies through to its place.
             new object[] { "DivinationPanel", "", "DivinationPanel", "m_CardFlyPos", 3 },
+            // WorldTreePanel: the places where seeds are planted (WorldTreeUnLockData 1 to 3).
+            new object[] { "WorldTreePanel", "", "WorldTreePanel", "m_CanPlantPos", 3 },
             // EnergyPanel: the small, middle and big energy potions (their item ids below).
             new object[] { "EnergyPanel", "", "EnergyPanel", "m_Items", 3 },
             // The pause menu's buttons: sound, music, resume, quit, restart.
@@ -186,6 +190,7 @@ namespace Garvibex.Player
             new object[] { "PackagePanel", "m_Gird", "UGUI_Gird", "m_ItemPrefabName", "PackageItem" },
             new object[] { "DivinationPanel", "m_ExChangePanel/m_Gird", "UGUI_Gird", "m_ItemPrefabName", "PackageItem" },
             new object[] { "DivinationPanel", "m_ExChangePanel/m_ExtraGird", "UGUI_Gird", "m_ItemPrefabName", "PackageItem" },
+            new object[] { "WorldTreePanel", "m_SeedGird", "UGUI_Gird", "m_ItemPrefabName", "PackageItem" },
             new object[] { "QuickGainPanel", "m_Gird", "UGUI_Gird", "m_ItemPrefabName", "QuickGainItem" },
             // The heroes' collection: the prefab of a hero shown on its turning stand.
             new object[] { "CharStorePanel", "", "CharStorePanel", "m_CharPrefab", "UI/CharSystemShowItem" },

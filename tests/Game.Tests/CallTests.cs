@@ -83,5 +83,32 @@ namespace Game.Tests
             Assert.True(gained == 2 || gained == 201, "gained " + gained);
             Assert.Empty(EngineHost.Exceptions);
         }
+            [Fact]
+        public void ASeedPlantedGrowsIntoAFruitWhoseHarvestGivesItsReward()
+        {
+            EnterWorld();
+            const string tree = "GameManager/m_Canvas/WorldTreePanel/";
+            Program.Run("call GameUIManager OpenWorldTreePanel");
+            EngineHost.RunSeconds(1f);
+            Assert.Contains("m_Dialog/m_CharDiglog \"No seeds yet. Win some to plant here.\"", Program.Show());
+            Program.Run("call WorldTreePanel OnExitButtonClick");
+
+            UserDataManager.Instance.AddItem(93001, 1);
+            Program.Run("call GameUIManager OpenWorldTreePanel");
+            Program.Run("click " + tree + "m_SeedGird/Content/Item0");
+            Program.Run("click " + tree + "WorldTreePlantPos1");
+            Assert.Equal(0, UserDataManager.Instance.UserPackageData.GetItemCount(93001));
+            // The tea seed grows 300 coins in 30 minutes (the game left in the background meanwhile): not ripe after 29.
+            EngineHost.Sleep(28 * 60f);
+            EngineHost.RunSeconds(61f);
+            Program.Run("click " + tree + "WorldTreePlantPos1/m_Fruit");
+            Assert.Equal(0, Coins);
+            EngineHost.Sleep(60f);
+            EngineHost.RunSeconds(61f);
+            Program.Run("click " + tree + "WorldTreePlantPos1/m_Fruit");
+            Assert.Equal(300, Coins);
+            Assert.Null(UserDataManager.Instance.UserInfoData.GetWorldTreePlantData(1));
+            Assert.Empty(EngineHost.Exceptions);
+        }
     }
 }
