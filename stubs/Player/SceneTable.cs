@@ -113,6 +113,8 @@ namespace Garvibex.Player
             { "QuickGainItem", "m_Button.OnClick" },
             { "WorldTreePlantPos", "OnPlantPosClick" },
             { "WorldTreeFruit", "OnFruitClick" },
+            { "WordlTreeMingFruit", "OnFruitClick" },
+            { "WorldTreeMingFruitPos", "OnUnPlantFruitClick" },
         };
 
         // Components that the game's code finds beside another one (GetComponent) on the objects of Unity's prefabs:
@@ -191,6 +193,7 @@ namespace Garvibex.Player
             new object[] { "DivinationPanel", "m_ExChangePanel/m_Gird", "UGUI_Gird", "m_ItemPrefabName", "PackageItem" },
             new object[] { "DivinationPanel", "m_ExChangePanel/m_ExtraGird", "UGUI_Gird", "m_ItemPrefabName", "PackageItem" },
             new object[] { "WorldTreePanel", "m_SeedGird", "UGUI_Gird", "m_ItemPrefabName", "PackageItem" },
+            new object[] { "CallPreViewPanel", "", "CallPreViewPanel", "m_PreViewItemName", "CallPreViewItem" },
             new object[] { "QuickGainPanel", "m_Gird", "UGUI_Gird", "m_ItemPrefabName", "QuickGainItem" },
             // The heroes' collection: the prefab of a hero shown on its turning stand.
             new object[] { "CharStorePanel", "", "CharStorePanel", "m_CharPrefab", "UI/CharSystemShowItem" },
