@@ -111,6 +111,8 @@ namespace Garvibex.Player
             { "EquipItem", "OnClick" },
             { "PackageItem", "OnClick" },
             { "QuickGainItem", "m_Button.OnClick" },
+            { "DailyTaskItem", "OnClick" },
+            { "CharRewardItem", "OnClick" },
             { "WorldTreePlantPos", "OnPlantPosClick" },
             { "WorldTreeFruit", "OnFruitClick" },
             { "WordlTreeMingFruit", "OnFruitClick" },
@@ -168,6 +170,8 @@ namespace Garvibex.Player
             new object[] { "DivinationPanel", "", "DivinationPanel", "m_CardFlyPos", 3 },
             // WorldTreePanel: the places where seeds are planted (WorldTreeUnLockData 1 to 3).
             new object[] { "WorldTreePanel", "", "WorldTreePanel", "m_CanPlantPos", 3 },
+            // TaskPanel: the toggles of the daily tasks and the hero-collection rewards (TaskType Daily, CharReward).
+            new object[] { "TaskPanel", "m_Toggle", "ToggleManager", "m_ToggleItem", (int)TaskType.CharReward },
             // EnergyPanel: the small, middle and big energy potions (their item ids below).
             new object[] { "EnergyPanel", "", "EnergyPanel", "m_Items", 3 },
             // The pause menu's buttons: sound, music, resume, quit, restart.
@@ -194,6 +198,8 @@ namespace Garvibex.Player
             new object[] { "DivinationPanel", "m_ExChangePanel/m_ExtraGird", "UGUI_Gird", "m_ItemPrefabName", "PackageItem" },
             new object[] { "WorldTreePanel", "m_SeedGird", "UGUI_Gird", "m_ItemPrefabName", "PackageItem" },
             new object[] { "CallPreViewPanel", "", "CallPreViewPanel", "m_PreViewItemName", "CallPreViewItem" },
+            new object[] { "TaskPanel", "m_DailyGird", "UGUI_Gird", "m_ItemPrefabName", "DailyTaskItem" },
+            new object[] { "TaskPanel", "m_CharRewardGird", "UGUI_Gird", "m_ItemPrefabName", "CharRewardItem" },
             new object[] { "QuickGainPanel", "m_Gird", "UGUI_Gird", "m_ItemPrefabName", "QuickGainItem" },
             // The heroes' collection: the prefab of a hero shown on its turning stand.
             new object[] { "CharStorePanel", "", "CharStorePanel", "m_CharPrefab", "UI/CharSystemShowItem" },

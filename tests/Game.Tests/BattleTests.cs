@@ -345,5 +345,34 @@ namespace Game.Tests
             Assert.Equal("4", Hud("m_GameLimitValue"));
             Assert.Empty(EngineHost.Exceptions);
         }
+            [Fact]
+        public void AWonLevelCountsForItsDailyTaskWhoseRewardIsClaimedOnce()
+        {
+            EnterBattle(1);
+            for (int i = 0; i < 16 && Object.FindObjectOfType<UIGameEndPanel>() == null; i++)
+            {
+                PlayAMove();
+            }
+            EngineHost.RunSeconds(5f);
+            Program.Run("call UIGameEndPanel OnExitButtonClick");
+            EngineHost.RunSeconds(6f);
+            Assert.Equal(1, UserDataManager.Instance.UserInfoData.GetDailyTaskCount(DailyTaskType.NormalLevel));
+
+            int coins = (int)UserDataManager.Instance.UserCurrencyData.Coin;
+            Program.Run("call WorldMainPanel OnTaskButtonClick");
+            const string tasks = "click GameManager/m_Canvas/TaskPanel/m_DailyGird/Content/";
+            Assert.Contains("m_DailyGird/Content/Item0/m_SliderText \"1/1\"", Program.Show());
+            Program.Run(tasks + "Item0");
+            Assert.Equal(coins + 100, (int)UserDataManager.Instance.UserCurrencyData.Coin);
+            Assert.True(UserDataManager.Instance.UserInfoData.IsDailyTaskRewardComplete(1));
+            Program.Run("call GetRewardPanel OnExitButtonClick");
+            Program.Run(tasks + "Item0");
+            Assert.Equal(coins + 100, (int)UserDataManager.Instance.UserCurrencyData.Coin);
+            // The daily card's task, not done, takes the player to the divination instead of paying.
+            Program.Run(tasks + "Item1");
+            Assert.Equal(coins + 100, (int)UserDataManager.Instance.UserCurrencyData.Coin);
+            Assert.NotNull(Object.FindObjectOfType<DivinationPanel>());
+            Assert.Empty(EngineHost.Exceptions);
+        }
     }
 }
