@@ -112,6 +112,7 @@ namespace Garvibex.Player
             { "PackageItem", "OnClick" },
             { "QuickGainItem", "m_Button.OnClick" },
             { "DailyTaskItem", "OnClick" },
+            { "SevenDayRewardItem", "m_CanRewardButton.OnClick" },
             { "CharRewardItem", "OnClick" },
             { "WorldTreePlantPos", "OnPlantPosClick" },
             { "WorldTreeFruit", "OnFruitClick" },
@@ -172,6 +173,8 @@ namespace Garvibex.Player
             new object[] { "WorldTreePanel", "", "WorldTreePanel", "m_CanPlantPos", 3 },
             // TaskPanel: the toggles of the daily tasks and the hero-collection rewards (TaskType Daily, CharReward).
             new object[] { "TaskPanel", "m_Toggle", "ToggleManager", "m_ToggleItem", (int)TaskType.CharReward },
+            // SevenDayRewardPanel: the seven days' rewards.
+            new object[] { "SevenDayRewardPanel", "", "SevenDayRewardPanel", "m_RewardItem", 7 },
             // EnergyPanel: the small, middle and big energy potions (their item ids below).
             new object[] { "EnergyPanel", "", "EnergyPanel", "m_Items", 3 },
             // The pause menu's buttons: sound, music, resume, quit, restart.

@@ -1,7 +1,9 @@
 using System.Linq;
 using Garvibex;
 using Garvibex.Player;
+using Garvibex.UI;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 
 namespace Game.Tests
@@ -108,6 +110,23 @@ namespace Game.Tests
             Program.Run("click " + tree + "WorldTreePlantPos1/m_Fruit");
             Assert.Equal(300, Coins);
             Assert.Null(UserDataManager.Instance.UserInfoData.GetWorldTreePlantData(1));
+            Assert.Empty(EngineHost.Exceptions);
+        }
+            [Fact]
+        public void TheSevenDayPanelGivesDayOnesRewardOnceADay()
+        {
+            EnterWorld();
+            // Entering the map with the day's reward unclaimed opens the panel.
+            Assert.NotNull(Object.FindObjectOfType<SevenDayRewardPanel>());
+            const string day = "click GameManager/m_Canvas/SevenDayRewardPanel/SevenDayRewardItem";
+            Program.Run(day + "1/m_CanRewardButton");
+            Assert.Equal(200, Coins);
+            Program.Run("call GetRewardPanel OnExitButtonClick");
+            GameUIManager.Instance.OpenPanel<SevenDayRewardPanel>(UIPanelType.SevenDayRewardPanel);
+            Program.Run(day + "1/m_CanRewardButton");
+            Program.Run(day + "2/m_CanRewardButton");
+            Assert.Equal(200, Coins);
+            Assert.Equal(0, UserDataManager.Instance.UserPackageData.GetItemCount(90004));
             Assert.Empty(EngineHost.Exceptions);
         }
     }
