@@ -112,6 +112,7 @@ namespace Garvibex.Player
             { "PackageItem", "OnClick" },
             { "QuickGainItem", "m_Button.OnClick" },
             { "DailyTaskItem", "OnClick" },
+            { "StarQuestItem", "OnClick" },
             { "SevenDayRewardItem", "m_CanRewardButton.OnClick" },
             { "CharRewardItem", "OnClick" },
             { "WorldTreePlantPos", "OnPlantPosClick" },
@@ -203,6 +204,7 @@ namespace Garvibex.Player
             new object[] { "CallPreViewPanel", "", "CallPreViewPanel", "m_PreViewItemName", "CallPreViewItem" },
             new object[] { "TaskPanel", "m_DailyGird", "UGUI_Gird", "m_ItemPrefabName", "DailyTaskItem" },
             new object[] { "TaskPanel", "m_CharRewardGird", "UGUI_Gird", "m_ItemPrefabName", "CharRewardItem" },
+            new object[] { "StarQuestPanel", "m_Gird", "UGUI_Gird", "m_ItemPrefabName", "StarQuestItem" },
             new object[] { "QuickGainPanel", "m_Gird", "UGUI_Gird", "m_ItemPrefabName", "QuickGainItem" },
             // The heroes' collection: the prefab of a hero shown on its turning stand.
             new object[] { "CharStorePanel", "", "CharStorePanel", "m_CharPrefab", "UI/CharSystemShowItem" },

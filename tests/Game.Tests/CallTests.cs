@@ -129,5 +129,25 @@ namespace Game.Tests
             Assert.Equal(0, UserDataManager.Instance.UserPackageData.GetItemCount(90004));
             Assert.Empty(EngineHost.Exceptions);
         }
+            [Fact]
+        public void AStarQuestWithItsStarsPaysAndOneWithoutTurnsTheMapToTheFirstLevelUnderThreeStars()
+        {
+            EnterWorld();
+            Program.Run("call SevenDayRewardPanel OnExitButtonClick");
+            UserDataManager.Instance.UserLevelData.SetAndSaveLevelRecord(150001, 1000, 1);
+            Program.Run("call WorldMainPanel OnStarQuestButtonClick");
+            // The plain's first quest (1 star) is met: 200 coins, once.
+            Program.Run("click GameManager/m_Canvas/StarQuestPanel/m_Gird/Content/Item0");
+            Assert.Equal(200, Coins);
+            Program.Run("call GetRewardPanel OnExitButtonClick");
+            // The next one wants 6 stars: its button turns the map to level 1, which has one.
+            GameObject map = GameObject.Find("World/m_MapRoot");
+            map.transform.localEulerAngles = new Vector3(-90f, 0f, 0f);
+            Program.Run("click GameManager/m_Canvas/StarQuestPanel/m_Gird/Content/Item0");
+            Assert.Equal(200, Coins);
+            Assert.Null(Object.FindObjectOfType<StarQuestPanel>());
+            Assert.Equal(0f, map.transform.localEulerAngles.x, 3);
+            Assert.Empty(EngineHost.Exceptions);
+        }
     }
 }

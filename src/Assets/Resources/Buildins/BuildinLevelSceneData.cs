@@ -2,6 +2,6 @@ namespace Garvibex{
 
 public class BuildinLevelSceneData
 {
-	public string LevelSceneData = "id,SceneNameId,SceneLevel,StartLevel";
+	public string LevelSceneData = "id,SceneNameId,SceneLevel,StartLevel^1,187801,1-15,1";
 }
 }
