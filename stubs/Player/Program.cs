@@ -154,6 +154,10 @@ namespace Garvibex.Player
             {
                 return "no button at " + path;
             }
+            if (!button.interactable)
+            {
+                return "the button at " + path + " is disabled";
+            }
             button.onClick.Invoke();
             EngineHost.RunFrame();
             return "clicked " + path;

@@ -112,6 +112,8 @@ namespace Garvibex.Player
             { "PackageItem", "OnClick" },
             { "QuickGainItem", "m_Button.OnClick" },
             { "DailyTaskItem", "OnClick" },
+            { "SlotPanel", "m_Button.OnDrawClick" },
+            { "AdPanel", "m_Button.OnDrawClick" },
             { "StarQuestItem", "OnClick" },
             { "SevenDayRewardItem", "m_CanRewardButton.OnClick" },
             { "CharRewardItem", "OnClick" },

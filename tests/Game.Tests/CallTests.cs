@@ -149,5 +149,44 @@ namespace Game.Tests
             Assert.Equal(0f, map.transform.localEulerAngles.x, 3);
             Assert.Empty(EngineHost.Exceptions);
         }
+            // Leaves the game in the background until that hour of the game's clock (the server's time).
+        private static void SleepUntilHour(int hour)
+        {
+            System.DateTime now = TimeManager.Instance.GetTimeNow();
+            double hours = (hour - now.Hour + 24) % 24 - now.Minute / 60.0 - now.Second / 3600.0;
+            EngineHost.Sleep((float)((hours <= 0 ? hours + 24 : hours) * 3600 + 60));
+            EngineHost.RunSeconds(1f);
+        }
+
+        [Fact]
+        public void TheSlotDrawsOnceInEachOfItsWindowsAndTheAdWheelDrawsAfterTheAd()
+        {
+            EnterWorld();
+            Program.Run("call SevenDayRewardPanel OnExitButtonClick");
+            const string slot = "click GameManager/m_Canvas/SlotPanel/m_Button";
+            SleepUntilHour(14);
+            Program.Run("call GameUIManager OpenSlotPanel");
+            int before = Coins + PackageCount + (int)UserDataManager.Instance.UserCurrencyData.Cash;
+            Assert.StartsWith("clicked", Program.Run(slot));
+            EngineHost.RunSeconds(3f);
+            Assert.True(Coins + PackageCount + (int)UserDataManager.Instance.UserCurrencyData.Cash > before);
+            Program.Run("call GetRewardPanel OnExitButtonClick");
+            Assert.EndsWith("is disabled", Program.Run(slot));
+            Program.Run("call SlotPanel OnExitButtonClick");
+            SleepUntilHour(19);
+            Program.Run("call GameUIManager OpenSlotPanel");
+            Assert.StartsWith("clicked", Program.Run(slot));
+            EngineHost.RunSeconds(3f);
+            Program.Run("call GetRewardPanel OnExitButtonClick");
+            Program.Run("call SlotPanel OnExitButtonClick");
+
+            // The ad wheel: the rewarded ad (the stand-in plays it) then a draw of 100 coins or an energy potion.
+            before = Coins + PackageCount;
+            Program.Run("call GameUIManager OpenAdPanel");
+            Program.Run("click GameManager/m_Canvas/AdPanel/m_Button");
+            Assert.True(Coins + PackageCount > before);
+            Assert.Equal(1, UserDataManager.Instance.UserInfoData.AdHadPlayTime);
+            Assert.Empty(EngineHost.Exceptions);
+        }
     }
 }
