@@ -53,7 +53,8 @@ namespace Garvibex.Player
             return 0;
         }
 
-        // Points the game's hosts at the server, sets the data folder, loads the Main scene and runs a second of it.
+        // Points the game's hosts at the server, sets the data folder (and the device id it stands for), loads the Main
+        // scene and runs a second of it.
         public static void Start(string server, string dataFolder)
         {
             Uri uri = new Uri(server);
@@ -63,6 +64,9 @@ namespace Garvibex.Player
             }
             Directory.CreateDirectory(dataFolder);
             EngineHost.PersistentDataPath = dataFolder;
+            // A data folder is a device of its own: two Players on one machine are two players to the server.
+            EngineHost.DeviceUniqueIdentifier = System.Convert.ToHexString(System.Security.Cryptography.MD5.HashData(
+                Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName + "/" + Path.GetFullPath(dataFolder)))).ToLowerInvariant();
             SceneTable.Install();
             EngineHost.LoadScene("Main");
             EngineHost.RunSeconds(1f);

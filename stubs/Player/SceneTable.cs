@@ -112,6 +112,8 @@ namespace Garvibex.Player
             { "PackageItem", "OnClick" },
             { "QuickGainItem", "m_Button.OnClick" },
             { "DailyTaskItem", "OnClick" },
+            { "FriendItem", "OnClick" },
+            { "AddFriendItem", "OnClick" },
             { "SlotPanel", "m_Button.OnDrawClick" },
             { "AdPanel", "m_Button.OnDrawClick" },
             { "StarQuestItem", "OnClick" },
@@ -178,6 +180,8 @@ namespace Garvibex.Player
             new object[] { "TaskPanel", "m_Toggle", "ToggleManager", "m_ToggleItem", (int)TaskType.CharReward },
             // SevenDayRewardPanel: the seven days' rewards.
             new object[] { "SevenDayRewardPanel", "", "SevenDayRewardPanel", "m_RewardItem", 7 },
+            // SystemNoticePanel: the toggles of the system's and the friends' messages (NoticeType SystemNotice, FriendsNotice).
+            new object[] { "SystemNoticePanel", "m_ToggleManager", "ToggleManager", "m_ToggleItem", (int)NoticeType.FriendsNotice },
             // EnergyPanel: the small, middle and big energy potions (their item ids below).
             new object[] { "EnergyPanel", "", "EnergyPanel", "m_Items", 3 },
             // The pause menu's buttons: sound, music, resume, quit, restart.
@@ -207,6 +211,10 @@ namespace Garvibex.Player
             new object[] { "TaskPanel", "m_DailyGird", "UGUI_Gird", "m_ItemPrefabName", "DailyTaskItem" },
             new object[] { "TaskPanel", "m_CharRewardGird", "UGUI_Gird", "m_ItemPrefabName", "CharRewardItem" },
             new object[] { "StarQuestPanel", "m_Gird", "UGUI_Gird", "m_ItemPrefabName", "StarQuestItem" },
+            new object[] { "FriendPanel", "m_Gird", "UGUI_Gird", "m_ItemPrefabName", "FriendItem" },
+            new object[] { "AddFriendPanel", "m_Gird", "UGUI_Gird", "m_ItemPrefabName", "AddFriendItem" },
+            new object[] { "FriendRequestPanel", "m_Gird", "UGUI_Gird", "m_ItemPrefabName", "FriendRequestItem" },
+            new object[] { "SystemNoticePanel", "m_Gird", "UGUI_Gird", "m_ItemPrefabName", "NoticeItem" },
             new object[] { "QuickGainPanel", "m_Gird", "UGUI_Gird", "m_ItemPrefabName", "QuickGainItem" },
             // The heroes' collection: the prefab of a hero shown on its turning stand.
             new object[] { "CharStorePanel", "", "CharStorePanel", "m_CharPrefab", "UI/CharSystemShowItem" },

@@ -28,9 +28,9 @@ namespace Game.Tests
             Directory.Delete(m_Data, true);
         }
 
-        protected void StartPlayer(string server)
+        protected void StartPlayer(string server, string data = null)
         {
-            Program.Start(server, m_Data);
+            Program.Start(server, data ?? m_Data);
             Action<string> build = EngineHost.SceneBuilder;
             EngineHost.SceneBuilder = name =>
             {

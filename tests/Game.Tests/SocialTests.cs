@@ -1,0 +1,94 @@
+using System.IO;
+using System.Text.RegularExpressions;
+using Garvibex;
+using Garvibex.Player;
+using Garvibex.UI;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Friends, ranks and sharing (J31-J34): two players on one server stand-in, each a Player with a data folder of its
+    // own, played one after the other as the same device would be put down and picked up again.
+    public class SocialTests : PlayerTests
+    {
+        private string Folder(string player)
+        {
+            return Path.Combine(m_Data, player);
+        }
+
+        // Starts that player's game (the engine reset, as a new run of the Player) and enters the map.
+        private void Play(string player)
+        {
+            EngineHost.Reset();
+            StartPlayer(m_Server.Url, Folder(player));
+            if (!UserDataManager.Instance.UserInfoData.HadUDID())
+            {
+                Program.Run("call Scene0Manager GuestLoginButtonClick");
+            }
+            else
+            {
+                Program.Run("call Scene0Manager StartGameButtonClick");
+            }
+            EngineHost.RunSeconds(4f);
+            Program.Run("call SevenDayRewardPanel OnExitButtonClick");
+        }
+
+        private static string FriendsMail()
+        {
+            Program.Run("call WorldMainPanel OnNoticeButtonClick");
+            Program.Run("call SystemNoticePanel ToggleClick " + (int)NoticeType.FriendsNotice);
+            return Program.Show();
+        }
+
+        [Fact]
+        public void AFriendFoundByIdAcceptsAndAnEnergyGiftArrivesOnce()
+        {
+            Play("b");
+            string b = UserDataManager.Instance.UserInfoData.UDID;
+
+            Play("a");
+            string a = UserDataManager.Instance.UserInfoData.UDID;
+            Program.Run("call WorldMainPanel OnFriendButtonClick");
+            Program.Run("call FriendPanel OnAddFriendButtonClick");
+            Program.Run("call AddFriendPanel OnChangeShowType");
+            EngineHost.RunSeconds(1f);
+            Program.Run("type GameManager/m_FrontCanvas/AddFriendPanel/m_InputUDID " + b);
+            Program.Run("call AddFriendPanel OnSearchButtonClick");
+            EngineHost.RunSeconds(1f);
+            Assert.Contains("AddFriendPanel/m_SearchUserObj/m_FriendName", Program.Show());
+            Program.Run("call AddFriendPanel OnSendSearchRequestClick");
+            EngineHost.RunSeconds(1f);
+
+            Play("b");
+            Assert.Contains("m_Gird/Content/Item0/m_NoticeName \"Friend request\"", FriendsMail());
+            Program.Run("call NoticeItem OnClick True");
+            EngineHost.RunSeconds(1f);
+            Assert.True(UserDataManager.Instance.UserInfoData.IsFriend(a));
+
+            Play("a");
+            Assert.True(UserDataManager.Instance.UserInfoData.IsFriend(b));
+            Program.Run("call WorldMainPanel OnFriendButtonClick");
+            Assert.Contains("FriendPanel/m_FriendCount \"1/99\"", Program.Show());
+            Program.Run("call FriendItem OnRequestEnergyClick");
+            EngineHost.RunSeconds(1f);
+
+            // B grants the request; the energy reaches A's mailbox once.
+            Play("b");
+            Assert.Contains("m_NoticeName \"A friend asks for energy\"", FriendsMail());
+            Program.Run("call NoticeItem OnClick True");
+            Program.Run("call SystemNoticePanel OnExitButtonClick");
+            EngineHost.RunSeconds(1f);
+
+            Play("a");
+            int potions = UserDataManager.Instance.UserPackageData.GetItemCount(GameUtility.SmEnergyItem);
+            Assert.Single(Regex.Matches(FriendsMail(), "m_NoticeName \"Energy from a friend\""));
+            Program.Run("call NoticeItem OnClick True");
+            Assert.Equal(potions + 1, UserDataManager.Instance.UserPackageData.GetItemCount(GameUtility.SmEnergyItem));
+            Program.Run("call SystemNoticePanel OnExitButtonClick");
+            Play("a");
+            Assert.DoesNotContain("Energy from a friend", FriendsMail());
+            Assert.Empty(EngineHost.Exceptions);
+        }
+    }
+}
