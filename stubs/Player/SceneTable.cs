@@ -461,13 +461,14 @@ namespace Garvibex.Player
         }
 
         // A panel placed in a scene or prefab starts closed, until the game shows it; but the battle's target panel,
-        // part of the battle's screen, shows the level's goals from the start.
+        // part of the battle's screen, shows the level's goals from the start, and the rank panel of the level and end
+        // panels their ranks.
         private static void CloseChildPanels(GameObject root)
         {
             foreach (Component c in root.GetComponentsInChildren<Component>(true))
             {
                 if (c.gameObject != root && c.GetType().BaseType != null && c.GetType().BaseType.Name == "UIPanelBase"
-                    && c.GetType().Name != "BattleTargetPanel")
+                    && c.GetType().Name != "BattleTargetPanel" && c.GetType().Name != "RankPanel")
                 {
                     c.gameObject.SetActive(false);
                 }

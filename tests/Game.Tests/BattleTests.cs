@@ -20,11 +20,11 @@ namespace Game.Tests
     {
         private PuzzlePanScene m_Scene;
 
-        private void EnterBattle(int level, bool start = true)
+        private void EnterBattle(int level, bool start = true, string data = null)
         {
             if (start)
             {
-                StartPlayer(m_Server.Url);
+                StartPlayer(m_Server.Url, data);
                 Program.Run("call Scene0Manager GuestLoginButtonClick");
                 EngineHost.RunSeconds(3f);
             }
@@ -372,6 +372,37 @@ namespace Game.Tests
             Program.Run(tasks + "Item1");
             Assert.Equal(coins + 100, (int)UserDataManager.Instance.UserCurrencyData.Coin);
             Assert.NotNull(Object.FindObjectOfType<DivinationPanel>());
+            Assert.Empty(EngineHost.Exceptions);
+        }
+            private void WinLevelOne(string data)
+        {
+            EngineHost.Reset();
+            EnterBattle(1, true, data);
+            for (int i = 0; i < 16 && Object.FindObjectOfType<UIGameEndPanel>() == null; i++)
+            {
+                PlayAMove();
+            }
+            EngineHost.RunSeconds(5f);
+            Program.Run("call UIGameEndPanel OnExitButtonClick");
+            EngineHost.RunSeconds(6f);
+        }
+
+        [Fact]
+        public void TwoPlayersWhoWonLevelOneStandInItsRankByScore()
+        {
+            WinLevelOne(null);
+            long first = UserDataManager.Instance.UserLevelData.GetScoreByLevelid(150001);
+            WinLevelOne(System.IO.Path.Combine(m_Data, "other"));
+            long second = UserDataManager.Instance.UserLevelData.GetScoreByLevelid(150001);
+
+            Program.Run("click World/m_LevelButtonPanel/LevelButton0");
+            EngineHost.RunSeconds(2f);
+            Program.Run("call RankPanel ToggleClick " + (int)RankType.World);
+            EngineHost.RunSeconds(2f);
+            string rank = Program.Show();
+            Assert.Contains("m_RankPanel/m_Gird/Content/Item0/m_FriendScore \"" + System.Math.Max(first, second) + "\"", rank);
+            Assert.Contains("m_RankPanel/m_Gird/Content/Item1/m_FriendScore \"" + System.Math.Min(first, second) + "\"", rank);
+            Assert.Contains("m_RankPanel/m_Gird/Content/Item1/m_FriendRank \"2\"", rank);
             Assert.Empty(EngineHost.Exceptions);
         }
     }
