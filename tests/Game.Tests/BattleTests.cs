@@ -405,5 +405,30 @@ namespace Game.Tests
             Assert.Contains("m_RankPanel/m_Gird/Content/Item1/m_FriendRank \"2\"", rank);
             Assert.Empty(EngineHost.Exceptions);
         }
+            [Fact]
+        public void SharingAWinPaysTheShareRewardUntilTheDaysLimit()
+        {
+            StartPlayer(m_Server.Url);
+            Program.Run("call Scene0Manager SocialLoginButtonClick");
+            EngineHost.RunSeconds(4f);
+            EnterBattle(1, false);
+            for (int i = 0; i < 16 && Object.FindObjectOfType<UIGameEndPanel>() == null; i++)
+            {
+                PlayAMove();
+            }
+            EngineHost.RunSeconds(5f);
+            // The share reward of the day: 50, 30, then 20 coins for the first three shares, nothing for the fourth.
+            int coins = (int)UserDataManager.Instance.UserCurrencyData.Coin;
+            Assert.Contains("m_SharedRewardButton/m_RewardCount \"50\"", Program.Show());
+            foreach (int reward in new[] { 50, 30, 20, 0 })
+            {
+                Program.Run("call UIGameEndPanel OnShareButtonClick");
+                EngineHost.RunSeconds(1f);
+                coins += reward;
+                Assert.Equal(coins, (int)UserDataManager.Instance.UserCurrencyData.Coin);
+                Program.Run("call GetRewardPanel OnExitButtonClick");
+            }
+            Assert.Empty(EngineHost.Exceptions);
+        }
     }
 }
