@@ -215,6 +215,7 @@ namespace Garvibex.Player
             new object[] { "AddFriendPanel", "m_Gird", "UGUI_Gird", "m_ItemPrefabName", "AddFriendItem" },
             new object[] { "FriendRequestPanel", "m_Gird", "UGUI_Gird", "m_ItemPrefabName", "FriendRequestItem" },
             new object[] { "SystemNoticePanel", "m_Gird", "UGUI_Gird", "m_ItemPrefabName", "NoticeItem" },
+            new object[] { "HighLevelPanel", "m_DropGird", "UGUI_Gird", "m_ItemPrefabName", "PackageItem" },
             new object[] { "QuickGainPanel", "m_Gird", "UGUI_Gird", "m_ItemPrefabName", "QuickGainItem" },
             // The heroes' collection: the prefab of a hero shown on its turning stand.
             new object[] { "CharStorePanel", "", "CharStorePanel", "m_CharPrefab", "UI/CharSystemShowItem" },

@@ -1141,6 +1141,7 @@ namespace UnityEngine
                             if (blank is object)
                             {
                                 field.SetValue(component, blank);
+                                FillSerialized(go, field.Name, blank, chain, depth);
                             }
                         }
                         continue;
@@ -1192,6 +1193,35 @@ namespace UnityEngine
                     field.SetValue(component, added);
                     HashSet<Type> childChain = new HashSet<Type>(chain);
                     childChain.Add(fieldType);
+                    Fill(child, childChain, depth + 1);
+                }
+            }
+        }
+
+        // The components that a serializable class inside a component points at (an enemy's picture and name in a
+        // panel): each on a child of its own under a child named after the class's field.
+        private static void FillSerialized(GameObject go, string name, object instance, HashSet<Type> chain, int depth)
+        {
+            if (depth >= MaxBuildDepth || instance is string || instance is System.Collections.IEnumerable)
+            {
+                return;
+            }
+            GameObject holder = null;
+            foreach (FieldInfo field in instance.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+            {
+                if (!typeof(Component).IsAssignableFrom(field.FieldType) || field.FieldType.IsAbstract
+                    || typeof(Transform).IsAssignableFrom(field.FieldType) || field.GetValue(instance) is object)
+                {
+                    continue;
+                }
+                holder = holder ?? NewChild(go, name);
+                GameObject child = NewChild(holder, field.Name);
+                Component added = AddComponent(child, field.FieldType, true);
+                if (added is object)
+                {
+                    field.SetValue(instance, added);
+                    HashSet<Type> childChain = new HashSet<Type>(chain);
+                    childChain.Add(field.FieldType);
                     Fill(child, childChain, depth + 1);
                 }
             }
