@@ -182,6 +182,13 @@ namespace Garvibex.Player
             new object[] { "SevenDayRewardPanel", "", "SevenDayRewardPanel", "m_RewardItem", 7 },
             // SystemNoticePanel: the toggles of the system's and the friends' messages (NoticeType SystemNotice, FriendsNotice).
             new object[] { "SystemNoticePanel", "m_ToggleManager", "ToggleManager", "m_ToggleItem", (int)NoticeType.FriendsNotice },
+            // WantedPanel: the sort toggles of the team (as LevelPanel's), the rank panel's, the energy's flight points,
+            // a toggle for each pool of wanted levels (one here).
+            new object[] { "WantedPanel", "m_LevelBattlePanel/m_ToggleManager", "ToggleManager", "m_ToggleItem", (int)SortType.Yellow },
+            new object[] { "WantedPanel", "m_RankPanel/m_Toggle", "ToggleManager", "m_ToggleItem", (int)RankType.World },
+            new object[] { "WantedPanel", "", "WantedPanel", "m_EnergyFlyPos", 2 },
+            new object[] { "WantedPanel", "m_SortManager", "ToggleManager", "m_ToggleItem", 1 },
+            new object[] { "WantedEndPanel", "m_RankPanel/m_Toggle", "ToggleManager", "m_ToggleItem", (int)RankType.World },
             // EnergyPanel: the small, middle and big energy potions (their item ids below).
             new object[] { "EnergyPanel", "", "EnergyPanel", "m_Items", 3 },
             // The pause menu's buttons: sound, music, resume, quit, restart.
@@ -216,6 +223,11 @@ namespace Garvibex.Player
             new object[] { "FriendRequestPanel", "m_Gird", "UGUI_Gird", "m_ItemPrefabName", "FriendRequestItem" },
             new object[] { "SystemNoticePanel", "m_Gird", "UGUI_Gird", "m_ItemPrefabName", "NoticeItem" },
             new object[] { "HighLevelPanel", "m_DropGird", "UGUI_Gird", "m_ItemPrefabName", "PackageItem" },
+            new object[] { "WantedPanel", "m_Gird", "UGUI_Gird", "m_ItemPrefabName", "WantedItem" },
+            new object[] { "WantedPanel", "m_LevelBattlePanel/m_BattleGird", "UGUI_Gird", "m_ItemPrefabName", "LevelBattlePanelItem" },
+            new object[] { "WantedPanel", "m_RankPanel/m_Gird", "UGUI_Gird", "m_ItemPrefabName", "RankItem" },
+            new object[] { "WantedEndPanel", "m_Gird", "UGUI_Gird", "m_ItemPrefabName", "WantedItem" },
+            new object[] { "WantedEndPanel", "m_RankPanel/m_Gird", "UGUI_Gird", "m_ItemPrefabName", "RankItem" },
             new object[] { "QuickGainPanel", "m_Gird", "UGUI_Gird", "m_ItemPrefabName", "QuickGainItem" },
             // The heroes' collection: the prefab of a hero shown on its turning stand.
             new object[] { "CharStorePanel", "", "CharStorePanel", "m_CharPrefab", "UI/CharSystemShowItem" },

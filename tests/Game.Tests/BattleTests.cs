@@ -430,5 +430,39 @@ namespace Game.Tests
             }
             Assert.Empty(EngineHost.Exceptions);
         }
+            [Fact]
+        public void AWantedRunsScoreIsStoredAndRanked()
+        {
+            StartPlayer(m_Server.Url);
+            Program.Run("call Scene0Manager GuestLoginButtonClick");
+            EngineHost.RunSeconds(3f);
+            for (int id = 150001; id <= 150003; id++)
+            {
+                UserDataManager.Instance.UserLevelData.SetAndSaveLevelRecord(id, 1000, 1);
+            }
+            Program.Run("call SevenDayRewardPanel OnExitButtonClick");
+            Program.Run("call GameUIManager OpenWantedPanel");
+            Program.Run("call WantedPanel OnStartButtonClick");
+            EngineHost.RunSeconds(6f);
+            m_Scene = Object.FindObjectOfType<PuzzlePanScene>();
+            WaitForPlayer();
+            // Five moves against the chain of wanted enemies; the run's end shows its score, which the server keeps.
+            for (int i = 0; i < 12 && Object.FindObjectOfType<WantedEndPanel>() == null; i++)
+            {
+                PlayAMove();
+                EngineHost.RunSeconds(4f);
+            }
+            EngineHost.RunSeconds(8f);
+            WantedEndPanel end = Object.FindObjectOfType<WantedEndPanel>();
+            Assert.NotNull(end);
+            string score = end.m_Score.text;
+            Assert.True(int.Parse(score) > 0);
+            Assert.Contains("updatewantedscore", m_Server.GetReceivedCommands());
+            Program.Run("call RankPanel ToggleClick " + (int)RankType.World);
+            EngineHost.RunSeconds(2f);
+            Assert.Contains("WantedEndPanel/m_RankPanel/m_Gird/Content/Item0/m_FriendScore \"" + score + "\"", Program.Show());
+            Assert.Contains("fetchwantedrank", m_Server.GetReceivedCommands());
+            Assert.Empty(EngineHost.Exceptions);
+        }
     }
 }
