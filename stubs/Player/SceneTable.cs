@@ -112,6 +112,7 @@ namespace Garvibex.Player
             { "PackageItem", "OnClick" },
             { "QuickGainItem", "m_Button.OnClick" },
             { "DailyTaskItem", "OnClick" },
+            { "WeekBattleItem", "OnClick" },
             { "FriendItem", "OnClick" },
             { "AddFriendItem", "OnClick" },
             { "SlotPanel", "m_Button.OnDrawClick" },
@@ -133,6 +134,12 @@ namespace Garvibex.Player
             { "IAPPriceLoader", new[] { "Text" } },
             { "UGUI_Gird", new[] { "ScrollRect" } },
             { "ToggleBaseItem", new[] { "Image", "Button" } },
+        };
+
+        // The grids whose scroll view is the game's paged one (UGUI_ScrollRectEx): prefab and the grid's path.
+        private static readonly HashSet<string> PagedScrolls = new HashSet<string>
+        {
+            "WeekBattlePanel/m_DailyGird", "WeekBattlePanel/m_WeeklyGird",
         };
 
         // The items of the lists that a prefab wired: prefab, the object's path under the prefab's root ("" for the
@@ -189,6 +196,11 @@ namespace Garvibex.Player
             new object[] { "WantedPanel", "", "WantedPanel", "m_EnergyFlyPos", 2 },
             new object[] { "WantedPanel", "m_SortManager", "ToggleManager", "m_ToggleItem", 1 },
             new object[] { "WantedEndPanel", "m_RankPanel/m_Toggle", "ToggleManager", "m_ToggleItem", (int)RankType.World },
+            // WeekBattlePanel: as WantedPanel's (the team's sort toggles, the rank panel's, the energy's flight points).
+            new object[] { "WeekBattlePanel", "m_LevelBattlePanel/m_ToggleManager", "ToggleManager", "m_ToggleItem", (int)SortType.Yellow },
+            new object[] { "WeekBattlePanel", "m_RankPanel/m_Toggle", "ToggleManager", "m_ToggleItem", (int)RankType.World },
+            new object[] { "WeekBattlePanel", "", "WeekBattlePanel", "m_EnergyFlyPos", 2 },
+            new object[] { "WeekBattleEndPanel", "m_RankPanel/m_Toggle", "ToggleManager", "m_ToggleItem", (int)RankType.World },
             // EnergyPanel: the small, middle and big energy potions (their item ids below).
             new object[] { "EnergyPanel", "", "EnergyPanel", "m_Items", 3 },
             // The pause menu's buttons: sound, music, resume, quit, restart.
@@ -228,6 +240,11 @@ namespace Garvibex.Player
             new object[] { "WantedPanel", "m_RankPanel/m_Gird", "UGUI_Gird", "m_ItemPrefabName", "RankItem" },
             new object[] { "WantedEndPanel", "m_Gird", "UGUI_Gird", "m_ItemPrefabName", "WantedItem" },
             new object[] { "WantedEndPanel", "m_RankPanel/m_Gird", "UGUI_Gird", "m_ItemPrefabName", "RankItem" },
+            new object[] { "WeekBattlePanel", "m_DailyGird", "UGUI_Gird", "m_ItemPrefabName", "WeekBattleItem" },
+            new object[] { "WeekBattlePanel", "m_WeeklyGird", "UGUI_Gird", "m_ItemPrefabName", "WeekBattleItem" },
+            new object[] { "WeekBattlePanel", "m_LevelBattlePanel/m_BattleGird", "UGUI_Gird", "m_ItemPrefabName", "LevelBattlePanelItem" },
+            new object[] { "WeekBattlePanel", "m_RankPanel/m_Gird", "UGUI_Gird", "m_ItemPrefabName", "RankItem" },
+            new object[] { "WeekBattleEndPanel", "m_RankPanel/m_Gird", "UGUI_Gird", "m_ItemPrefabName", "RankItem" },
             new object[] { "QuickGainPanel", "m_Gird", "UGUI_Gird", "m_ItemPrefabName", "QuickGainItem" },
             // The heroes' collection: the prefab of a hero shown on its turning stand.
             new object[] { "CharStorePanel", "", "CharStorePanel", "m_CharPrefab", "UI/CharSystemShowItem" },
@@ -442,7 +459,8 @@ namespace Garvibex.Player
                 }
                 foreach (Type type in Resolve(companions).Where(t => c.gameObject.GetComponent(t) == null))
                 {
-                    Component added = c.gameObject.AddComponent(type);
+                    bool paged = type == typeof(ScrollRect) && PagedScrolls.Contains(name + "/" + PathUnder(root.transform, c.transform));
+                    Component added = c.gameObject.AddComponent(paged ? FindType("UGUI_ScrollRectEx") : type);
                     ScrollRect scroll = added as ScrollRect;
                     if (scroll != null)
                     {
@@ -452,6 +470,12 @@ namespace Garvibex.Player
                     }
                 }
             }
+        }
+
+        private static string PathUnder(Transform root, Transform t)
+        {
+            return t == root || t.parent == null ? string.Empty
+                : (t.parent == root ? string.Empty : PathUnder(root, t.parent) + "/") + t.name;
         }
 
         // An item of a [Serializable] class: its components stand on the item's object, each on a child of its own.

@@ -73,10 +73,11 @@ namespace UnityEngine
         }
 
         // Destroys every object (without messages), forgets scenes, DontDestroyOnLoad, loaded assets and pending work,
-        // and sets time back to 0. The settings above stay, except what the game did (QuitRequested, OpenedUrls, Exceptions).
+        // and sets time and the random numbers back to their start. The settings above stay, except what the game did (QuitRequested, OpenedUrls, Exceptions).
         public static void Reset()
         {
             Engine.Reset();
+            Random.InitState(0);
             QuitRequested = false;
             OpenedUrls.Clear();
             Exceptions.Clear();

@@ -464,5 +464,47 @@ namespace Game.Tests
             Assert.Contains("fetchwantedrank", m_Server.GetReceivedCommands());
             Assert.Empty(EngineHost.Exceptions);
         }
+            [Fact]
+        public void AWeeklyBattlesScoreIsStoredAndItsThresholdRewardPaidOnce()
+        {
+            StartPlayer(m_Server.Url);
+            Program.Run("call Scene0Manager GuestLoginButtonClick");
+            EngineHost.RunSeconds(3f);
+            foreach (int id in new[] { 150001, 150002, 150003, 150004, 150005 })
+            {
+                UserDataManager.Instance.UserLevelData.SetAndSaveLevelRecord(id, 1000, 1);
+            }
+            Program.Run("call SevenDayRewardPanel OnExitButtonClick");
+            Program.Run("call GameUIManager OpenWeekBattlePanel");
+            Program.Run("call WeekBattlePanel OnStartButtonClick");
+            EngineHost.RunSeconds(6f);
+            m_Scene = Object.FindObjectOfType<PuzzlePanScene>();
+            WaitForPlayer();
+            for (int i = 0; i < 12 && Object.FindObjectOfType<WeekBattleEndPanel>() == null; i++)
+            {
+                PlayAMove();
+                EngineHost.RunSeconds(4f);
+            }
+            EngineHost.RunSeconds(8f);
+            // The boss's battle collects Warriors: their count is the score, which the server keeps.
+            WeekBattleEndPanel end = Object.FindObjectOfType<WeekBattleEndPanel>();
+            int collected = int.Parse(end.m_Score.text.Substring(1));
+            Assert.True(collected >= 10, "collected " + collected);
+            Assert.Contains("updateweekbattlescore", m_Server.GetReceivedCommands());
+            Program.Run("call WeekBattleEndPanel OnExitButtonClick");
+            EngineHost.RunSeconds(6f);
+            Program.Run("call SevenDayRewardPanel OnExitButtonClick");
+
+            // The day's first threshold (10) is reached: its 100 coins, once.
+            Program.Run("call GameUIManager OpenWeekBattlePanel");
+            int coins = (int)UserDataManager.Instance.UserCurrencyData.Coin;
+            const string daily = "click GameManager/m_Canvas/WeekBattlePanel/m_DailyGird/Content/Item0";
+            Program.Run(daily);
+            Assert.Equal(coins + 100, (int)UserDataManager.Instance.UserCurrencyData.Coin);
+            Program.Run("call GetRewardPanel OnExitButtonClick");
+            Program.Run(daily);
+            Assert.Equal(coins + 100, (int)UserDataManager.Instance.UserCurrencyData.Coin);
+            Assert.Empty(EngineHost.Exceptions);
+        }
     }
 }
