@@ -90,5 +90,35 @@ namespace Game.Tests
             Assert.DoesNotContain("Energy from a friend", FriendsMail());
             Assert.Empty(EngineHost.Exceptions);
         }
+            [Fact]
+        public void ANameWithASensitiveWordIsRefusedAndACleanOneIsKeptByTheServer()
+        {
+            Play("a");
+            string a = UserDataManager.Instance.UserInfoData.UDID;
+            string before = UserDataManager.Instance.UserInfoData.Name;
+            const string field = "type GameManager/m_Canvas/SettingPanel/m_ChangeNamePanel/m_NameText ";
+            Program.Run("call WorldMainPanel OnSettingButtonClick");
+            Program.Run("call SettingPanel OnChangeNameButtonClick");
+            Program.Run(field + "gmTea");
+            Program.Run("call ChangeNamePanel OnOkButtonClick");
+            Assert.Contains("MessagePanel/m_Text \"That name is not allowed\"", Program.Show());
+            Assert.Equal(before, UserDataManager.Instance.UserInfoData.Name);
+            Program.Run(field + "Oolong");
+            Program.Run("call ChangeNamePanel OnOkButtonClick");
+            EngineHost.RunSeconds(1f);
+            Assert.Equal("Oolong", UserDataManager.Instance.UserInfoData.Name);
+
+            // Another player finds the new name at the server.
+            Play("b");
+            Program.Run("call WorldMainPanel OnFriendButtonClick");
+            Program.Run("call FriendPanel OnAddFriendButtonClick");
+            Program.Run("call AddFriendPanel OnChangeShowType");
+            EngineHost.RunSeconds(1f);
+            Program.Run("type GameManager/m_FrontCanvas/AddFriendPanel/m_InputUDID " + a);
+            Program.Run("call AddFriendPanel OnSearchButtonClick");
+            EngineHost.RunSeconds(1f);
+            Assert.Contains("AddFriendPanel/m_SearchUserObj/m_FriendName \"Oolong\"", Program.Show());
+            Assert.Empty(EngineHost.Exceptions);
+        }
     }
 }

@@ -2,6 +2,6 @@ namespace Garvibex{
 
 public class BuildinSensitiveWordsData
 {
-	public string SensitiveWordsData = "SensitiveWords";
+	public string SensitiveWordsData = "SensitiveWords^admin|gm|shit";
 }
 }
