@@ -65,8 +65,7 @@ namespace Garvibex.Player
             Directory.CreateDirectory(dataFolder);
             EngineHost.PersistentDataPath = dataFolder;
             // A data folder is a device of its own: two Players on one machine are two players to the server.
-            EngineHost.DeviceUniqueIdentifier = System.Convert.ToHexString(System.Security.Cryptography.MD5.HashData(
-                Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName + "/" + Path.GetFullPath(dataFolder)))).ToLowerInvariant();
+            EngineHost.DeviceUniqueIdentifier = EngineHost.MakeDeviceId(Path.GetFullPath(dataFolder));
             SceneTable.Install();
             EngineHost.LoadScene("Main");
             EngineHost.RunSeconds(1f);

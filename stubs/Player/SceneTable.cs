@@ -136,10 +136,11 @@ namespace Garvibex.Player
             { "ToggleBaseItem", new[] { "Image", "Button" } },
         };
 
-        // The grids whose scroll view is the game's paged one (UGUI_ScrollRectEx): prefab and the grid's path.
-        private static readonly HashSet<string> PagedScrolls = new HashSet<string>
+        // The grids whose scroll view is the game's paged one (UGUI_ScrollRectEx): prefab, the grid's path.
+        private static readonly string[][] PagedScrolls =
         {
-            "WeekBattlePanel/m_DailyGird", "WeekBattlePanel/m_WeeklyGird",
+            new[] { "WeekBattlePanel", "m_DailyGird" },
+            new[] { "WeekBattlePanel", "m_WeeklyGird" },
         };
 
         // The items of the lists that a prefab wired: prefab, the object's path under the prefab's root ("" for the
@@ -459,7 +460,7 @@ namespace Garvibex.Player
                 }
                 foreach (Type type in Resolve(companions).Where(t => c.gameObject.GetComponent(t) == null))
                 {
-                    bool paged = type == typeof(ScrollRect) && PagedScrolls.Contains(name + "/" + PathUnder(root.transform, c.transform));
+                    bool paged = type == typeof(ScrollRect) && PagedScrolls.Any(p => p[0] == name && root.transform.Find(p[1]) == c.transform);
                     Component added = c.gameObject.AddComponent(paged ? FindType("UGUI_ScrollRectEx") : type);
                     ScrollRect scroll = added as ScrollRect;
                     if (scroll != null)
@@ -470,12 +471,6 @@ namespace Garvibex.Player
                     }
                 }
             }
-        }
-
-        private static string PathUnder(Transform root, Transform t)
-        {
-            return t == root || t.parent == null ? string.Empty
-                : (t.parent == root ? string.Empty : PathUnder(root, t.parent) + "/") + t.name;
         }
 
         // An item of a [Serializable] class: its components stand on the item's object, each on a child of its own.

@@ -73,7 +73,8 @@ namespace UnityEngine
         }
 
         // Destroys every object (without messages), forgets scenes, DontDestroyOnLoad, loaded assets and pending work,
-        // and sets time and the random numbers back to their start. The settings above stay, except what the game did (QuitRequested, OpenedUrls, Exceptions).
+        // and sets time and the random numbers back to their start. The settings above stay, except what the game did
+        // (QuitRequested, OpenedUrls, Exceptions).
         public static void Reset()
         {
             Engine.Reset();
@@ -170,9 +171,11 @@ namespace UnityEngine
             return Path.Combine(AppContext.BaseDirectory, "Resources");
         }
 
-        private static string MakeDeviceId()
+        // A stable id made from this machine's and user's names, and the place of a device of their own if given.
+        public static string MakeDeviceId(string place = null)
         {
-            byte[] hash = MD5.HashData(Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName));
+            string names = Environment.MachineName + "/" + Environment.UserName + (place == null ? string.Empty : "/" + place);
+            byte[] hash = MD5.HashData(Encoding.UTF8.GetBytes(names));
             return Convert.ToHexString(hash).ToLowerInvariant();
         }
     }

@@ -286,7 +286,7 @@ namespace Game.Tests
             Program.Run("click Battle/PANRoot/ProperManager/UIBattleItem1");
             Program.Run("call BuyItemPanel OnBuyButtonClick");
             Assert.Equal(1, UserDataManager.Instance.UserPackageData.GetItemCount(90015));
-            Assert.Equal(50, (int)UserDataManager.Instance.UserCurrencyData.Coin);
+            Assert.Equal(50, Coins);
             Assert.Empty(EngineHost.Exceptions);
         }
 
@@ -330,7 +330,7 @@ namespace Game.Tests
             Program.Run("call ConfBoxPanel OnCancelButtonClick");
             UserDataManager.Instance.AddCoin(100);
             Program.Run("call AddMovePanel BuyItemButtonClick");
-            Assert.Equal(40, (int)UserDataManager.Instance.UserCurrencyData.Coin);
+            Assert.Equal(40, Coins);
             Assert.Equal("5", Hud("m_GameLimitValue"));
 
             for (int i = 0; i < 5; i++)
@@ -345,36 +345,8 @@ namespace Game.Tests
             Assert.Equal("4", Hud("m_GameLimitValue"));
             Assert.Empty(EngineHost.Exceptions);
         }
-            [Fact]
-        public void AWonLevelCountsForItsDailyTaskWhoseRewardIsClaimedOnce()
-        {
-            EnterBattle(1);
-            for (int i = 0; i < 16 && Object.FindObjectOfType<UIGameEndPanel>() == null; i++)
-            {
-                PlayAMove();
-            }
-            EngineHost.RunSeconds(5f);
-            Program.Run("call UIGameEndPanel OnExitButtonClick");
-            EngineHost.RunSeconds(6f);
-            Assert.Equal(1, UserDataManager.Instance.UserInfoData.GetDailyTaskCount(DailyTaskType.NormalLevel));
-
-            int coins = (int)UserDataManager.Instance.UserCurrencyData.Coin;
-            Program.Run("call WorldMainPanel OnTaskButtonClick");
-            const string tasks = "click GameManager/m_Canvas/TaskPanel/m_DailyGird/Content/";
-            Assert.Contains("m_DailyGird/Content/Item0/m_SliderText \"1/1\"", Program.Show());
-            Program.Run(tasks + "Item0");
-            Assert.Equal(coins + 100, (int)UserDataManager.Instance.UserCurrencyData.Coin);
-            Assert.True(UserDataManager.Instance.UserInfoData.IsDailyTaskRewardComplete(1));
-            Program.Run("call GetRewardPanel OnExitButtonClick");
-            Program.Run(tasks + "Item0");
-            Assert.Equal(coins + 100, (int)UserDataManager.Instance.UserCurrencyData.Coin);
-            // The daily card's task, not done, takes the player to the divination instead of paying.
-            Program.Run(tasks + "Item1");
-            Assert.Equal(coins + 100, (int)UserDataManager.Instance.UserCurrencyData.Coin);
-            Assert.NotNull(Object.FindObjectOfType<DivinationPanel>());
-            Assert.Empty(EngineHost.Exceptions);
-        }
-            private void WinLevelOne(string data)
+            // Wins level 1 in a new run of the Player with that data folder (null: the test's own) and goes back to the map.
+        private void WinLevelOne(string data)
         {
             EngineHost.Reset();
             EnterBattle(1, true, data);
@@ -388,6 +360,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AWonLevelCountsForItsDailyTaskWhoseRewardIsClaimedOnce()
+        {
+            WinLevelOne(null);
+            Assert.Equal(1, UserDataManager.Instance.UserInfoData.GetDailyTaskCount(DailyTaskType.NormalLevel));
+
+            int coins = Coins;
+            Program.Run("call WorldMainPanel OnTaskButtonClick");
+            const string tasks = "click GameManager/m_Canvas/TaskPanel/m_DailyGird/Content/";
+            Assert.Contains("m_DailyGird/Content/Item0/m_SliderText \"1/1\"", Program.Show());
+            Program.Run(tasks + "Item0");
+            Assert.Equal(coins + 100, Coins);
+            Assert.True(UserDataManager.Instance.UserInfoData.IsDailyTaskRewardComplete(1));
+            Program.Run("call GetRewardPanel OnExitButtonClick");
+            Program.Run(tasks + "Item0");
+            Assert.Equal(coins + 100, Coins);
+            // The daily card's task, not done, takes the player to the divination instead of paying.
+            Program.Run(tasks + "Item1");
+            Assert.Equal(coins + 100, Coins);
+            Assert.NotNull(Object.FindObjectOfType<DivinationPanel>());
+            Assert.Empty(EngineHost.Exceptions);
+        }
+            [Fact]
         public void TwoPlayersWhoWonLevelOneStandInItsRankByScore()
         {
             WinLevelOne(null);
@@ -418,42 +412,46 @@ namespace Game.Tests
             }
             EngineHost.RunSeconds(5f);
             // The share reward of the day: 50, 30, then 20 coins for the first three shares, nothing for the fourth.
-            int coins = (int)UserDataManager.Instance.UserCurrencyData.Coin;
+            int coins = Coins;
             Assert.Contains("m_SharedRewardButton/m_RewardCount \"50\"", Program.Show());
             foreach (int reward in new[] { 50, 30, 20, 0 })
             {
                 Program.Run("call UIGameEndPanel OnShareButtonClick");
                 EngineHost.RunSeconds(1f);
                 coins += reward;
-                Assert.Equal(coins, (int)UserDataManager.Instance.UserCurrencyData.Coin);
+                Assert.Equal(coins, Coins);
                 Program.Run("call GetRewardPanel OnExitButtonClick");
             }
             Assert.Empty(EngineHost.Exceptions);
         }
-            [Fact]
+            // Starts a mode's battle from its panel and plays it, move after move, until its end panel T opens.
+        private T PlayToItsEnd<T>(string start) where T : Object
+        {
+            Program.Run(start);
+            EngineHost.RunSeconds(6f);
+            m_Scene = Object.FindObjectOfType<PuzzlePanScene>();
+            WaitForPlayer();
+            for (int i = 0; i < 12 && Object.FindObjectOfType<T>() == null; i++)
+            {
+                PlayAMove();
+                EngineHost.RunSeconds(4f);
+            }
+            EngineHost.RunSeconds(8f);
+            return Object.FindObjectOfType<T>();
+        }
+
+        [Fact]
         public void AWantedRunsScoreIsStoredAndRanked()
         {
-            StartPlayer(m_Server.Url);
-            Program.Run("call Scene0Manager GuestLoginButtonClick");
-            EngineHost.RunSeconds(3f);
+            EnterWorld();
             for (int id = 150001; id <= 150003; id++)
             {
                 UserDataManager.Instance.UserLevelData.SetAndSaveLevelRecord(id, 1000, 1);
             }
             Program.Run("call SevenDayRewardPanel OnExitButtonClick");
             Program.Run("call GameUIManager OpenWantedPanel");
-            Program.Run("call WantedPanel OnStartButtonClick");
-            EngineHost.RunSeconds(6f);
-            m_Scene = Object.FindObjectOfType<PuzzlePanScene>();
-            WaitForPlayer();
             // Five moves against the chain of wanted enemies; the run's end shows its score, which the server keeps.
-            for (int i = 0; i < 12 && Object.FindObjectOfType<WantedEndPanel>() == null; i++)
-            {
-                PlayAMove();
-                EngineHost.RunSeconds(4f);
-            }
-            EngineHost.RunSeconds(8f);
-            WantedEndPanel end = Object.FindObjectOfType<WantedEndPanel>();
+            WantedEndPanel end = PlayToItsEnd<WantedEndPanel>("call WantedPanel OnStartButtonClick");
             Assert.NotNull(end);
             string score = end.m_Score.text;
             Assert.True(int.Parse(score) > 0);
@@ -467,27 +465,15 @@ namespace Game.Tests
             [Fact]
         public void AWeeklyBattlesScoreIsStoredAndItsThresholdRewardPaidOnce()
         {
-            StartPlayer(m_Server.Url);
-            Program.Run("call Scene0Manager GuestLoginButtonClick");
-            EngineHost.RunSeconds(3f);
+            EnterWorld();
             foreach (int id in new[] { 150001, 150002, 150003, 150004, 150005 })
             {
                 UserDataManager.Instance.UserLevelData.SetAndSaveLevelRecord(id, 1000, 1);
             }
             Program.Run("call SevenDayRewardPanel OnExitButtonClick");
             Program.Run("call GameUIManager OpenWeekBattlePanel");
-            Program.Run("call WeekBattlePanel OnStartButtonClick");
-            EngineHost.RunSeconds(6f);
-            m_Scene = Object.FindObjectOfType<PuzzlePanScene>();
-            WaitForPlayer();
-            for (int i = 0; i < 12 && Object.FindObjectOfType<WeekBattleEndPanel>() == null; i++)
-            {
-                PlayAMove();
-                EngineHost.RunSeconds(4f);
-            }
-            EngineHost.RunSeconds(8f);
             // The boss's battle collects Warriors: their count is the score, which the server keeps.
-            WeekBattleEndPanel end = Object.FindObjectOfType<WeekBattleEndPanel>();
+            WeekBattleEndPanel end = PlayToItsEnd<WeekBattleEndPanel>("call WeekBattlePanel OnStartButtonClick");
             int collected = int.Parse(end.m_Score.text.Substring(1));
             Assert.True(collected >= 10, "collected " + collected);
             Assert.Contains("updateweekbattlescore", m_Server.GetReceivedCommands());
@@ -497,13 +483,13 @@ namespace Game.Tests
 
             // The day's first threshold (10) is reached: its 100 coins, once.
             Program.Run("call GameUIManager OpenWeekBattlePanel");
-            int coins = (int)UserDataManager.Instance.UserCurrencyData.Coin;
+            int coins = Coins;
             const string daily = "click GameManager/m_Canvas/WeekBattlePanel/m_DailyGird/Content/Item0";
             Program.Run(daily);
-            Assert.Equal(coins + 100, (int)UserDataManager.Instance.UserCurrencyData.Coin);
+            Assert.Equal(coins + 100, Coins);
             Program.Run("call GetRewardPanel OnExitButtonClick");
             Program.Run(daily);
-            Assert.Equal(coins + 100, (int)UserDataManager.Instance.UserCurrencyData.Coin);
+            Assert.Equal(coins + 100, Coins);
             Assert.Empty(EngineHost.Exceptions);
         }
     }

@@ -11,21 +11,9 @@ namespace Game.Tests
     // Summon, divination and the world tree (J23, J24, J26) from the world map, as the Player runs them.
     public class CallTests : PlayerTests
     {
-        private static int Coins
-        {
-            get { return (int)UserDataManager.Instance.UserCurrencyData.Coin; }
-        }
-
         private static int PackageCount
         {
             get { return UserDataManager.Instance.UserPackageData.GetALLItemInPackage(false).Sum(i => i.EquipItemCount); }
-        }
-
-        private void EnterWorld()
-        {
-            StartPlayer(m_Server.Url);
-            Program.Run("call Scene0Manager GuestLoginButtonClick");
-            EngineHost.RunSeconds(3f);
         }
 
         [Fact]

@@ -8,13 +8,6 @@ namespace Game.Tests
     // The heroes' screens (J20-J22, J25) from the world map, as the Player runs them.
     public class HeroTests : PlayerTests
     {
-        private void EnterWorld()
-        {
-            StartPlayer(m_Server.Url);
-            Program.Run("call Scene0Manager GuestLoginButtonClick");
-            EngineHost.RunSeconds(3f);
-        }
-
         [Fact]
         public void TheRosterListsTheHeroesAndAnEquipmentRaisesTheAttackItsTableGives()
         {
@@ -85,14 +78,14 @@ namespace Game.Tests
             Assert.Contains("LvUpSystemPanel/m_NowBlockProgress \"10%\"", Program.Show());
 
             // Both rewards claimed, the next tenth (1 h) is studied and finished at once for 10 coins.
-            int coins = (int)UserDataManager.Instance.UserCurrencyData.Coin;
+            int coins = Coins;
             Program.Run("click GameManager/m_FrontCanvas/LvUpSystemPanel/m_LvUpRewardItem/m_PackageItem");
-            Assert.Equal(coins + 100, (int)UserDataManager.Instance.UserCurrencyData.Coin);
+            Assert.Equal(coins + 100, Coins);
             Program.Run("call LvUpSystemPanel GetLearnRewardClick");
             Program.Run("call LvUpSystemPanel LearnSixHourButtonClick");
             Assert.Equal(14, (int)UserDataManager.Instance.UserCurrencyData.Cash);
             Program.Run("call LvUpSystemPanel QuickLearnEndButtonClick");
-            Assert.Equal(coins + 90, (int)UserDataManager.Instance.UserCurrencyData.Coin);
+            Assert.Equal(coins + 90, Coins);
             Assert.Equal(2, (int)hero.LearnProgress);
             Assert.Empty(EngineHost.Exceptions);
         }

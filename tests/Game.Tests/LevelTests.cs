@@ -11,13 +11,6 @@ namespace Game.Tests
     // Level select (J07) and unlocking a region (J06), from the world map, as the Player runs them.
     public class LevelTests : PlayerTests
     {
-        private void EnterWorld()
-        {
-            StartPlayer(m_Server.Url);
-            Program.Run("call Scene0Manager GuestLoginButtonClick");
-            EngineHost.RunSeconds(3f);
-        }
-
         [Fact]
         public void LevelOnesButtonOpensItsPanelAndStartSpendsTheCostAndLoadsTheBattle()
         {
@@ -92,14 +85,14 @@ namespace Game.Tests
             Program.Run("call UnLockPanel OnCoinUnLockClick");
             Assert.Contains("ConfBoxPanel/m_Text \"Not enough coins\"", Program.Show());
             Assert.Equal(1, UserDataManager.Instance.UserLevelData.UnLockLevelId);
-            Assert.Equal(100, (int)UserDataManager.Instance.UserCurrencyData.Coin);
+            Assert.Equal(100, Coins);
 
             Program.Run("call ConfBoxPanel OnExitButtonClick");
             UserDataManager.Instance.AddCoin(500);
             Program.Run("call UnLockPanel OnCoinUnLockClick");
             EngineHost.RunSeconds(3f);
             Assert.Equal(2, UserDataManager.Instance.UserLevelData.UnLockLevelId);
-            Assert.Equal(100, (int)UserDataManager.Instance.UserCurrencyData.Coin);
+            Assert.Equal(100, Coins);
 
             Program.Run("click World/m_LevelButtonPanel/EndPortal");
             EngineHost.RunSeconds(3f);

@@ -10,17 +10,10 @@ namespace Game.Tests
     // The special modes (J14-J16) from the world map, as the Player runs them.
     public class ModeTests : PlayerTests
     {
-        private static int Coins
-        {
-            get { return (int)UserDataManager.Instance.UserCurrencyData.Coin; }
-        }
-
         [Fact]
         public void AHighLevelsSweepUsesATryAndATicketAndTriesAreBoughtWithCoins()
         {
-            StartPlayer(m_Server.Url);
-            Program.Run("call Scene0Manager GuestLoginButtonClick");
-            EngineHost.RunSeconds(3f);
+            EnterWorld();
             // Levels 1 to 3 passed and the challenge (level 4, two enemies) won once, as a sweep needs.
             for (int id = 150001; id <= 150004; id++)
             {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Garvibex;
 using Garvibex.Player;
 using GameServer = Garvibex.Server.GameServer;
 using UnityEngine;
@@ -26,6 +27,19 @@ namespace Game.Tests
             m_Server.Stop();
             EngineHost.Reset();
             Directory.Delete(m_Data, true);
+        }
+
+        protected static int Coins
+        {
+            get { return UserDataManager.Instance.UserCurrencyData.Coin; }
+        }
+
+        // Starts the Player and enters the map as a guest.
+        protected void EnterWorld()
+        {
+            StartPlayer(m_Server.Url);
+            Program.Run("call Scene0Manager GuestLoginButtonClick");
+            EngineHost.RunSeconds(3f);
         }
 
         protected void StartPlayer(string server, string data = null)

@@ -11,21 +11,9 @@ namespace Game.Tests
     {
         private const string CoinPack = "GameManager/m_FrontCanvas/StorePanel/m_CoinGird/Content/Item0";
 
-        private void EnterWorld()
-        {
-            StartPlayer(m_Server.Url);
-            Program.Run("call Scene0Manager GuestLoginButtonClick");
-            EngineHost.RunSeconds(3f);
-        }
-
         private static int Energy
         {
             get { return UserDataManager.Instance.UserCurrencyData.Energy; }
-        }
-
-        private static int Coins
-        {
-            get { return UserDataManager.Instance.UserCurrencyData.Coin; }
         }
 
         [Fact]
