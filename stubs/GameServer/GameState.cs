@@ -48,6 +48,7 @@ namespace Garvibex.Server
             public readonly List<JsonObject> Messages = new List<JsonObject>();
             // Messages received so far from each friend (shown as the friend's FriendAct).
             public readonly Dictionary<string, int> MessagesFrom = new Dictionary<string, int>();
+            public readonly List<string> UsedCodes = new List<string>();
         }
 
         private class SavedData
@@ -102,7 +103,7 @@ namespace Garvibex.Server
             m_Commands["fetchfriendsweekbattlescore"] = FetchFriendsWeekBattleScore;
             // Notices, codes, logins
             m_Commands["fetchnotice"] = FetchNotice;
-            m_Commands["fetchcouponcode"] = RefuseAlways;
+            m_Commands["fetchcouponcode"] = FetchCouponCode;
             m_Commands["deletecouponcode"] = RefuseAlways;
             m_Commands["checkcdkey"] = RefuseAlways;
             m_Commands["checklk"] = RefuseAlways;
@@ -701,7 +702,44 @@ namespace Garvibex.Server
             return reply;
         }
 
-        // Coupon codes, CDKEYs, login tokens and prepay tokens: nothing here can grant or verify them.
+        // A gift code of the game's CodeReward table (Id,Code,Reward; the row's Id is its group): IsValid 1 with its
+        // reward the first time this player sends it, 2 after that; 0 for a code not in the table (no private code
+        // was ever handed out here).
+        private JsonObject FetchCouponCode(JsonObject request)
+        {
+            Player player = Find(Text(request, "UDID"));
+            string code = Text(request, "CouponId") ?? string.Empty;
+            if (player == null)
+            {
+                return Refuse();
+            }
+            JsonObject reply = Ok();
+            reply["CouponId"] = code;
+            reply["IsValid"] = 0;
+            foreach (string row in new BuildinCodeRewardData().CodeRewardData.Split('^').Skip(1))
+            {
+                string[] columns = row.Split(',');
+                if (columns[1].ToUpperInvariant() != code)
+                {
+                    continue;
+                }
+                reply["IsValid"] = player.UsedCodes.Contains(code) ? 2 : 1;
+                reply["Type"] = "public";
+                reply["GroupId"] = int.Parse(columns[0], CultureInfo.InvariantCulture);
+                reply["Name"] = columns[1];
+                JsonArray reward = new JsonArray();
+                foreach (string item in columns[2].Split('|'))
+                {
+                    string[] parts = item.Split('"');
+                    reward.Add(new JsonObject { ["ItemId"] = int.Parse(parts[0], CultureInfo.InvariantCulture), ["Count"] = int.Parse(parts[1], CultureInfo.InvariantCulture) });
+                }
+                reply["Reward"] = reward;
+                player.UsedCodes.Add(code);
+            }
+            return reply;
+        }
+
+        // Private coupon codes, CDKEYs, login tokens and prepay tokens: nothing here can grant or verify them.
         private JsonObject RefuseAlways(JsonObject request)
         {
             return Refuse();

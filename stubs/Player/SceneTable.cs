@@ -247,6 +247,8 @@ namespace Garvibex.Player
             new object[] { "WeekBattlePanel", "m_RankPanel/m_Gird", "UGUI_Gird", "m_ItemPrefabName", "RankItem" },
             new object[] { "WeekBattleEndPanel", "m_RankPanel/m_Gird", "UGUI_Gird", "m_ItemPrefabName", "RankItem" },
             new object[] { "QuickGainPanel", "m_Gird", "UGUI_Gird", "m_ItemPrefabName", "QuickGainItem" },
+            // The background music's source loops.
+            new object[] { "GameManager", "", "AudioSource", "loop", true },
             // The heroes' collection: the prefab of a hero shown on its turning stand.
             new object[] { "CharStorePanel", "", "CharStorePanel", "m_CharPrefab", "UI/CharSystemShowItem" },
             new object[] { "StorePanel", "m_ItemGird", "UGUI_Gird", "m_ItemPrefabName", "StoreItemItem" },

@@ -90,7 +90,7 @@ namespace Game.Tests
             Assert.DoesNotContain("Energy from a friend", FriendsMail());
             Assert.Empty(EngineHost.Exceptions);
         }
-            [Fact]
+        [Fact]
         public void ANameWithASensitiveWordIsRefusedAndACleanOneIsKeptByTheServer()
         {
             Play("a");
@@ -118,6 +118,29 @@ namespace Game.Tests
             Program.Run("call AddFriendPanel OnSearchButtonClick");
             EngineHost.RunSeconds(1f);
             Assert.Contains("AddFriendPanel/m_SearchUserObj/m_FriendName \"Oolong\"", Program.Show());
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        // The code is checked by the server against the CodeReward table: its reward once, then refused.
+        [Fact]
+        public void AGiftCodePaysOnceAndAnUnknownCodeIsRefused()
+        {
+            Play("a");
+            const string field = "type GameManager/m_Canvas/SettingPanel/m_CodePanel/m_Input ";
+            Program.Run("call WorldMainPanel OnSettingButtonClick");
+            Program.Run("call SettingPanel OnCodeChangeButtonClick");
+            Program.Run(field + "greentea");
+            Program.Run("call CodeExChangePanel OnOkButtonClick");
+            EngineHost.RunSeconds(1f);
+            Assert.Equal(300, Coins);
+            Program.Run(field + "GREENTEA");
+            Program.Run("call CodeExChangePanel OnOkButtonClick");
+            Assert.Contains("MessagePanel/m_Text \"This code was already used\"", Program.Show());
+            Program.Run(field + "ABCD1234");
+            Program.Run("call CodeExChangePanel OnOkButtonClick");
+            EngineHost.RunSeconds(0.5f);
+            Assert.Contains("MessagePanel/m_Text \"That code is not valid\"", Program.Show());
+            Assert.Equal(300, Coins);
             Assert.Empty(EngineHost.Exceptions);
         }
     }
