@@ -115,6 +115,7 @@ namespace Garvibex.Player
             { "WeekBattleItem", "OnClick" },
             { "FriendItem", "OnClick" },
             { "AddFriendItem", "OnClick" },
+            { "PortaritItem", "OnClick" },
             { "SlotPanel", "m_Button.OnDrawClick" },
             { "AdPanel", "m_Button.OnDrawClick" },
             { "StarQuestItem", "OnClick" },
@@ -246,6 +247,7 @@ namespace Garvibex.Player
             new object[] { "WeekBattlePanel", "m_LevelBattlePanel/m_BattleGird", "UGUI_Gird", "m_ItemPrefabName", "LevelBattlePanelItem" },
             new object[] { "WeekBattlePanel", "m_RankPanel/m_Gird", "UGUI_Gird", "m_ItemPrefabName", "RankItem" },
             new object[] { "WeekBattleEndPanel", "m_RankPanel/m_Gird", "UGUI_Gird", "m_ItemPrefabName", "RankItem" },
+            new object[] { "SettingPanel", "m_PortraitPanel/m_Gird", "UGUI_Gird", "m_ItemPrefabName", "PortaritItem" },
             new object[] { "QuickGainPanel", "m_Gird", "UGUI_Gird", "m_ItemPrefabName", "QuickGainItem" },
             // The background music's source loops.
             new object[] { "GameManager", "", "AudioSource", "loop", true },

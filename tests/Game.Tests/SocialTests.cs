@@ -143,5 +143,22 @@ namespace Game.Tests
             Assert.Equal(300, Coins);
             Assert.Empty(EngineHost.Exceptions);
         }
+    
+        // The settings' switches and the portrait chosen among the heroes the player owns.
+        [Fact]
+        public void TheMusicAndSoundSwitchOffAndAnOwnedHeroBecomesThePortrait()
+        {
+            Play("a");
+            Program.Run("call WorldMainPanel OnSettingButtonClick");
+            Program.Run("call SettingPanel OnMusicButtonClick");
+            Program.Run("call SettingPanel OnAudioButtonClick");
+            Assert.Contains("SettingPanel/m_MusicText \"Music: off\"", Program.Show());
+            Assert.False(AudioManager.Instance.IsMusicOpen || AudioManager.Instance.IsAudioOpen);
+            Program.Run("call SettingPanel OnChangePortraitClick");
+            Program.Run("click GameManager/m_Canvas/SettingPanel/m_PortraitPanel/m_Gird/Content/Item1");
+            Assert.Contains("SettingPanel/m_Portrait [image Profile_60003]", Program.Show());
+            Assert.Equal(2, (int)UserDataManager.Instance.UserInfoData.IconIndex);
+            Assert.Empty(EngineHost.Exceptions);
+        }
     }
 }
