@@ -160,5 +160,53 @@ namespace Game.Tests
             Assert.Equal(2, (int)UserDataManager.Instance.UserInfoData.IconIndex);
             Assert.Empty(EngineHost.Exceptions);
         }
+    
+        // Starts that device's game and logs in with the one Facebook account.
+        private void LogIn(string device)
+        {
+            EngineHost.Reset();
+            StartPlayer(m_Server.Url, Folder(device));
+            Program.Run("call Scene0Manager SocialLoginButtonClick");
+            EngineHost.RunSeconds(4f);
+        }
+
+        // One account on three devices: its save follows it, and a device with a guest's progress of its own chooses.
+        [Fact]
+        public void AnAccountsProgressFollowsItToAnotherDeviceAndAConflictIsChosen()
+        {
+            LogIn("a");
+            Assert.Equal("World", EngineHost.ActiveScene);
+            UserDataManager.Instance.UserLevelData.ResetLevel(2);
+            UserDataManager.Instance.AddItem(90001, 500);
+            Program.Run("call WorldMainPanel OnSettingButtonClick");
+            Program.Run("call SettingPanel OnLogOutButtonClick");
+            Program.Run("call ConfBoxPanel OnOKButtonClick");
+            EngineHost.RunSeconds(3f);
+            Assert.Equal("Main", EngineHost.ActiveScene);
+            Assert.Equal(0, UserDataManager.Instance.UserLevelData.CurrentLevelIndex);
+
+            LogIn("b");
+            Assert.Equal("World", EngineHost.ActiveScene);
+            Assert.Equal(2, UserDataManager.Instance.UserLevelData.CurrentLevelIndex);
+            Assert.Equal(500, Coins);
+
+            Play("c");
+            UserDataManager.Instance.UserLevelData.ResetLevel(1);
+            Program.Run("call WorldMainPanel OnSettingButtonClick");
+            Program.Run("call SettingPanel OnLogOutButtonClick");
+            Program.Run("call ConfBoxPanel OnOKButtonClick");
+            EngineHost.RunSeconds(3f);
+            Program.Run("call Scene0Manager SocialLoginButtonClick");
+            EngineHost.RunSeconds(2f);
+            string panel = Program.Show();
+            Assert.Contains("SyncSocialPanel/m_LocalLevel \"1\"", panel);
+            Assert.Contains("SyncSocialPanel/m_WebLevel \"2\"", panel);
+            Program.Run("call SyncSocialPanel Button1Click");
+            Program.Run("call ConfBoxPanel OnOKButtonClick");
+            EngineHost.RunSeconds(4f);
+            Assert.Equal(2, UserDataManager.Instance.UserLevelData.CurrentLevelIndex);
+            Assert.Equal(500, Coins);
+            Assert.Empty(EngineHost.Exceptions);
+        }
     }
 }
