@@ -50,6 +50,16 @@ namespace Garvibex.Player
             { "Block_Supporter", new[] { "PuzzleBlockWrapper" } },
             { "Block_Assassin", new[] { "PuzzleBlockWrapper" } },
             { "Block_MatchFive", new[] { "PuzzleBlockWrapper" } },
+            { "Level0Plot", new[] { "PlotManager" } },
+            { "_NormalPlotDialogue", new[] { "UIDialogueUnit" } },
+        };
+
+        // The plot prefabs: a PlotManager whose children are its steps, run one after the other; a step carries the plot
+        // units that run together, each with the values set on its fields (unit, then field and value pairs).
+        private static readonly Dictionary<string, object[][][]> Plots = new Dictionary<string, object[][][]>
+        {
+            // The first tutorial (170001, on the map before level 1 is passed): Puer's lines, in the common dialogue box.
+            { "Level0Plot", new[] { new[] { new object[] { "DialoguePlotUnit", "TutorialPlotIndex", "170001" } } } },
         };
 
         // Prefabs of one kind, named by a prefix: prefix, components, the children that the game's code finds on the root
@@ -116,6 +126,7 @@ namespace Garvibex.Player
             { "FriendItem", "OnClick" },
             { "AddFriendItem", "OnClick" },
             { "PortaritItem", "OnClick" },
+            { "UIDialogueUnit", "OnDialogueClick" },
             { "SlotPanel", "m_Button.OnDrawClick" },
             { "AdPanel", "m_Button.OnDrawClick" },
             { "StarQuestItem", "OnClick" },
@@ -389,6 +400,23 @@ namespace Garvibex.Player
         // then each object's companions (a scroll view's content is a child of its own).
         private static void Furnish(string name, GameObject root)
         {
+            object[][][] steps;
+            if (Plots.TryGetValue(name, out steps))
+            {
+                for (int i = 0; i < steps.Length; i++)
+                {
+                    GameObject step = new GameObject("Step" + (i + 1));
+                    step.transform.SetParent(root.transform, false);
+                    foreach (object[] unit in steps[i])
+                    {
+                        Component component = EngineHost.AddFilled(step, FindType((string)unit[0]));
+                        for (int f = 1; f < unit.Length; f += 2)
+                        {
+                            component.GetType().GetField((string)unit[f]).SetValue(component, unit[f + 1]);
+                        }
+                    }
+                }
+            }
             foreach (object[] kind in PrefabKinds.Where(k => name.StartsWith((string)k[0], StringComparison.Ordinal)))
             {
                 foreach (string child in (string[])kind[2])

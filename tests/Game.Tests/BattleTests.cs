@@ -27,6 +27,7 @@ namespace Game.Tests
                 StartPlayer(m_Server.Url, data);
                 Program.Run("call Scene0Manager GuestLoginButtonClick");
                 EngineHost.RunSeconds(3f);
+                Program.Run("call UIDialogueUnit OnSkipButtonClick");
             }
             if (level > 1)
             {
@@ -262,6 +263,7 @@ namespace Game.Tests
             StartPlayer(m_Server.Url);
             Program.Run("call Scene0Manager GuestLoginButtonClick");
             EngineHost.RunSeconds(3f);
+            Program.Run("call UIDialogueUnit OnSkipButtonClick");
             UserDataManager.Instance.AddItem(90015, 1);
             EnterBattle(1, false);
             CoreBlock aimed = At(4, 4);
@@ -381,7 +383,7 @@ namespace Game.Tests
             Assert.NotNull(Object.FindObjectOfType<DivinationPanel>());
             Assert.Empty(EngineHost.Exceptions);
         }
-            [Fact]
+        [Fact]
         public void TwoPlayersWhoWonLevelOneStandInItsRankByScore()
         {
             WinLevelOne(null);
@@ -399,7 +401,7 @@ namespace Game.Tests
             Assert.Contains("m_RankPanel/m_Gird/Content/Item1/m_FriendRank \"2\"", rank);
             Assert.Empty(EngineHost.Exceptions);
         }
-            [Fact]
+        [Fact]
         public void SharingAWinPaysTheShareRewardUntilTheDaysLimit()
         {
             StartPlayer(m_Server.Url);
@@ -462,7 +464,7 @@ namespace Game.Tests
             Assert.Contains("fetchwantedrank", m_Server.GetReceivedCommands());
             Assert.Empty(EngineHost.Exceptions);
         }
-            [Fact]
+        [Fact]
         public void AWeeklyBattlesScoreIsStoredAndItsThresholdRewardPaidOnce()
         {
             EnterWorld();

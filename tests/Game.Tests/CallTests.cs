@@ -46,7 +46,7 @@ namespace Game.Tests
             Assert.Equal(1090, Coins);
             Assert.Empty(EngineHost.Exceptions);
         }
-            [Fact]
+        [Fact]
         public void ADivinationSpendsItsCrystalsForARewardAndSurplusPiecesBecomeCrystals()
         {
             EnterWorld();
@@ -73,7 +73,7 @@ namespace Game.Tests
             Assert.True(gained == 2 || gained == 201, "gained " + gained);
             Assert.Empty(EngineHost.Exceptions);
         }
-            [Fact]
+        [Fact]
         public void ASeedPlantedGrowsIntoAFruitWhoseHarvestGivesItsReward()
         {
             EnterWorld();
@@ -100,11 +100,13 @@ namespace Game.Tests
             Assert.Null(UserDataManager.Instance.UserInfoData.GetWorldTreePlantData(1));
             Assert.Empty(EngineHost.Exceptions);
         }
-            [Fact]
+        [Fact]
         public void TheSevenDayPanelGivesDayOnesRewardOnceADay()
         {
             EnterWorld();
-            // Entering the map with the day's reward unclaimed opens the panel.
+            // Entering the map (after the first tutorial) with the day's reward unclaimed opens the panel.
+            LevelManager.Instance.LoadLevel(Level.World);
+            EngineHost.RunSeconds(4f);
             Assert.NotNull(Object.FindObjectOfType<SevenDayRewardPanel>());
             const string day = "click GameManager/m_Canvas/SevenDayRewardPanel/SevenDayRewardItem";
             Program.Run(day + "1/m_CanRewardButton");
@@ -117,7 +119,7 @@ namespace Game.Tests
             Assert.Equal(0, UserDataManager.Instance.UserPackageData.GetItemCount(90004));
             Assert.Empty(EngineHost.Exceptions);
         }
-            [Fact]
+        [Fact]
         public void AStarQuestWithItsStarsPaysAndOneWithoutTurnsTheMapToTheFirstLevelUnderThreeStars()
         {
             EnterWorld();

@@ -30,7 +30,7 @@ namespace Game.Tests
                 .Find(c => (int)c.DataId == 60003).EquipId);
             Assert.Empty(EngineHost.Exceptions);
         }
-            [Fact]
+        [Fact]
         public void TheBackpackOpensARandomBoxAndQuickGainStartsALevelThatDropsAPiece()
         {
             EnterWorld();
@@ -58,7 +58,7 @@ namespace Game.Tests
             Assert.Contains("LevelPanel/m_currentLevel \"Level 1\"", Program.Show());
             Assert.Empty(EngineHost.Exceptions);
         }
-            [Fact]
+        [Fact]
         public void ATrainingSessionEndsAfterItsGameTimeAndFinishingEarlyTakesCoins()
         {
             EnterWorld();
@@ -89,7 +89,7 @@ namespace Game.Tests
             Assert.Equal(2, (int)hero.LearnProgress);
             Assert.Empty(EngineHost.Exceptions);
         }
-            [Fact]
+        [Fact]
         public void AHeroCompoundedFromItsPiecesJoinsTheRosterAndIsShown()
         {
             EnterWorld();

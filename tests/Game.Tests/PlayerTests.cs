@@ -40,6 +40,8 @@ namespace Game.Tests
             StartPlayer(m_Server.Url);
             Program.Run("call Scene0Manager GuestLoginButtonClick");
             EngineHost.RunSeconds(3f);
+            // A new player's first tutorial, skipped.
+            Program.Run("call UIDialogueUnit OnSkipButtonClick");
         }
 
         protected void StartPlayer(string server, string data = null)

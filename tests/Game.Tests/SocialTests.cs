@@ -25,6 +25,8 @@ namespace Game.Tests
             if (!UserDataManager.Instance.UserInfoData.HadUDID())
             {
                 Program.Run("call Scene0Manager GuestLoginButtonClick");
+                EngineHost.RunSeconds(4f);
+                Program.Run("call UIDialogueUnit OnSkipButtonClick");
             }
             else
             {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Garvibex;
 using Garvibex.Player;
+using Garvibex.UI;
 using UnityEngine;
 using Xunit;
 
@@ -32,6 +33,33 @@ namespace Game.Tests
             Assert.Contains("LevelButton14/m_LevelText \"15\"", screen);
             Assert.Contains("m_Energy \"30/30\"", screen);
             Assert.Contains("m_Coin1 \"0\"", screen);
+        }
+
+        // The first tutorial (J37): on the map before level 1 is passed, Puer's lines, a click each; then done for good.
+        [Fact]
+        public void ANewPlayersFirstTutorialPlaysItsLinesAndEndsForGood()
+        {
+            StartPlayer(m_Server.Url);
+            Program.Run("call Scene0Manager GuestLoginButtonClick");
+            EngineHost.RunSeconds(3f);
+            const string line = "Level0Plot/_NormalPlotDialogue/m_Dialogue \"";
+            Assert.Contains(line + "Welcome to the Tea Plain! I am Puer and I fight beside you.\"", Program.Show());
+            Assert.True(GameUIManager.Instance.InTutorial);
+            Program.Run("call UIDialogueUnit OnDialogueClick");
+            EngineHost.RunSeconds(3f);
+            Assert.Contains(line + "Line up three", Program.Show());
+            Program.Run("call UIDialogueUnit OnDialogueClick");
+            EngineHost.RunSeconds(3f);
+            Program.Run("call UIDialogueUnit OnDialogueClick");
+            EngineHost.RunSeconds(1f);
+            Assert.False(GameUIManager.Instance.InTutorial);
+            Assert.True(UserDataManager.Instance.UserInfoData.IsTutorialComplete(TutorialType.StartGame));
+            Assert.DoesNotContain("Level0Plot", Program.Show());
+
+            LevelManager.Instance.LoadLevel(Level.World);
+            EngineHost.RunSeconds(4f);
+            Assert.DoesNotContain("Level0Plot", Program.Show());
+            Assert.Empty(EngineHost.Exceptions);
         }
 
         [Fact]
