@@ -51,6 +51,7 @@ namespace Garvibex.Player
             { "Block_Assassin", new[] { "PuzzleBlockWrapper" } },
             { "Block_MatchFive", new[] { "PuzzleBlockWrapper" } },
             { "Level0Plot", new[] { "PlotManager" } },
+            { "Level1Plot", new[] { "PlotManager" } },
             { "_NormalPlotDialogue", new[] { "UIDialogueUnit" } },
         };
 
@@ -60,6 +61,8 @@ namespace Garvibex.Player
         {
             // The first tutorial (170001, on the map before level 1 is passed): Puer's lines, in the common dialogue box.
             { "Level0Plot", new[] { new[] { new object[] { "DialoguePlotUnit", "TutorialPlotIndex", "170001" } } } },
+            // The tutorial after level 1 is passed (172001, EquipWeapon, which brings its gems and coins): Moli's lines.
+            { "Level1Plot", new[] { new[] { new object[] { "DialoguePlotUnit", "TutorialPlotIndex", "172001" } } } },
         };
 
         // Prefabs of one kind, named by a prefix: prefix, components, the children that the game's code finds on the root

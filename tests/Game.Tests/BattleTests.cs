@@ -209,6 +209,9 @@ namespace Game.Tests
 
             Program.Run("call UIGameEndPanel NextButtonClick");
             EngineHost.RunSeconds(6f);
+            // Level 1's tutorial comes first, then the next level's panel.
+            Program.Run("call UIDialogueUnit OnSkipButtonClick");
+            EngineHost.RunSeconds(2f);
             string map = Program.Show();
             Assert.Equal("World", EngineHost.ActiveScene);
             Assert.Contains("LevelButton0/m_StarText \"" + stars + "/3\"", map);
@@ -330,9 +333,10 @@ namespace Game.Tests
             Program.Run("call AddMovePanel BuyItemButtonClick");
             Assert.Contains("ConfBoxPanel/m_Text \"Not enough coins\"", Program.Show());
             Program.Run("call ConfBoxPanel OnCancelButtonClick");
+            int coins = Coins;
             UserDataManager.Instance.AddCoin(100);
             Program.Run("call AddMovePanel BuyItemButtonClick");
-            Assert.Equal(40, Coins);
+            Assert.Equal(coins + 40, Coins);
             Assert.Equal("5", Hud("m_GameLimitValue"));
 
             for (int i = 0; i < 5; i++)

@@ -172,7 +172,8 @@ namespace Game.Tests
             EngineHost.RunSeconds(4f);
         }
 
-        // One account on three devices: its save follows it, and a device with a guest's progress of its own chooses.
+        // One account on several devices: its save follows it, and a device with a guest's progress of its own chooses
+        // between the account's (download) and its own (upload).
         [Fact]
         public void AnAccountsProgressFollowsItToAnotherDeviceAndAConflictIsChosen()
         {
@@ -192,15 +193,8 @@ namespace Game.Tests
             Assert.Equal(2, UserDataManager.Instance.UserLevelData.CurrentLevelIndex);
             Assert.Equal(500, Coins);
 
-            Play("c");
-            UserDataManager.Instance.UserLevelData.ResetLevel(1);
-            Program.Run("call WorldMainPanel OnSettingButtonClick");
-            Program.Run("call SettingPanel OnLogOutButtonClick");
-            Program.Run("call ConfBoxPanel OnOKButtonClick");
-            EngineHost.RunSeconds(3f);
-            Program.Run("call Scene0Manager SocialLoginButtonClick");
-            EngineHost.RunSeconds(2f);
-            string panel = Program.Show();
+            // Download: this device takes the account's progress.
+            string panel = LogInWithAGuestsProgress("c", 1);
             Assert.Contains("SyncSocialPanel/m_LocalLevel \"1\"", panel);
             Assert.Contains("SyncSocialPanel/m_WebLevel \"2\"", panel);
             Program.Run("call SyncSocialPanel Button1Click");
@@ -208,7 +202,30 @@ namespace Game.Tests
             EngineHost.RunSeconds(4f);
             Assert.Equal(2, UserDataManager.Instance.UserLevelData.CurrentLevelIndex);
             Assert.Equal(500, Coins);
+
+            // Upload: the account takes this device's, as the next device finds.
+            LogInWithAGuestsProgress("d", 3);
+            Program.Run("call SyncSocialPanel Button2Click");
+            Program.Run("call ConfBoxPanel OnOKButtonClick");
+            EngineHost.RunSeconds(4f);
+            Assert.Equal(3, UserDataManager.Instance.UserLevelData.CurrentLevelIndex);
+            LogIn("e");
+            Assert.Equal(3, UserDataManager.Instance.UserLevelData.CurrentLevelIndex);
             Assert.Empty(EngineHost.Exceptions);
+        }
+
+        // A guest who passed that many levels logs out to the title and logs in with the account: the sync panel.
+        private string LogInWithAGuestsProgress(string device, int levels)
+        {
+            Play(device);
+            UserDataManager.Instance.UserLevelData.ResetLevel(levels);
+            Program.Run("call WorldMainPanel OnSettingButtonClick");
+            Program.Run("call SettingPanel OnLogOutButtonClick");
+            Program.Run("call ConfBoxPanel OnOKButtonClick");
+            EngineHost.RunSeconds(3f);
+            Program.Run("call Scene0Manager SocialLoginButtonClick");
+            EngineHost.RunSeconds(2f);
+            return Program.Show();
         }
     }
 }

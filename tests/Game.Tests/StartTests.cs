@@ -1,8 +1,10 @@
 using System.Collections.Generic;
+using System.Reflection;
 using Garvibex;
 using Garvibex.Player;
 using Garvibex.UI;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 
 namespace Game.Tests
@@ -35,9 +37,10 @@ namespace Game.Tests
             Assert.Contains("m_Coin1 \"0\"", screen);
         }
 
-        // The first tutorial (J37): on the map before level 1 is passed, Puer's lines, a click each; then done for good.
+        // The tutorials (J37): on the map before level 1 is passed, Puer's lines, a click each, then done for good; once
+        // level 1 is passed, the next one, which grants its gems and coins.
         [Fact]
-        public void ANewPlayersFirstTutorialPlaysItsLinesAndEndsForGood()
+        public void TheFirstTutorialsPlayTheirLinesOnceAndGrantTheirItems()
         {
             StartPlayer(m_Server.Url);
             Program.Run("call Scene0Manager GuestLoginButtonClick");
@@ -56,10 +59,32 @@ namespace Game.Tests
             Assert.True(UserDataManager.Instance.UserInfoData.IsTutorialComplete(TutorialType.StartGame));
             Assert.DoesNotContain("Level0Plot", Program.Show());
 
+            // Level 1 passed, the map's next tutorial brings its gems and coins.
+            UserDataManager.Instance.UserLevelData.ResetLevel(1);
             LevelManager.Instance.LoadLevel(Level.World);
             EngineHost.RunSeconds(4f);
-            Assert.DoesNotContain("Level0Plot", Program.Show());
+            string map = Program.Show();
+            Assert.DoesNotContain("Level0Plot", map);
+            Assert.Contains("Level1Plot/_NormalPlotDialogue/m_Dialogue \"Level 1 passed!", map);
+            Assert.Equal(150, (int)UserDataManager.Instance.UserCurrencyData.Cash);
+            Assert.Equal(20, (int)UserDataManager.Instance.UserCurrencyData.Coin);
             Assert.Empty(EngineHost.Exceptions);
+        }
+
+        // The activation box (J04), which nothing in the game opens: shown as Scene0Manager.ShowCDKeyUI would, a key is
+        // sent and refused.
+        [Fact]
+        public void AnActivationKeyIsRefused()
+        {
+            StartPlayer(m_Server.Url);
+            Scene0Manager title = Object.FindObjectOfType<Scene0Manager>();
+            typeof(Scene0Manager).GetMethod("ShowCDKeyUI", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(title, null);
+            Program.Run("type Main/m_CDKEYObj/m_Input ABCD-1234");
+            Program.Run("call CDKEYPanel OnOkButtonClick");
+            EngineHost.RunSeconds(1f);
+            Assert.Contains("checkcdkey", m_Server.GetReceivedCommands());
+            Assert.Contains("MessagePanel/m_Text \"无效的激活码!\"", Program.Show());
+            Assert.False(UserDataManager.Instance.UserInfoData.IsHadCDKEY());
         }
 
         [Fact]
