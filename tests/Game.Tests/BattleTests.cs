@@ -24,10 +24,7 @@ namespace Game.Tests
         {
             if (start)
             {
-                StartPlayer(m_Server.Url, data);
-                Program.Run("call Scene0Manager GuestLoginButtonClick");
-                EngineHost.RunSeconds(3f);
-                Program.Run("call UIDialogueUnit OnSkipButtonClick");
+                EnterWorld(data);
             }
             if (level > 1)
             {
@@ -263,10 +260,7 @@ namespace Game.Tests
         [Fact]
         public void TheHammerClearsTheBlockItIsAimedAtAndOneMoreIsBoughtWithCoins()
         {
-            StartPlayer(m_Server.Url);
-            Program.Run("call Scene0Manager GuestLoginButtonClick");
-            EngineHost.RunSeconds(3f);
-            Program.Run("call UIDialogueUnit OnSkipButtonClick");
+            EnterWorld();
             UserDataManager.Instance.AddItem(90015, 1);
             EnterBattle(1, false);
             CoreBlock aimed = At(4, 4);

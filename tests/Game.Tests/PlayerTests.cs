@@ -35,9 +35,9 @@ namespace Game.Tests
         }
 
         // Starts the Player and enters the map as a guest.
-        protected void EnterWorld()
+        protected void EnterWorld(string data = null)
         {
-            StartPlayer(m_Server.Url);
+            StartPlayer(m_Server.Url, data);
             Program.Run("call Scene0Manager GuestLoginButtonClick");
             EngineHost.RunSeconds(3f);
             // A new player's first tutorial, skipped.

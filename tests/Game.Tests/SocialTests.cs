@@ -145,7 +145,7 @@ namespace Game.Tests
             Assert.Equal(300, Coins);
             Assert.Empty(EngineHost.Exceptions);
         }
-    
+
         // The settings' switches and the portrait chosen among the heroes the player owns.
         [Fact]
         public void TheMusicAndSoundSwitchOffAndAnOwnedHeroBecomesThePortrait()
@@ -162,7 +162,16 @@ namespace Game.Tests
             Assert.Equal(2, (int)UserDataManager.Instance.UserInfoData.IconIndex);
             Assert.Empty(EngineHost.Exceptions);
         }
-    
+
+        // Logs out from the settings, confirmed, back to the title.
+        private static void LogOut()
+        {
+            Program.Run("call WorldMainPanel OnSettingButtonClick");
+            Program.Run("call SettingPanel OnLogOutButtonClick");
+            Program.Run("call ConfBoxPanel OnOKButtonClick");
+            EngineHost.RunSeconds(3f);
+        }
+
         // Starts that device's game and logs in with the one Facebook account.
         private void LogIn(string device)
         {
@@ -181,10 +190,7 @@ namespace Game.Tests
             Assert.Equal("World", EngineHost.ActiveScene);
             UserDataManager.Instance.UserLevelData.ResetLevel(2);
             UserDataManager.Instance.AddItem(90001, 500);
-            Program.Run("call WorldMainPanel OnSettingButtonClick");
-            Program.Run("call SettingPanel OnLogOutButtonClick");
-            Program.Run("call ConfBoxPanel OnOKButtonClick");
-            EngineHost.RunSeconds(3f);
+            LogOut();
             Assert.Equal("Main", EngineHost.ActiveScene);
             Assert.Equal(0, UserDataManager.Instance.UserLevelData.CurrentLevelIndex);
 
@@ -219,10 +225,7 @@ namespace Game.Tests
         {
             Play(device);
             UserDataManager.Instance.UserLevelData.ResetLevel(levels);
-            Program.Run("call WorldMainPanel OnSettingButtonClick");
-            Program.Run("call SettingPanel OnLogOutButtonClick");
-            Program.Run("call ConfBoxPanel OnOKButtonClick");
-            EngineHost.RunSeconds(3f);
+            LogOut();
             Program.Run("call Scene0Manager SocialLoginButtonClick");
             EngineHost.RunSeconds(2f);
             return Program.Show();
