@@ -338,11 +338,6 @@ namespace Garvibex.Core
             }
             m_bigBlockManager.InitBigBlocks();
             m_panRollManager.Init();
-            if (!CheckValidMove())
-            {
-                Relocate();
-                ApplyRelocateArray();
-            }
         }
 
         private Dictionary<Coordinate, int> m_pendingBuffs = new Dictionary<Coordinate, int>();

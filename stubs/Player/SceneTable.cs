@@ -49,6 +49,7 @@ namespace Garvibex.Player
             { "Block_Healer", new[] { "PuzzleBlockWrapper" } },
             { "Block_Supporter", new[] { "PuzzleBlockWrapper" } },
             { "Block_Assassin", new[] { "PuzzleBlockWrapper" } },
+            { "Block_Black", new[] { "PuzzleBlockWrapper" } },
             { "Block_MatchFive", new[] { "PuzzleBlockWrapper" } },
             { "Level0Plot", new[] { "PlotManager" } },
             { "Level1Plot", new[] { "PlotManager" } },
@@ -297,6 +298,9 @@ namespace Garvibex.Player
         {
             EngineHost.SceneBuilder = BuildScene;
             EngineHost.PrefabResolver = BuildPrefab;
+            // The project's script execution order: the battle wakes after the parts of its scene (the target panel
+            // listens for the goals that BattleMain.Awake sets when the battle is not the first one).
+            EngineHost.ExecutionOrder["BattleMain"] = 100;
         }
 
         public static Type FindType(string name)

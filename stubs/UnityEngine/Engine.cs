@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 
@@ -196,19 +197,13 @@ namespace UnityEngine
         {
             List<GameObject> objects = new List<GameObject>();
             CollectSubtree(go, objects, true);
-            foreach (GameObject target in objects)
+            List<MonoBehaviour> behaviours = objects.SelectMany(target => target.m_Components).OfType<MonoBehaviour>().ToList();
+            int order;
+            foreach (MonoBehaviour behaviour in behaviours.OrderBy(b => EngineHost.ExecutionOrder.TryGetValue(b.GetType().Name, out order) ? order : 0))
             {
-                foreach (Component component in target.m_Components.ToArray())
+                if (!behaviour.m_Destroyed && behaviour.m_GameObject.activeInHierarchy)
                 {
-                    if (!target.activeInHierarchy)
-                    {
-                        break;
-                    }
-                    MonoBehaviour behaviour = component as MonoBehaviour;
-                    if (behaviour is object && !behaviour.m_Destroyed)
-                    {
-                        Wake(behaviour);
-                    }
+                    Wake(behaviour);
                 }
             }
         }

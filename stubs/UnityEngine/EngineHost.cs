@@ -33,6 +33,10 @@ namespace UnityEngine
         public static float AnimatorStateLength = 1f;
         public static readonly Dictionary<string, string> AnimatorExitStates = new Dictionary<string, string>();
 
+        // Unity's Script Execution Order (a project setting): the scripts named here wake after the others that wake with
+        // them (when a scene or object is loaded or switched on), in the order of their numbers; the rest count as 0.
+        public static readonly Dictionary<string, int> ExecutionOrder = new Dictionary<string, int>();
+
         // Where Debug.Log* goes; null writes to standard error.
         public static Action<LogType, string> LogHandler;
 

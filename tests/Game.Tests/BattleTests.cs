@@ -191,6 +191,8 @@ namespace Game.Tests
             }
             EngineHost.RunSeconds(5f);
             Assert.Equal(0, enemy.CurrentHp);
+            // The last bonus refills the board with every colour (Black too), each a block of the game's table.
+            Assert.DoesNotContain(Blocks(), b => b != null && b.ID == 0);
             UIGameEndPanel panel = Object.FindObjectOfType<UIGameEndPanel>();
             Assert.True(panel.m_SuccessPanel.activeSelf);
             int score = int.Parse(panel.m_ScoreLable.text);
@@ -289,8 +291,27 @@ namespace Game.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
+        // The board is locked until the battle is ready (its goals shown): the first move it takes makes the heroes attack.
         [Fact]
-        public void PauseResumesOrRestartsTheLevelForItsEnergyAndQuitsToTheMap()
+        public void TheBoardTakesMovesOnceTheBattleIsReadyAndTheFirstMoveAttacks()
+        {
+            EnterWorld();
+            Program.Run("click World/m_LevelButtonPanel/LevelButton0");
+            Program.Run("call LevelPanel OnLevelButtonDown");
+            EngineHost.RunSeconds(2f);
+            m_Scene = Object.FindObjectOfType<PuzzlePanScene>();
+            for (int i = 0; i < 600 && m_Scene.Fsm.CurrentStateID != (int)PSState.Idle; i++)
+            {
+                EngineHost.RunFrame();
+            }
+            Assert.True(Battle.InitBattleOk);
+            EnemyController enemy = Battle.Enemy;
+            PlayAMove();
+            Assert.True(enemy.CurrentHp < enemy.CharInfo.Hp);
+        }
+
+        [Fact]
+        public void PauseResumesOrRestartsTheLevelForItsEnergyAndQuitsToTheMapWhereItPlaysAgain()
         {
             EnterBattle(1);
             Program.Run("call UIPausePanel Init");
@@ -312,6 +333,12 @@ namespace Game.Tests
             Program.Run("call ConfBoxPanel OnOKButtonClick");
             EngineHost.RunSeconds(4f);
             Assert.Equal("World", EngineHost.ActiveScene);
+
+            // A second battle in the same run: its goals are shown, its board takes moves and the heroes attack.
+            EnterBattle(1, false);
+            EnemyController enemy = Battle.Enemy;
+            PlayAMove();
+            Assert.True(enemy.CurrentHp < enemy.CharInfo.Hp);
             Assert.Empty(EngineHost.Exceptions);
         }
 

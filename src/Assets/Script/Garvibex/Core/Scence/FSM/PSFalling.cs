@@ -74,9 +74,10 @@ namespace Garvibex.Core
                     // and its turn end (BattleTurnEnd) unlocks the pan.
                     scene.EndFalling();
                 }
-                else
+                else if (scene.BattleMain.InitBattleOk)
                 {
-                    // Nothing was eliminated: no turn for the battle, back to the player.
+                    // Nothing was eliminated: no turn for the battle, back to the player. Before the battle is
+                    // ready the pan stays locked: its init end (HandlerBattleInitEnd) hands the pan over.
                     scene.Fsm.BackToIdle = true;
                 }
             }
