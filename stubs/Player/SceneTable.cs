@@ -197,6 +197,8 @@ namespace Garvibex.Player
             new object[] { "CharStorePanel", "m_ToggleManager", "ToggleManager", "m_ToggleItem", 2 },
             // DivinationPanel: the points the daily card flies through to its place.
             new object[] { "DivinationPanel", "", "DivinationPanel", "m_CardFlyPos", 3 },
+            // CallStorePanel: the ten items that the ten-draw's panel reveals one after another.
+            new object[] { "CallStorePanel", "m_CallTenPanel", "CallTenPanel", "m_Item", 10 },
             // WorldTreePanel: the places where seeds are planted (WorldTreeUnLockData 1 to 3).
             new object[] { "WorldTreePanel", "", "WorldTreePanel", "m_CanPlantPos", 3 },
             // TaskPanel: the toggles of the daily tasks and the hero-collection rewards (TaskType Daily, CharReward).

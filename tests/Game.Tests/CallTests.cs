@@ -74,6 +74,25 @@ namespace Game.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
         [Fact]
+        public void TheTenDrawRevealsItsItemsOneByOneAndANewHeroInNewCharPanel()
+        {
+            EnterWorld();
+            UserDataManager.Instance.AddCoin(900);
+            const string item = "GameManager/m_Canvas/CallStorePanel/m_CallTenPanel/PackageItem";
+            Program.Run("call GameUIManager OpenCallStorePanel");
+            Program.Run("call CallStorePanel OnCallTenButtonClick");
+            // The first ten's sure slot, Biluochun, is new: the reveal waits on NewCharPanel until it is closed.
+            EngineHost.RunSeconds(6f);
+            string screen = Program.Show();
+            Assert.Contains("NewCharPanel/m_CharName \"Biluochun\"", screen);
+            Assert.DoesNotContain(item + "10 [button]", screen);
+            Program.Run("call NewCharPanel OnExitButtonClick");
+            EngineHost.RunSeconds(3f);
+            screen = Program.Show();
+            Assert.All(Enumerable.Range(1, 10), i => Assert.Contains(item + i + " [button]", screen));
+            Assert.Empty(EngineHost.Exceptions);
+        }
+        [Fact]
         public void ASeedPlantedGrowsIntoAFruitWhoseHarvestGivesItsReward()
         {
             EnterWorld();
