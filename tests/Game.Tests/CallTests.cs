@@ -93,6 +93,31 @@ namespace Game.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
         [Fact]
+        public void TheDaysCardRaisesTheDivinationOddsOfItsKind()
+        {
+            EnterWorld();
+            UserDataManager.Instance.AddCoin(100);
+            UserDataManager.Instance.AddDivCash(10);
+            Program.Run("call GameUIManager OpenDivinationPanel");
+            Program.Run("call DivinationPanel OnCallCardButtonClick");
+            EngineHost.RunSeconds(8f);
+            // The card names equipment or weapons; the draw holds no weapon, so the card is redrawn until it names equipment.
+            ItemType card;
+            BlockType family;
+            UserDataManager.Instance.UserInfoData.GetDivCardInfo(out card, out family);
+            for (int i = 0; card != ItemType.Equipment && i < 10; i++)
+            {
+                Program.Run("call DivinationPanel CallCardAgainButtonClick");
+                EngineHost.RunSeconds(8f);
+                UserDataManager.Instance.UserInfoData.GetDivCardInfo(out card, out family);
+            }
+            Program.Run("call DivinationPanel OnDiviButtonClick");
+            // The piece of the bracer (equipment) gains DivCardPieceRP; Biluochun's (a hero's) and the coins keep theirs.
+            Assert.Equal(50 + GameConfigDataManager.Instance.DivCardPieceRP, DivinationDataManager.Instance.GetData(1).RealPercent);
+            Assert.Equal(30, DivinationDataManager.Instance.GetData(2).RealPercent);
+            Assert.Empty(EngineHost.Exceptions);
+        }
+        [Fact]
         public void ASeedPlantedGrowsIntoAFruitWhoseHarvestGivesItsReward()
         {
             EnterWorld();
