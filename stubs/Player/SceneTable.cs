@@ -3,7 +3,7 @@
 // name; this table names the exceptions. Serialized fields are filled with blank children by EngineHost.Build.
 // A world map prefab (the one a MapLandData row names) is more than one object: BuildMapLand makes its structure.
 // What else Unity's prefabs held is made by Furnish: the components that stand beside another, the items of the lists
-// that a prefab wired, and the values set on its fields.
+// that a prefab wired, the values set on its fields and the objects it holds inactive.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -284,6 +284,13 @@ namespace Garvibex.Player
             new object[] { "Battle_HpShow", "m_HpUI", "Slider", "value", 1f },
         };
 
+        // The objects that a prefab holds inactive until the game's code shows them: prefab, path. DivinationPanel's offer
+        // to redraw the day's card.
+        private static readonly string[][] PrefabHidden =
+        {
+            new[] { "DivinationPanel", "m_CallCardAgainObj" },
+        };
+
         // The world map's level-button anchors: how many stand on one land (a quarter turn of the map), and how far
         // from the map's axis.
         private const int AnchorsPerLand = 5;
@@ -475,6 +482,10 @@ namespace Garvibex.Player
                 {
                     component.GetType().GetProperty((string)value[3]).SetValue(component, value[4]);
                 }
+            }
+            foreach (string[] hidden in PrefabHidden.Where(h => h[0] == name))
+            {
+                root.transform.Find(hidden[1]).gameObject.SetActive(false);
             }
             foreach (Component c in root.GetComponentsInChildren<Component>(true))
             {

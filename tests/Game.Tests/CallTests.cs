@@ -118,6 +118,26 @@ namespace Game.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
         [Fact]
+        public void TheCardsRedrawIsOfferedWhenTheCardIsClicked()
+        {
+            EnterWorld();
+            UserDataManager.Instance.AddCoin(100);
+            const string offer = "DivinationPanel/m_CallCardAgainObj";
+            Program.Run("call GameUIManager OpenDivinationPanel");
+            Program.Run("call DivinationPanel OnCallCardButtonClick");
+            EngineHost.RunSeconds(8f);
+            Assert.DoesNotContain(offer, Program.Show());
+            Program.Run("call DivinationPanel OnDivCardButtonClick");
+            Assert.Contains(offer, Program.Show());
+            // A redraw for 5 coins hides the offer until the new card is shown.
+            Program.Run("call DivinationPanel CallCardAgainButtonClick");
+            Assert.Equal(95, Coins);
+            Assert.DoesNotContain(offer, Program.Show());
+            EngineHost.RunSeconds(8f);
+            Assert.Contains(offer, Program.Show());
+            Assert.Empty(EngineHost.Exceptions);
+        }
+        [Fact]
         public void ASeedPlantedGrowsIntoAFruitWhoseHarvestGivesItsReward()
         {
             EnterWorld();
