@@ -3,7 +3,7 @@
 // name; this table names the exceptions. Serialized fields are filled with blank children by EngineHost.Build.
 // A world map prefab (the one a MapLandData row names) is more than one object: BuildMapLand makes its structure.
 // What else Unity's prefabs held is made by Furnish: the components that stand beside another, the items of the lists
-// that a prefab wired, and the values set on its fields.
+// that a prefab wired, the values set on its fields and the objects it holds inactive.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -198,6 +198,8 @@ namespace Garvibex.Player
             new object[] { "CharStorePanel", "m_ToggleManager", "ToggleManager", "m_ToggleItem", 2 },
             // DivinationPanel: the points the daily card flies through to its place.
             new object[] { "DivinationPanel", "", "DivinationPanel", "m_CardFlyPos", 3 },
+            // CallStorePanel: the ten items that the ten-draw's panel reveals one after another.
+            new object[] { "CallStorePanel", "m_CallTenPanel", "CallTenPanel", "m_Item", 10 },
             // WorldTreePanel: the places where seeds are planted (WorldTreeUnLockData 1 to 3).
             new object[] { "WorldTreePanel", "", "WorldTreePanel", "m_CanPlantPos", 3 },
             // TaskPanel: the toggles of the daily tasks and the hero-collection rewards (TaskType Daily, CharReward).
@@ -281,6 +283,13 @@ namespace Garvibex.Player
             new object[] { "Battle", "m_PanManager/ProperManager/m_AddMoveItem", "UIBattleItem", "m_ItemId", 90016 },
             // A character's HP bar starts full.
             new object[] { "Battle_HpShow", "m_HpUI", "Slider", "value", 1f },
+        };
+
+        // The objects that a prefab holds inactive until the game's code shows them: prefab, path. DivinationPanel's offer
+        // to redraw the day's card.
+        private static readonly string[][] PrefabHidden =
+        {
+            new[] { "DivinationPanel", "m_CallCardAgainObj" },
         };
 
         // The world map's level-button anchors: how many stand on one land (a quarter turn of the map), and how far
@@ -477,6 +486,10 @@ namespace Garvibex.Player
                 {
                     component.GetType().GetProperty((string)value[3]).SetValue(component, value[4]);
                 }
+            }
+            foreach (string[] hidden in PrefabHidden.Where(h => h[0] == name))
+            {
+                root.transform.Find(hidden[1]).gameObject.SetActive(false);
             }
             foreach (Component c in root.GetComponentsInChildren<Component>(true))
             {

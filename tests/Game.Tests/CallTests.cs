@@ -74,6 +74,70 @@ namespace Game.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
         [Fact]
+        public void TheTenDrawRevealsItsItemsOneByOneAndANewHeroInNewCharPanel()
+        {
+            EnterWorld();
+            UserDataManager.Instance.AddCoin(900);
+            const string item = "GameManager/m_Canvas/CallStorePanel/m_CallTenPanel/PackageItem";
+            Program.Run("call GameUIManager OpenCallStorePanel");
+            Program.Run("call CallStorePanel OnCallTenButtonClick");
+            // The first ten's sure slot, Biluochun, is new: the reveal waits on NewCharPanel until it is closed.
+            EngineHost.RunSeconds(6f);
+            string screen = Program.Show();
+            Assert.Contains("NewCharPanel/m_CharName \"Biluochun\"", screen);
+            Assert.DoesNotContain(item + "10 [button]", screen);
+            Program.Run("call NewCharPanel OnExitButtonClick");
+            EngineHost.RunSeconds(3f);
+            screen = Program.Show();
+            Assert.All(Enumerable.Range(1, 10), i => Assert.Contains(item + i + " [button]", screen));
+            Assert.Empty(EngineHost.Exceptions);
+        }
+        [Fact]
+        public void TheDaysCardRaisesTheDivinationOddsOfItsKind()
+        {
+            EnterWorld();
+            UserDataManager.Instance.AddCoin(100);
+            UserDataManager.Instance.AddDivCash(10);
+            Program.Run("call GameUIManager OpenDivinationPanel");
+            Program.Run("call DivinationPanel OnCallCardButtonClick");
+            EngineHost.RunSeconds(8f);
+            // The card names equipment or weapons; the draw holds no weapon, so the card is redrawn until it names equipment.
+            ItemType card;
+            BlockType family;
+            UserDataManager.Instance.UserInfoData.GetDivCardInfo(out card, out family);
+            for (int i = 0; card != ItemType.Equipment && i < 10; i++)
+            {
+                Program.Run("call DivinationPanel CallCardAgainButtonClick");
+                EngineHost.RunSeconds(8f);
+                UserDataManager.Instance.UserInfoData.GetDivCardInfo(out card, out family);
+            }
+            Program.Run("call DivinationPanel OnDiviButtonClick");
+            // The piece of the bracer (equipment) gains DivCardPieceRP; Biluochun's (a hero's) and the coins keep theirs.
+            Assert.Equal(50 + GameConfigDataManager.Instance.DivCardPieceRP, DivinationDataManager.Instance.GetData(1).RealPercent);
+            Assert.Equal(30, DivinationDataManager.Instance.GetData(2).RealPercent);
+            Assert.Empty(EngineHost.Exceptions);
+        }
+        [Fact]
+        public void TheCardsRedrawIsOfferedWhenTheCardIsClicked()
+        {
+            EnterWorld();
+            UserDataManager.Instance.AddCoin(100);
+            const string offer = "DivinationPanel/m_CallCardAgainObj";
+            Program.Run("call GameUIManager OpenDivinationPanel");
+            Program.Run("call DivinationPanel OnCallCardButtonClick");
+            EngineHost.RunSeconds(8f);
+            Assert.DoesNotContain(offer, Program.Show());
+            Program.Run("call DivinationPanel OnDivCardButtonClick");
+            Assert.Contains(offer, Program.Show());
+            // A redraw for 5 coins hides the offer until the new card is shown.
+            Program.Run("call DivinationPanel CallCardAgainButtonClick");
+            Assert.Equal(95, Coins);
+            Assert.DoesNotContain(offer, Program.Show());
+            EngineHost.RunSeconds(8f);
+            Assert.Contains(offer, Program.Show());
+            Assert.Empty(EngineHost.Exceptions);
+        }
+        [Fact]
         public void ASeedPlantedGrowsIntoAFruitWhoseHarvestGivesItsReward()
         {
             EnterWorld();
