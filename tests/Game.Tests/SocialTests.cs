@@ -172,6 +172,17 @@ namespace Game.Tests
             EngineHost.RunSeconds(3f);
         }
 
+        // After a logout the title's guest login enters the map again.
+        [Fact]
+        public void AfterALogoutAGuestLoginEntersTheMapAgain()
+        {
+            Play("a");
+            LogOut();
+            Program.Run("call Scene0Manager GuestLoginButtonClick");
+            EngineHost.RunSeconds(3f);
+            Assert.Equal("World", EngineHost.ActiveScene);
+        }
+
         // Starts that device's game and logs in with the one Facebook account.
         private void LogIn(string device)
         {

@@ -9,7 +9,8 @@ namespace Garvibex
     /// Switches the game's scenes. A level is reached through the Loading scene: LoadLevel from a level records the
     /// level to load and opens the Loading scene; LoadingMain caches the level's assets and then calls LoadLevel again,
     /// which loads the level's scene asynchronously and calls back once it is loaded.
-    /// CurrentLevel is Invalid until the first LoadLevel (the title scene is opened by the player, not by LoadLevel).
+    /// CurrentLevel is Invalid on the title: until the first LoadLevel (the title scene is opened by the player, not by
+    /// LoadLevel) and again once LoadLevel(Main) has brought the title back.
     /// </summary>
     public class LevelManager : Singleton<LevelManager>
     {
@@ -88,6 +89,10 @@ namespace Garvibex
             }
             m_LoadingLevel = Level.None;
             m_InLoading = false;
+            if (level == Level.Main)
+            {
+                m_CurrentLevel = Level.Invalid;
+            }
             GameDebug.Log("Level loaded:" + level);
             Callback pending = m_PendingCallBack;
             m_PendingCallBack = null;
