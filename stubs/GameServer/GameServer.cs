@@ -68,6 +68,15 @@ namespace Garvibex.Server
             m_AcceptThread.Join(2000);
         }
 
+        // Takes the operator's notices (the JSON of a notices file; see GameState.LoadNotices).
+        public void LoadNotices(string json)
+        {
+            lock (m_State)
+            {
+                m_State.LoadNotices(json);
+            }
+        }
+
         // Marks an order (or a receipt / purchase token) paid: its checks then answer paid, with the product
         // that the game's uploadiap named for it.
         public void SetOrderPaid(string orderId)

@@ -31,6 +31,10 @@ namespace Garvibex.Server
         private readonly Dictionary<string, Dictionary<string, long>> m_WantedScores = new Dictionary<string, Dictionary<string, long>>();
         private readonly Dictionary<string, Dictionary<string, long>> m_WeekBattleScores = new Dictionary<string, Dictionary<string, long>>();
         private readonly Dictionary<string, Order> m_Orders = new Dictionary<string, Order>();
+        // The operator's announcements (NoticeData: NoticeId, Type, BeginTime, EndTime, Title, Content, Attachment,
+        // PicData) and bonus mails (BonusData: Title, Content, Attachment), as fetchnotice and fetchuserinfo send them.
+        private JsonArray m_Notices = new JsonArray();
+        private JsonArray m_Bonus = new JsonArray();
         private long m_NextUdid = FirstUdid;
 
         private class Player
@@ -49,6 +53,8 @@ namespace Garvibex.Server
             // Messages received so far from each friend (shown as the friend's FriendAct).
             public readonly Dictionary<string, int> MessagesFrom = new Dictionary<string, int>();
             public readonly List<string> UsedCodes = new List<string>();
+            // How many of the operator's bonus mails this player was sent (each is sent once).
+            public int BonusSent;
         }
 
         private class SavedData
@@ -130,6 +136,14 @@ namespace Garvibex.Server
             return command(request);
         }
 
+        // Reads the operator's notices file: {"Notices": [NoticeData...], "Bonus": [BonusData...]}.
+        public void LoadNotices(string json)
+        {
+            JsonObject file = (JsonObject)JsonNode.Parse(json);
+            m_Notices = (file["Notices"] as JsonArray) ?? new JsonArray();
+            m_Bonus = (file["Bonus"] as JsonArray) ?? new JsonArray();
+        }
+
         public void SetOrderPaid(string orderId, string productName)
         {
             if (string.IsNullOrEmpty(orderId))
@@ -172,7 +186,8 @@ namespace Garvibex.Server
             return reply;
         }
 
-        // The player's name, portrait, friends and the messages friends sent; no bonus, no level reset.
+        // The player's name, portrait, friends, the messages friends sent and the operator's bonus mails not yet sent to
+        // this player; no level reset.
         private JsonObject FetchUserInfo(JsonObject request)
         {
             Player player = Find(Text(request, "UDID"));
@@ -192,7 +207,12 @@ namespace Garvibex.Server
                 messages.Add(message.DeepClone());
             }
             reply["FriendsMessage"] = messages;
-            reply["Bonus"] = new JsonArray();
+            JsonArray bonus = new JsonArray();
+            for (; player.BonusSent < m_Bonus.Count; player.BonusSent++)
+            {
+                bonus.Add(m_Bonus[player.BonusSent].DeepClone());
+            }
+            reply["Bonus"] = bonus;
             reply["ResetLevel"] = 0;
             return reply;
         }
@@ -694,11 +714,19 @@ namespace Garvibex.Server
 
         #region Notices, codes, logins
 
-        // There are no notices.
+        // The operator's announcements newer than the game's LastNoticeID (their ids are numbers).
         private JsonObject FetchNotice(JsonObject request)
         {
             JsonObject reply = Ok();
-            reply["Data"] = new JsonArray();
+            JsonArray data = new JsonArray();
+            foreach (JsonNode notice in m_Notices)
+            {
+                if (Int((JsonObject)notice, "NoticeId") > Int(request, "LastNoticeID"))
+                {
+                    data.Add(notice.DeepClone());
+                }
+            }
+            reply["Data"] = data;
             return reply;
         }
 

@@ -163,6 +163,28 @@ namespace Game.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
+        // The operator's notices (J33): an announcement and a bonus mail with an attachment, claimed once into the backpack.
+        [Fact]
+        public void AnOperatorsNoticeIsShownAndABonusMailsAttachmentIsClaimedOnce()
+        {
+            m_Server.LoadNotices(@"{""Notices"": [{""NoticeId"": ""1001"", ""Type"": 0, ""EndTime"": ""4102444800"", ""Title"": ""Welcome"",
+                ""Content"": ""The tea is ready."", ""Attachment"": []}],
+                ""Bonus"": [{""Title"": ""A gift"", ""Content"": ""A box"", ""Attachment"": [{""ItemId"": 90051, ""Count"": 1}]}]}");
+            Play("a");
+            Program.Run("call WorldMainPanel OnNoticeButtonClick");
+            Program.Run("call SystemNoticePanel ToggleClick " + (int)NoticeType.SystemNotice);
+            Program.Run("call NoticeItem OnClick True");
+            string box = Program.Show();
+            Assert.Contains("SystemNoticePanel/m_InfoPanel/m_Info \"The tea is ready.\"", box);
+            Assert.Contains("m_Gird/Content/Item1/m_NoticeName \"A gift\"", box);
+            Program.Run("call SystemNoticePanel OnAllGetButtonClick");
+            Play("a");
+            Program.Run("call WorldMainPanel OnNoticeButtonClick");
+            Program.Run("call SystemNoticePanel OnAllGetButtonClick");
+            Assert.Equal(1, UserDataManager.Instance.UserPackageData.GetItemCount(90051));
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
         // Logs out from the settings, confirmed, back to the title.
         private static void LogOut()
         {
