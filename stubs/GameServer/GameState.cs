@@ -467,7 +467,10 @@ namespace Garvibex.Server
             Player player = Find(Text(request, "UDID"));
             if (player == null)
             {
-                return Refuse();
+                // FetchFriendInfoCmd parses ActiveTime whatever the code: a date that no one was active on.
+                JsonObject refused = Refuse();
+                refused["ActiveTime"] = "1970-01-01";
+                return refused;
             }
             JsonObject reply = Ok();
             reply["UDID"] = player.Udid;
@@ -957,9 +960,10 @@ namespace Garvibex.Server
             player.ActiveTime = DateTime.UtcNow;
         }
 
+        // The day of the player's last activity in the game's clock, the server time UTC + 8 h (TimeManager.SetServerTime).
         private static string ActiveDay(Player player)
         {
-            return player.ActiveTime.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+            return player.ActiveTime.AddHours(8).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
         }
 
         private JsonArray FriendInfos(Player player)
