@@ -39,6 +39,8 @@ namespace Garvibex.Player
                     data = args[i + 1];
                 }
             }
+            // Unity seeds its random numbers anew at each launch (the tests keep the engine stand-in's fixed seed).
+            UnityEngine.Random.InitState(Environment.TickCount);
             Start(server, data);
             Console.WriteLine(Show());
             string line;
