@@ -1,9 +1,10 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity): a local sign-in. Init and login succeed for one local
 // user whose id and name come from the environment (GARVIBEX_FB_ID, GARVIBEX_FB_NAME); the user has no friends;
-// shares and invites report success. Only the calls of the game's FacebookHelper are here. Callbacks run at once.
+// a photo posted to "me/photos" and invites report success. Only the calls of the game's FacebookHelper are here.
+// Callbacks run at once.
 using System;
 using System.Collections.Generic;
-using System.IO;
+using UnityEngine;
 
 namespace Facebook.Unity
 {
@@ -95,8 +96,9 @@ namespace Facebook.Unity
             AccessToken.CurrentAccessToken = null;
         }
 
-        // The Graph API of the local user: "me" (id, name) and "me/friends" (none).
-        public static void API(string query, HttpMethod method, FacebookDelegate<GraphResult> callback)
+        // The Graph API of the local user: "me" (id, name), "me/friends" (none) and a photo posted to "me/photos" (the
+        // form holds the image; answered with its post's id).
+        public static void API(string query, HttpMethod method, FacebookDelegate<GraphResult> callback, WWWForm formData = null)
         {
             GraphResult result = new GraphResult();
             string path = query.Split('?')[0].Trim('/');
@@ -117,28 +119,15 @@ namespace Facebook.Unity
                 friends["data"] = new List<object>();
                 result.ResultDictionary = friends;
             }
+            else if (method == HttpMethod.POST && path == "me/photos" && formData != null)
+            {
+                Dictionary<string, object> photo = new Dictionary<string, object>();
+                photo["post_id"] = NewPostId();
+                result.ResultDictionary = photo;
+            }
             else
             {
                 result.Error = "unsupported graph request: " + method + " " + query;
-            }
-            callback?.Invoke(result);
-        }
-
-        // Posts a photo (a file) to the user's feed.
-        public static void SharePhoto(string imagePath, string caption, FacebookDelegate<ShareResult> callback)
-        {
-            ShareResult result = new ShareResult();
-            if (!IsLoggedIn)
-            {
-                result.Error = "not logged in";
-            }
-            else if (string.IsNullOrEmpty(imagePath) || !File.Exists(imagePath))
-            {
-                result.Error = "no image at " + imagePath;
-            }
-            else
-            {
-                result.PostId = NewPostId();
             }
             callback?.Invoke(result);
         }

@@ -1,7 +1,9 @@
 using System.Collections.Generic;
+using System.IO;
 using PelviRio;
 using Garvibex.UI;
 using Facebook.Unity;
+using UnityEngine;
 
 namespace Garvibex
 {
@@ -126,9 +128,28 @@ namespace Garvibex
             FB.Mobile.AppInvite(GameUtility.GetString(StringType.Share_AddFriendAPPURL), imageUrl, ShareCallBack);
         }
 
+        /// <summary>
+        /// Posts the screenshot to the player's photos through the Graph API.
+        /// </summary>
         public static void ShareScreenshot(string imagePath)
         {
-            FB.SharePhoto(imagePath, string.Empty, ShareCallBack);
+            WWWForm form = new WWWForm();
+            form.AddBinaryData("image", File.ReadAllBytes(imagePath), Path.GetFileName(imagePath));
+            FB.API("me/photos", HttpMethod.POST, SharePhotoCallBack, form);
+        }
+
+        private static void SharePhotoCallBack(GraphResult result)
+        {
+            if (string.IsNullOrEmpty(result.Error) && !result.Cancelled)
+            {
+                GameDebug.Log("FB share:" + result.ResultDictionary["post_id"]);
+                Singleton<PlatFormManager>.Instance.SharedSuccessCallBack();
+            }
+            else
+            {
+                GameDebug.LogError("FB share fail:" + result.Error + ",cancelled:" + result.Cancelled);
+                Singleton<GameUIManager>.Instance.ShowMessage(StringType.Shared_Fail);
+            }
         }
 
         private static void ShareCallBack(ShareResult result)
