@@ -52,6 +52,7 @@ namespace Garvibex.Player
             { "Block_MatchFive", new[] { "PuzzleBlockWrapper" } },
             { "Level0Plot", new[] { "PlotManager" } },
             { "Level1Plot", new[] { "PlotManager" } },
+            { "DivinationPlot", new[] { "PlotManager" } },
             { "_NormalPlotDialogue", new[] { "UIDialogueUnit" } },
         };
 
@@ -63,6 +64,8 @@ namespace Garvibex.Player
             { "Level0Plot", new[] { new[] { new object[] { "DialoguePlotUnit", "TutorialPlotIndex", "170001" } } } },
             // The tutorial after level 1 is passed (172001, EquipWeapon, which brings its gems and coins): Moli's lines.
             { "Level1Plot", new[] { new[] { new object[] { "DialoguePlotUnit", "TutorialPlotIndex", "172001" } } } },
+            // The divination's first opening (179002, FirstDivination, which brings its 10 crystals): Puer's line.
+            { "DivinationPlot", new[] { new[] { new object[] { "DialoguePlotUnit", "TutorialPlotIndex", "179002" } } } },
         };
 
         // Prefabs of one kind, named by a prefix: prefix, components, the children that the game's code finds on the root
