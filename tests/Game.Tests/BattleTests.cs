@@ -472,11 +472,15 @@ namespace Game.Tests
             }
             Program.Run("call SevenDayRewardPanel OnExitButtonClick");
             Program.Run("call GameUIManager OpenWeekBattlePanel");
-            // The boss's battle collects Warriors: their count is the score, which the server keeps.
+            // The boss's battle collects Warriors: the end shows the number collected, the score the server keeps.
             WeekBattleEndPanel end = PlayToItsEnd<WeekBattleEndPanel>("call WeekBattlePanel OnStartButtonClick");
-            int collected = int.Parse(end.m_Score.text.Substring(1));
+            int collected = UserDataManager.Instance.UserInfoData.WeekBattleScore;
             Assert.True(collected >= 10, "collected " + collected);
+            Assert.Equal("X" + collected, end.m_Score.text);
             Assert.Contains("updateweekbattlescore", m_Server.GetReceivedCommands());
+            Program.Run("call RankPanel ToggleClick " + (int)RankType.World);
+            EngineHost.RunSeconds(2f);
+            Assert.Contains("m_RankPanel/m_Gird/Content/Item0/m_FriendScore \"" + collected + "\"", Program.Show());
             Program.Run("call WeekBattleEndPanel OnExitButtonClick");
             EngineHost.RunSeconds(6f);
             Program.Run("call SevenDayRewardPanel OnExitButtonClick");

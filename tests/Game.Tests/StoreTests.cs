@@ -107,5 +107,26 @@ namespace Game.Tests
             Assert.Equal(1000, Coins);
             Assert.Empty(EngineHost.Exceptions);
         }
+
+        [Fact]
+        public void APaidNewPlayerPackGrantsItsGiftBox()
+        {
+            EnterWorld();
+            BillingClient.SetPaidForTest("garvibex_gift_1");
+            Program.Run("call WorldMainPanel OnNewPlayerGiftButtonClick");
+            Program.Run("call NewPlayerGiftPanel On1RMBBuyClick");
+            EngineHost.RunSeconds(1f);
+            string token = null;
+            BillingClient.QueryPurchases((response, purchases) => token = purchases[0].PurchaseToken);
+            m_Server.SetOrderPaid(token, "garvibex_gift_1");
+            EngineHost.RunSeconds(600f);
+
+            // The pack's gift box (90061): 500 coins, 20 gems and 2 hammers, once.
+            Assert.True(UserDataManager.Instance.UserCurrencyData.IsOneRMBHadBuy());
+            Assert.Equal(500, Coins);
+            Assert.Equal(20, (int)UserDataManager.Instance.UserCurrencyData.Cash);
+            Assert.Equal(2, UserDataManager.Instance.UserPackageData.GetItemCount(90015));
+            Assert.Empty(EngineHost.Exceptions);
+        }
     }
 }
