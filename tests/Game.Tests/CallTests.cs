@@ -55,22 +55,28 @@ namespace Game.Tests
             UserDataManager.Instance.AddItem(91305, 1);
             UserDataManager.Instance.AddItem(92106, 3);
             UserDataManager.Instance.AddItem(91306, 2);
+            // The first opening plays its tutorial (Puer's line), which brings 10 crystals.
             Program.Run("call GameUIManager OpenDivinationPanel");
-            Program.Run("call DivinationPanel OnDiviButtonClick");
-            Assert.Contains("MessagePanel/m_Text \"Not enough divination crystals\"", Program.Show());
+            Assert.Contains("DivinationPlot/_NormalPlotDialogue/m_CharName \"Puer\"", Program.Show());
+            Program.Run("call UIDialogueUnit OnDialogueClick");
+            Program.Run("call UIDialogueUnit OnDialogueClick");
+            Assert.Equal(10, (int)UserDataManager.Instance.UserCurrencyData.DiCash);
 
             Program.Run("call DivinationPanel OnExchangeButtonClick");
             Assert.Contains("m_ExChangePanel/m_ExchangeValue \"19\"", Program.Show());
             Program.Run("call ExChangePanel OnExChangeButtonClick");
-            Assert.Equal(19, (int)UserDataManager.Instance.UserCurrencyData.DiCash);
+            Assert.Equal(29, (int)UserDataManager.Instance.UserCurrencyData.DiCash);
             Assert.Equal(0, UserDataManager.Instance.UserPackageData.GetItemCount(92106));
 
             // One divination: 10 crystals for a bracer piece, a Biluochun piece or 200 coins, and an energy potion.
             int before = PackageCount + Coins;
             Program.Run("call DivinationPanel OnDiviButtonClick");
-            Assert.Equal(9, (int)UserDataManager.Instance.UserCurrencyData.DiCash);
+            Assert.Equal(19, (int)UserDataManager.Instance.UserCurrencyData.DiCash);
             int gained = PackageCount + Coins - before;
             Assert.True(gained == 2 || gained == 201, "gained " + gained);
+            Program.Run("call DivinationPanel OnDiviButtonClick");
+            Program.Run("call DivinationPanel OnDiviButtonClick");
+            Assert.Contains("MessagePanel/m_Text \"Not enough divination crystals\"", Program.Show());
             Assert.Empty(EngineHost.Exceptions);
         }
         [Fact]
