@@ -929,9 +929,10 @@ namespace Garvibex.Server
             player.ActiveTime = DateTime.UtcNow;
         }
 
+        // The day in the game's clock, which TimeManager.SetServerTime sets 8 hours ahead of UTC.
         private static string ActiveDay(Player player)
         {
-            return player.ActiveTime.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+            return player.ActiveTime.AddHours(8).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
         }
 
         private JsonArray FriendInfos(Player player)
