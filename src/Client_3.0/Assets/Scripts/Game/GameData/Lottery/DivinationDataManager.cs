@@ -33,17 +33,7 @@ namespace Garvibex
             foreach (KeyValuePair<int, CSVData> kv in m_DataList)
             {
                 DivinationData data = kv.Value as DivinationData;
-                int percent = 0;
-                int levelNeed = -1;
-                foreach (LevelPercent levelPercent in data.LevelPercent)
-                {
-                    if (level >= levelPercent.LevelNeed && levelNeed < levelPercent.LevelNeed)
-                    {
-                        levelNeed = levelPercent.LevelNeed;
-                        percent = levelPercent.Percent;
-                    }
-                }
-                data.RealPercent = percent + GetCardRaise(data.ItemId, card);
+                data.RealPercent = data.GetLevelPercent(level) + GetCardRaise(data.ItemId, card);
             }
             UserDataManager.Instance.UserInfoData.DivLotteryDrawNeedRefresh = false;
             return base.RandomOne();

@@ -76,19 +76,26 @@ namespace Garvibex
             if (m_CurrentLevelIndex != UserDataManager.Instance.UserLevelData.CurrentLevelIndex)
             {
                 m_CurrentLevelIndex = UserDataManager.Instance.UserLevelData.CurrentLevelIndex;
-                int tmpPercent = 0;
-                int tmpLevelNeed = -1;
-                for (int i = 0; i < m_LevelPercent.Count; i++)
-                {
-                    if (UserDataManager.Instance.UserLevelData.CurrentLevelIndex >= m_LevelPercent[i].LevelNeed && tmpLevelNeed < m_LevelPercent[i].LevelNeed)
-                    {
-                        tmpLevelNeed = m_LevelPercent[i].LevelNeed;
-                        tmpPercent = m_LevelPercent[i].Percent;
-                    }
-                }
-
-                m_RealPercent = tmpPercent;
+                m_RealPercent = GetLevelPercent(m_CurrentLevelIndex);
             }
+        }
+
+        /// <summary>
+        /// The percent of the highest LevelNeed reached at that level index.
+        /// </summary>
+        public int GetLevelPercent(int levelIndex)
+        {
+            int tmpPercent = 0;
+            int tmpLevelNeed = -1;
+            for (int i = 0; i < m_LevelPercent.Count; i++)
+            {
+                if (levelIndex >= m_LevelPercent[i].LevelNeed && tmpLevelNeed < m_LevelPercent[i].LevelNeed)
+                {
+                    tmpLevelNeed = m_LevelPercent[i].LevelNeed;
+                    tmpPercent = m_LevelPercent[i].Percent;
+                }
+            }
+            return tmpPercent;
         }
     }
     /// <summary>
