@@ -489,8 +489,8 @@ namespace Game.Tests
             Assert.Contains("fetchwantedrank", m_Server.GetReceivedCommands());
             Assert.Empty(EngineHost.Exceptions);
         }
-        [Fact]
-        public void AWeeklyBattlesScoreIsStoredAndItsThresholdRewardPaidOnce()
+        // A guest who has won levels 1 to 5 opens the weekly battle's panel.
+        private void OpenWeekBattle()
         {
             EnterWorld();
             foreach (int id in new[] { 150001, 150002, 150003, 150004, 150005 })
@@ -499,11 +499,35 @@ namespace Game.Tests
             }
             Program.Run("call SevenDayRewardPanel OnExitButtonClick");
             Program.Run("call GameUIManager OpenWeekBattlePanel");
+        }
+
+        private void StartWeekBattle()
+        {
+            OpenWeekBattle();
+            Program.Run("call WeekBattlePanel OnStartButtonClick");
+            EngineHost.RunSeconds(6f);
+            m_Scene = Object.FindObjectOfType<PuzzlePanScene>();
+            WaitForPlayer();
+        }
+
+        private const string WeekTarget = "PANRoot/TargetPanel/UIPassLevelLimitItem2/m_Count";
+
+        [Fact]
+        public void AWeeklyBattlesScoreIsStoredAndItsThresholdRewardPaidOnce()
+        {
+            OpenWeekBattle();
+            int cash = (int)UserDataManager.Instance.UserCurrencyData.Cash;
             // The boss's battle collects Warriors: the end shows the number collected, the score the server keeps.
             WeekBattleEndPanel end = PlayToItsEnd<WeekBattleEndPanel>("call WeekBattlePanel OnStartButtonClick");
             int collected = UserDataManager.Instance.UserInfoData.WeekBattleScore;
             Assert.True(collected >= 10, "collected " + collected);
             Assert.Equal("X" + collected, end.m_Score.text);
+            Assert.Equal(collected.ToString(), Hud(WeekTarget));
+            // Its gems: PerCashCount for each Warrior collected, shown and paid.
+            int gems = GameManager.Instance.CurrentLevelData.WeekBattle.PerCashCount * collected;
+            Assert.True(gems > 0);
+            Assert.Equal(gems.ToString(), end.m_RewardCoin.text);
+            Assert.Equal(cash + gems, (int)UserDataManager.Instance.UserCurrencyData.Cash);
             Assert.Contains("updateweekbattlescore", m_Server.GetReceivedCommands());
             Program.Run("call RankPanel ToggleClick " + (int)RankType.World);
             EngineHost.RunSeconds(2f);
@@ -521,6 +545,49 @@ namespace Game.Tests
             Program.Run("call GetRewardPanel OnExitButtonClick");
             Program.Run(daily);
             Assert.Equal(coins + 100, Coins);
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
+        public void APlainMatchOfThreeWarriorsCountsThreeTowardTheWeeklyTargetAndFillsTheRage()
+        {
+            StartWeekBattle();
+            Assert.Equal("0", Hud(WeekTarget));
+            Assert.Equal("0/30", Hud("PANRoot/RageManager/m_totalText"));
+
+            // The round of the match, before what falls in its place lines up more.
+            Program.Run("drag 1 4 right");
+            for (int i = 0; i < 90 && Hud(WeekTarget) == "0"; i++)
+            {
+                EngineHost.RunFrame();
+            }
+            Assert.Equal("3", Hud(WeekTarget));
+            // The rage fills by the blocks eliminated, shown once the board settles.
+            WaitForPlayer();
+            EngineHost.RunSeconds(1f);
+            Assert.True(int.Parse(Hud("PANRoot/RageManager/m_totalText").Split('/')[0]) >= 3);
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
+        public void ARoundInWhichAMatchSetsOffASpecialCountsEachRemovedWarriorOnce()
+        {
+            StartWeekBattle();
+            // Four Warriors leave the column block at (2,4); the Warrior taken to (2,2) lines up three with it and the
+            // column goes. The target counts the Warriors that left the board, each once.
+            List<CoreBlock> before = Blocks();
+            Program.Run("drag 2 5 down");
+            WaitForPlayer();
+            int removed = before.Count(b => !Blocks().Contains(b) && b.MatchType == MatchType.Warrior);
+            Assert.Equal(removed.ToString(), Hud(WeekTarget));
+            Assert.Equal(FindBlockMethods.Column, At(2, 4).Data.ExplodeData.ExplodeType);
+
+            before = Blocks();
+            Program.Run("drag 3 2 left");
+            WaitForPlayer();
+            removed += before.Count(b => !Blocks().Contains(b) && b.MatchType == MatchType.Warrior);
+            Assert.True(removed > 7, "removed " + removed);
+            Assert.Equal(removed.ToString(), Hud(WeekTarget));
             Assert.Empty(EngineHost.Exceptions);
         }
     }

@@ -1627,6 +1627,7 @@ namespace Garvibex.Core
                     }
                     #endregion
                 }
+                command.counter.MergeCounter(unit.EliTarget.Counter);
                 if (target.TriggerExpPairs.Count == 0)
                 {
                     continue;
@@ -1729,7 +1730,6 @@ namespace Garvibex.Core
                         }
                     }
                 }
-                command.counter.MergeCounter(unit.EliTarget.Counter);
             }
             foreach (KeyValuePair<Coordinate, ScoreInCoord> pair in map.map)
             {
