@@ -454,10 +454,7 @@ namespace Game.Tests
             // Starts a mode's battle from its panel and plays it, move after move, until its end panel T opens.
         private T PlayToItsEnd<T>(string start) where T : Object
         {
-            Program.Run(start);
-            EngineHost.RunSeconds(6f);
-            m_Scene = Object.FindObjectOfType<PuzzlePanScene>();
-            WaitForPlayer();
+            StartFrom(start);
             for (int i = 0; i < 12 && Object.FindObjectOfType<T>() == null; i++)
             {
                 PlayAMove();
@@ -501,13 +498,19 @@ namespace Game.Tests
             Program.Run("call GameUIManager OpenWeekBattlePanel");
         }
 
-        private void StartWeekBattle()
+        // Starts a mode's battle from its panel and waits for the board to take the first move.
+        private void StartFrom(string start)
         {
-            OpenWeekBattle();
-            Program.Run("call WeekBattlePanel OnStartButtonClick");
+            Program.Run(start);
             EngineHost.RunSeconds(6f);
             m_Scene = Object.FindObjectOfType<PuzzlePanScene>();
             WaitForPlayer();
+        }
+
+        private void StartWeekBattle()
+        {
+            OpenWeekBattle();
+            StartFrom("call WeekBattlePanel OnStartButtonClick");
         }
 
         private const string WeekTarget = "PANRoot/TargetPanel/UIPassLevelLimitItem2/m_Count";
@@ -578,14 +581,16 @@ namespace Game.Tests
             List<CoreBlock> before = Blocks();
             Program.Run("drag 2 5 down");
             WaitForPlayer();
-            int removed = before.Count(b => !Blocks().Contains(b) && b.MatchType == MatchType.Warrior);
+            List<CoreBlock> after = Blocks();
+            int removed = before.Count(b => !after.Contains(b) && b.MatchType == MatchType.Warrior);
             Assert.Equal(removed.ToString(), Hud(WeekTarget));
             Assert.Equal(FindBlockMethods.Column, At(2, 4).Data.ExplodeData.ExplodeType);
 
             before = Blocks();
             Program.Run("drag 3 2 left");
             WaitForPlayer();
-            removed += before.Count(b => !Blocks().Contains(b) && b.MatchType == MatchType.Warrior);
+            after = Blocks();
+            removed += before.Count(b => !after.Contains(b) && b.MatchType == MatchType.Warrior);
             Assert.True(removed > 7, "removed " + removed);
             Assert.Equal(removed.ToString(), Hud(WeekTarget));
             Assert.Empty(EngineHost.Exceptions);
