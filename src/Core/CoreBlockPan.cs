@@ -1022,7 +1022,7 @@ namespace Garvibex.Core
                         normals.Add(EliminateAt(neighbours[i], null, done, useFan, toExplode));
                     }
                 }
-                GenerateSkillBlock(unit, method, matchType);
+                GenerateSkillBlock(unit, method, matchType, normals);
             }
             normals.RemoveAll(x => x == null);
             unit.AddNormalInfos(normals);
@@ -1118,8 +1118,11 @@ namespace Garvibex.Core
             return new EliminatedCoordInfo(new Coordinate(coord), elements, info);
         }
 
-        /// <summary>A match of four or more leaves a skill block of its colour at the trigger cell.</summary>
-        private void GenerateSkillBlock(CoreEliminateUnit unit, MatchMethod method, MatchType matchType)
+        /// <summary>
+        /// A match of four or more leaves a skill block of its colour at the trigger cell. The scene makes its wrapper
+        /// where it removes the block of that cell, so a cell that an earlier unit of the round cleared hands it on there.
+        /// </summary>
+        private void GenerateSkillBlock(CoreEliminateUnit unit, MatchMethod method, MatchType matchType, List<EliminatedCoordInfo> normals)
         {
             if (method != MatchMethod.MatchFourH && method != MatchMethod.MatchFourV && method != MatchMethod.MatchT
                 && method != MatchMethod.MatchL && method != MatchMethod.MatchFive)
@@ -1148,7 +1151,9 @@ namespace Garvibex.Core
             PlaceBlock(block, coord);
             OnBlockGenerated(block, BlockGenerateFromType.Other);
             unit.GeneratedBlock = block;
-            unit.EliTarget.GenerateBlocks.Add(block);
+            CoreEliminateUnit clearer = normals.Exists(x => x != null && x.Coord == coord) ? null
+                : m_eliminateUnits.Find(x => x.EliTarget.EliminatedInfos.ContainsKey(coord));
+            (clearer ?? unit).EliTarget.GenerateBlocks.Add(block);
         }
         #endregion
 

@@ -62,6 +62,24 @@ namespace Game.Tests
             return m_Scene.Pan.ValidCoords.Select(c => m_Scene.Pan[c]).ToList();
         }
 
+        // Lays the board out as `show` prints it, its top row first: a colour (Wa, Sn, Wi, He, Bl) and the mark of its
+        // special, "|" the column block, "-" the row's, "o" the 5x5 square's.
+        private void LayOut(params string[] rows)
+        {
+            string[] colours = { "Warrior", "Sniper", "Wizard", "Healer", "Black" };
+            for (int y = 0; y < 9; y++)
+            {
+                string[] cells = rows[8 - y].Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                for (int x = 0; x < 9; x++)
+                {
+                    string colour = colours.First(c => c.StartsWith(cells[x].Substring(0, 2), StringComparison.Ordinal));
+                    string type = cells[x].Length == 2 ? colour : "Skill_" + colour + "_Match" + "VHL"["|-o".IndexOf(cells[x][2])];
+                    m_Scene.Pan.BlockChangeToType(At(x, y), (int)Enum.Parse(typeof(BlockType), type), 0, BlockGenerateFromType.Other);
+                    m_Scene.ChangeWrapper(At(x, y));
+                }
+            }
+        }
+
         private static string Hud(string name)
         {
             string line = Program.Show().Split('\n').First(l => l.StartsWith("Battle/" + name + " ", StringComparison.Ordinal));
@@ -595,5 +613,35 @@ namespace Game.Tests
             Assert.Equal(removed.ToString(), Hud(WeekTarget));
             Assert.Empty(EngineHost.Exceptions);
         }
+
+        [Fact]
+        public void AColourBlockMadeWhereTheOtherMatchOfTheSwapClearedTheCellIsShownAndClearsItsColour()
+        {
+            EnterBattle(1);
+            // The column block taken up lines up three Warriors in row 1 and goes off first: its column clears (2,0),
+            // where the Wizard brought down lines up five, whose colour block is made there.
+            LayOut("Wa  Sn  Wi  He  Wa  Sn  Wi  He  Wa",
+                   "Wi  He  Wa  Sn  Wi  He  Wa  Sn  Wi",
+                   "Wa  Sn  Wi  He  Wa  Sn  Wi  He  Wa",
+                   "Wi  He  Wa  Sn  Wi  He  Wa  Sn  Wi",
+                   "Wa  Sn  Wi  He  Wa  Sn  Wi  He  Wa",
+                   "Wi  He  Wa  Sn  Wi  He  Wa  Sn  Wi",
+                   "Wa  Sn  Wi  He  Wa  Sn  Wi  He  Wa",
+                   "Wa  Wa  Wi  Sn  Wi  He  Wa  Sn  Wi",
+                   "Wi  Wi Wa|  Wi  Wi  Sn  Wi  He  Wa");
+            Program.Run("drag 2 0 up");
+            WaitForPlayer();
+
+            Assert.Equal((int)BlockType.MatchFive, At(2, 0).ID);
+            Assert.All(m_Scene.Pan.ValidCoords, c => Assert.Same(m_Scene[c], At(c.x, c.y).Wrapper));
+            Assert.All(m_Scene.Pan.ValidCoords, c => Assert.Same(At(c.x, c.y), m_Scene[c].Block));
+            MatchType colour = At(2, 1).MatchType;
+            List<CoreBlock> ofColour = Blocks().Where(b => b.MatchType == colour).ToList();
+            Assert.Equal("dragged 2 0 up", Program.Run("drag 2 0 up"));
+            WaitForPlayer();
+            Assert.DoesNotContain(Blocks(), b => ofColour.Contains(b) || b.ID == (int)BlockType.MatchFive);
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
     }
 }
