@@ -643,5 +643,26 @@ namespace Game.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
+        [Fact]
+        public void BlackSpecialsOfTheLastBonusGoOffWithTheirEffects()
+        {
+            EnterBattle(1);
+            // The Black brought down lines up three with the Black row block and 5x5 block of row 0: both go off.
+            LayOut("Wa  Sn  Wi  He  Wa  Sn  Wi  He  Wa",
+                   "Wi  He  Wa  Sn  Wi  He  Wa  Sn  Wi",
+                   "Wa  Sn  Wi  He  Wa  Sn  Wi  He  Wa",
+                   "Wi  He  Wa  Sn  Wi  He  Wa  Sn  Wi",
+                   "Wa  Sn  Wi  He  Wa  Sn  Wi  He  Wa",
+                   "Wi  He  Wa  Sn  Wi  He  Wa  Sn  Wi",
+                   "Wa  Sn  Wi  He  Wa  Sn  Wi  He  Wa",
+                   "Wi  He  Bl  Sn  Wi  He  Wa  Sn  Wi",
+                   "Bl- Blo Wi  He  Wa  Sn  Wi  He  Wa");
+            List<CoreBlock> cleared = Enumerable.Range(0, 9).Select(x => At(x, 0)).Concat(new[] { At(0, 2), At(3, 2) }).ToList();
+            Program.Run("drag 2 1 down");
+            WaitForPlayer();
+
+            Assert.DoesNotContain(Blocks(), b => cleared.Contains(b));
+            Assert.Empty(EngineHost.Exceptions);
+        }
     }
 }
