@@ -62,14 +62,16 @@ namespace Game.Tests
             return m_Scene.Pan.ValidCoords.Select(c => m_Scene.Pan[c]).ToList();
         }
 
-        // Lays the board out as `show` prints it, its top row first: a colour (Wa, Sn, Wi, He, Bl) and the mark of its
-        // special, "|" the column block, "-" the row's, "o" the 5x5 square's.
+        // Lays the board's bottom rows out as `show` prints them, the upper first, down to row 0: a colour (Wa, Sn, Wi,
+        // He, Bl) and the mark of its special, "|" the column block, "-" the row's, "o" the 5x5 square's. The rows above
+        // them hold (x + 2y) mod 4 of Wa, Sn, Wi and He, which lines up nothing.
         private void LayOut(params string[] rows)
         {
             string[] colours = { "Warrior", "Sniper", "Wizard", "Healer", "Black" };
             for (int y = 0; y < 9; y++)
             {
-                string[] cells = rows[8 - y].Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                string[] cells = y < rows.Length ? rows[rows.Length - 1 - y].Split(' ', StringSplitOptions.RemoveEmptyEntries)
+                    : Enumerable.Range(0, 9).Select(x => colours[(x + 2 * y) % 4].Substring(0, 2)).ToArray();
                 for (int x = 0; x < 9; x++)
                 {
                     string colour = colours.First(c => c.StartsWith(cells[x].Substring(0, 2), StringComparison.Ordinal));
@@ -620,14 +622,7 @@ namespace Game.Tests
             EnterBattle(1);
             // The column block taken up lines up three Warriors in row 1 and goes off first: its column clears (2,0),
             // where the Wizard brought down lines up five, whose colour block is made there.
-            LayOut("Wa  Sn  Wi  He  Wa  Sn  Wi  He  Wa",
-                   "Wi  He  Wa  Sn  Wi  He  Wa  Sn  Wi",
-                   "Wa  Sn  Wi  He  Wa  Sn  Wi  He  Wa",
-                   "Wi  He  Wa  Sn  Wi  He  Wa  Sn  Wi",
-                   "Wa  Sn  Wi  He  Wa  Sn  Wi  He  Wa",
-                   "Wi  He  Wa  Sn  Wi  He  Wa  Sn  Wi",
-                   "Wa  Sn  Wi  He  Wa  Sn  Wi  He  Wa",
-                   "Wa  Wa  Wi  Sn  Wi  He  Wa  Sn  Wi",
+            LayOut("Wa  Wa  Wi  Sn  Wi  He  Wa  Sn  Wi",
                    "Wi  Wi Wa|  Wi  Wi  Sn  Wi  He  Wa");
             Program.Run("drag 2 0 up");
             WaitForPlayer();
@@ -648,14 +643,7 @@ namespace Game.Tests
         {
             EnterBattle(1);
             // The Black brought down lines up three with the Black row block and 5x5 block of row 0: both go off.
-            LayOut("Wa  Sn  Wi  He  Wa  Sn  Wi  He  Wa",
-                   "Wi  He  Wa  Sn  Wi  He  Wa  Sn  Wi",
-                   "Wa  Sn  Wi  He  Wa  Sn  Wi  He  Wa",
-                   "Wi  He  Wa  Sn  Wi  He  Wa  Sn  Wi",
-                   "Wa  Sn  Wi  He  Wa  Sn  Wi  He  Wa",
-                   "Wi  He  Wa  Sn  Wi  He  Wa  Sn  Wi",
-                   "Wa  Sn  Wi  He  Wa  Sn  Wi  He  Wa",
-                   "Wi  He  Bl  Sn  Wi  He  Wa  Sn  Wi",
+            LayOut("Wi  He  Bl  Sn  Wi  He  Wa  Sn  Wi",
                    "Bl- Blo Wi  He  Wa  Sn  Wi  He  Wa");
             List<CoreBlock> cleared = Enumerable.Range(0, 9).Select(x => At(x, 0)).Concat(new[] { At(0, 2), At(3, 2) }).ToList();
             Program.Run("drag 2 1 down");
