@@ -14,8 +14,8 @@ namespace Game.Tests
 {
     // The puzzle board (J08) in the Battle scene, moved with the Player's drag, the battle it drives (J09) and the
     // level's end (J13). Level 1's board is laid out in its LevelPanData row (an iced block at (0,3), four Warriors in
-    // row 4 once (2,5) is dragged down); level 2's has no possible move, and five moves against an enemy too strong
-    // for them.
+    // row 4 once (2,5) is dragged down); level 2's has no possible move. The tests that run out of moves set their own
+    // level 2: five moves against an enemy too strong for them.
     public class BattleTests : PlayerTests
     {
         private PuzzlePanScene m_Scene;
@@ -171,8 +171,26 @@ namespace Game.Tests
             BlockType[] colours = { BlockType.Warrior, BlockType.Sniper, BlockType.Wizard, BlockType.Healer };
             Assert.Contains(m_Scene.Pan.ValidCoords, c => At(c.x, c.y).ID != (int)colours[(c.x + 2 * c.y) % 4]);
             Assert.True(m_Scene.Pan.CheckValidMove());
-            Assert.Equal("5", Hud("m_GameLimitValue"));
+            Assert.Equal("20", Hud("m_GameLimitValue"));
             Assert.Empty(EngineHost.Exceptions);
+        }
+
+        // Enters level 2 as the tests that run out of moves set it: the rows of the shipped tables with five moves and
+        // Tieguanyin's HP out of reach.
+        private void EnterLevelTwoWithFiveMoves()
+        {
+            EnterWorld();
+            SetColumn(LevelDataManager.Instance, new BuildinLevelData().LevelData, 150002, 8, "5");
+            SetColumn(CharacterDataManager.Instance, new BuildinCharacterData().CharacterData, 60005, 2, "50000");
+            EnterBattle(2, false);
+        }
+
+        // Loads the shipped row of that id through the table's own loader, with one column set to the value.
+        private static void SetColumn<T>(GameDataBase<T> table, string rows, int id, int column, string value) where T : CSVData, new()
+        {
+            string[] cells = rows.Split('^').First(r => r.StartsWith(id + ",", StringComparison.Ordinal)).Split(',');
+            cells[column] = value;
+            table.LoadDataFromAsset("header^" + string.Join(",", cells));
         }
 
         // Drags the pair of blocks the board names as a move that matches, then waits for the battle to answer.
@@ -241,7 +259,7 @@ namespace Game.Tests
         [Fact]
         public void OutOfMovesGivingUpLosesReplayStartsAgainAndExitKeepsTheRecord()
         {
-            EnterBattle(2);
+            EnterLevelTwoWithFiveMoves();
             for (int i = 0; i < 5; i++)
             {
                 PlayAMove();
@@ -365,7 +383,7 @@ namespace Game.Tests
         [Fact]
         public void WithNoMovesLeftCoinsOrAnAdGiveFiveMore()
         {
-            EnterBattle(2);
+            EnterLevelTwoWithFiveMoves();
             for (int i = 0; i < 5; i++)
             {
                 PlayAMove();
