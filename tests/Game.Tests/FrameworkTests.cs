@@ -79,5 +79,25 @@ namespace Game.Tests
             EngineHost.RunSeconds(1f);
             Assert.False(cloud.m_Animator.gameObject.activeSelf);
         }
+
+        // The board's random picks (last bonus, skill targets, reshuffle) take up to every block of the board through it.
+        [Fact]
+        public void ShuffleKeepsEveryItemOfABoardSizedListAndEachCanComeFirst()
+        {
+            List<int> items = new List<int>();
+            for (int i = 0; i < 81; i++)
+            {
+                items.Add(i);
+            }
+            HashSet<int> firsts = new HashSet<int>();
+            for (int round = 0; round < 20000; round++)
+            {
+                List<int> shuffled = CoreUtility.Shuffle(new List<int>(items));
+                firsts.Add(shuffled[0]);
+                shuffled.Sort();
+                Assert.Equal(items, shuffled);
+            }
+            Assert.Equal(81, firsts.Count);
+        }
     }
 }

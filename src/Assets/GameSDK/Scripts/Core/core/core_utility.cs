@@ -75,7 +75,10 @@ namespace Garvibex
       }
 
       public static List<T> Shuffle<T>(List<T> list){
-        list.Sort((T a, T b) => UnityEngine.Random.Range(-1, 2));
+        for (int i = list.Count - 1; i > 0; i--){
+          int j = UnityEngine.Random.Range(0, i + 1);
+          T item = list[i]; list[i] = list[j]; list[j] = item;
+        }
         return list;
       }
 
