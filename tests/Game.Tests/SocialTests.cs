@@ -90,6 +90,18 @@ namespace Game.Tests
             Program.Run("call SystemNoticePanel OnExitButtonClick");
             Play("a");
             Assert.DoesNotContain("Energy from a friend", FriendsMail());
+
+            // B asks A in turn; A grants it with the confirm-all button, and the request stays answered.
+            Play("b");
+            Program.Run("call WorldMainPanel OnFriendButtonClick");
+            Program.Run("call FriendItem OnRequestEnergyClick");
+            EngineHost.RunSeconds(1f);
+            Play("a");
+            Assert.Contains("m_NoticeName \"A friend asks for energy\"", FriendsMail());
+            Program.Run("call SystemNoticePanel OnAllOkButtonClick");
+            Program.Run("call SystemNoticePanel OnExitButtonClick");
+            Play("a");
+            Assert.DoesNotContain("A friend asks for energy", FriendsMail());
             Assert.Empty(EngineHost.Exceptions);
         }
         [Fact]

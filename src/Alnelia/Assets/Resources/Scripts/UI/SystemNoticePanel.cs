@@ -322,6 +322,7 @@ namespace Garvibex.UI
             }
             if (isdelete)
             {
+                Singleton<UserDataManager>.Instance.WriterToFile(UserDataType.NoticeBoxData);
                 RefreshNoticeBox(m_SelectType, true, false);
                 RefreshGainButton();
             }
