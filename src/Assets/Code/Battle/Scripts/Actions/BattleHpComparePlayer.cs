@@ -62,6 +62,10 @@ namespace Garvibex.Battle
             }else
             {
                 value = 100000 - (player.EffectiveValue + EffectiveValue);     
+                if(m_Hp != 0)
+                {
+                    value = -value;
+                }
             }
             return value;
         }
