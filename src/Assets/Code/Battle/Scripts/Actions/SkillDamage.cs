@@ -23,6 +23,7 @@ namespace Garvibex.Battle
             m_IsCrit = copy.IsCrit;
             m_IsResist = copy.IsResist;
             m_IsReduction = copy.IsReduction;
+            m_IsNormalAtk = copy.IsNormalAtk;
         }
 
         public SkillDamage()
