@@ -14,6 +14,7 @@ namespace Garvibex.Battle
         private GameObject m_NormalState;
         private GameObject m_LastOneState;
         private GameObject m_StartState;
+        private int m_BuildVersion;
         public ShieldObject(BattleSpeObjectData data, int ShieldHp, CharacterGroup group)
         {
             m_Data = data;
@@ -85,12 +86,15 @@ namespace Garvibex.Battle
                 if(m_StartState != null)
                 {
                     m_StartState.SetActive(true);
+                    int version = ++m_BuildVersion;
                     UnityTimer.Instance.StartTimer(2.0f, () =>
                      {
+                         if (version != m_BuildVersion) return;
                          EventSystem.Instance.FireBattleShieldBuildEvent(this, null);
                          m_NormalState.SetActive(true);
                          UnityTimer.Instance.StartTimer(0.5f, () =>
                          {
+                             if (version != m_BuildVersion) return;
                              m_StartState.SetActive(false);
                          });
                      });
@@ -101,6 +105,7 @@ namespace Garvibex.Battle
 
         public override void Destroy()
         {
+            ++m_BuildVersion;
             if(m_NormalState != null)
             {
                 m_NormalState.SetActive(true);
