@@ -32,6 +32,10 @@ namespace Garvibex.Core
             transform.localScale = Vector3.one;
             if (m_image != null)
             {
+                m_image.DOKill();
+                Color color = m_image.color;
+                color.a = 1f;
+                m_image.color = color;
                 m_image.enabled = true;
             }
             Refresh(arg.isFirstInPan);
