@@ -416,6 +416,10 @@ namespace Garvibex.Core
                 m_timer.RemoveAllTimerEvent();
 
                 this.DOKill(true);
+                if (m_isSwelling)
+                {
+                    StopExplodeSwellAction();
+                }
 
                 m_coord = Coordinate.Default;
 
