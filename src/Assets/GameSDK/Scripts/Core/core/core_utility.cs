@@ -15,7 +15,7 @@ namespace Garvibex
         {
             float lx = (pos.x - (rockLen*0.5f) - position.x) / rockLen ;
             float ly = (pos.y - (rockLen * 0.5f) - position.y) / rockLen;
-            int x = (int)(lx + 0.5f);
+            int x = (lx >= 0f ? (int)(lx + 0.5f) : (int)(lx - 0.5f));
             int y = (ly >= 0f ? (int)(ly + 0.5f) : (int)(ly - 0.5f));
             return new Coordinate(x, y);
         }
