@@ -84,6 +84,10 @@ namespace Garvibex.UI
                         {
                             showtype = arg.showType;
                         }
+                        else
+                        {
+                            showtype = m_NowHadNewMask;
+                        }
                     }
                     else if(m_NowHadNewMask != NewMaskShowType.NoMask)
                     {
