@@ -55,6 +55,8 @@ namespace Garvibex.UI
                             GameUtility.GetString(StringType.Common_Divination);
                         m_ButtonText.text = GameUtility.GetString(StringType.QuickGain_Go);
                         m_Button.enabled = true;
+                        m_LockImage.enabled = false;
+                        m_Button.gameObject.SetActive(true);
                         break;
                 }
             }
