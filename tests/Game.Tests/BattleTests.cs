@@ -462,6 +462,12 @@ namespace Game.Tests
             Assert.Contains("m_RankPanel/m_Gird/Content/Item0/m_FriendScore \"" + System.Math.Max(first, second) + "\"", rank);
             Assert.Contains("m_RankPanel/m_Gird/Content/Item1/m_FriendScore \"" + System.Math.Min(first, second) + "\"", rank);
             Assert.Contains("m_RankPanel/m_Gird/Content/Item1/m_FriendRank \"2\"", rank);
+
+            // A new best of the player's, after the first was sent, is sent too.
+            int sent = m_Server.GetReceivedCommands().FindAll(c => c == "updatescore").Count;
+            UserDataManager.Instance.UserLevelData.SetAndSaveLevelRecord(150001, (int)second + 100, 1);
+            EngineHost.RunSeconds(2f);
+            Assert.Equal(sent + 1, m_Server.GetReceivedCommands().FindAll(c => c == "updatescore").Count);
             Assert.Empty(EngineHost.Exceptions);
         }
         [Fact]

@@ -199,6 +199,7 @@ namespace Garvibex
                 if (Score > record.Score)
                 {
                     record.Score = Score;
+                    record.HadUpdate = 0;
                     waswrite = true;
                 }
                 if (Star > record.Star)
