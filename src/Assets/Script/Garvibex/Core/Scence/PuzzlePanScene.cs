@@ -3506,6 +3506,7 @@ namespace Garvibex.Core
                             if (Pan[coord] != null)
                             {
                                 RefreshBlock(coord);
+                                m_pickedWrapper = this[coord];
                             }
                             else
                             {
