@@ -46,6 +46,14 @@ namespace Game.Tests
             Program.Run("call EnergyPanel OnBuyEnergyButtonClick");
             Assert.Equal(30, Energy);
             Assert.Equal(50, Coins);
+
+            // Away from the game with 18 s left of the running interval: 1000 s bring that point and three more,
+            // not the five that fill the cap (those need 18 s and four whole intervals).
+            UserDataManager.Instance.AddEnergy(-5);
+            EngineHost.RunSeconds(282f);
+            Assert.Equal(25, Energy);
+            EngineHost.Sleep(1000f);
+            Assert.Equal(29, Energy);
             Assert.Empty(EngineHost.Exceptions);
         }
 

@@ -132,7 +132,7 @@ namespace Garvibex
                     int maxenergy = UserDataManager.Instance.UserCurrencyData.GetMaxEnergy();
 
                     //如果相差的秒数大于体力补全的总体力秒数 则恢复 所有体力
-                    if (diffTimerSec >= LastAllEnergyTime.TotalSeconds)
+                    if (diffTimerSec >= (double)(maxenergy - curenergy) * circlssec)
                     {
                         UserDataManager.Instance.AddEnergy(maxenergy - curenergy, true,true);
                         addflag = true;
