@@ -740,7 +740,8 @@ namespace Garvibex.Battle
             {
                 m_BuffDataMap.Remove(tempList[i]);
                 DelBuffValue(tempList[i]);
-                if(FindEffectUsed(tempList[i].Buffeffect.EffectName) == null)
+                if(tempList[i].Buffeffect != null
+                    && FindEffectUsed(tempList[i].Buffeffect.EffectName) == null)
                 {
                     tempeffects.Add(tempList[i].Buffeffect.EffectObject);
                 }
@@ -781,7 +782,8 @@ namespace Garvibex.Battle
             {
                 for (int i = 0; i < m_BuffDataMap.Count; i++)
                 {
-                    if (m_BuffDataMap[i].Buffeffect.EffectName == effectName)
+                    if (m_BuffDataMap[i].Buffeffect != null
+                        && m_BuffDataMap[i].Buffeffect.EffectName == effectName)
                     {
                         result = m_BuffDataMap[i].Buffeffect;
                         break;
@@ -841,7 +843,7 @@ namespace Garvibex.Battle
                     CharInfo.Hp = CharInfo.Hp - CharInfo.DefaultHp * (info.BuffValue - 1);
                     if (m_currentHp > CharInfo.Hp)
                         m_currentHp = CharInfo.Hp;
-                    CharInfo.Attack = CharInfo.DefaultAttack * (info.BuffValue - 1);
+                    CharInfo.Attack = CharInfo.Attack - CharInfo.DefaultAttack * (info.BuffValue - 1);
                     break;
             }
         }
