@@ -158,7 +158,7 @@ namespace Garvibex {
 //							Match Five
 							m_matchMethod = MatchMethod.MatchFive;
 							if(m_triggerType == TriggerType.AutoFall){
-								fallCoord = new Coordinate(left[0].x,(down[0].y+up[0].y)/2);
+								fallCoord = new Coordinate((left.Count >= 5 ? left[0].x : right[0].x),(down[0].y+up[0].y)/2);
 							}
 						}else if(left.Count == 1 && right.Count == 1 && up.Count !=1 && down.Count !=1){
 							if(up.Count == down.Count){
