@@ -152,11 +152,11 @@ namespace Garvibex
             this.m_IsInDisCount = false;
             if (!string.IsNullOrEmpty(m_StartTime))
             {
-                this.m_StartDateTime = DateTime.ParseExact(m_StartTime, "yyyy-MM-dd HH", CultureInfo.CurrentCulture);
+                this.m_StartDateTime = DateTime.ParseExact(m_StartTime, "yyyy-MM-dd HH", CultureInfo.InvariantCulture);
             }
             if (!string.IsNullOrEmpty(m_EndTime))
             {
-                this.m_EndDateTime = DateTime.ParseExact(m_EndTime, "yyyy-MM-dd HH", CultureInfo.CurrentCulture);
+                this.m_EndDateTime = DateTime.ParseExact(m_EndTime, "yyyy-MM-dd HH", CultureInfo.InvariantCulture);
             }
             this.m_DisCountPrice = this.m_Price;
             return isSuccess;
