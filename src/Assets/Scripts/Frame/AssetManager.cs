@@ -696,11 +696,12 @@ namespace Garvibex
 				}
 			}
 
-			AssetBundle retobj2 = LoadsyncAssetBundle (info.SaveFolder,info.SavePath,cachebundle);
+			bool sharedbundle = m_DependenciesAsset.ContainsKey(info.SavePath) || m_AssetbundleCache.ContainsKey(info.SavePath);
+			AssetBundle retobj2 = m_DependenciesAsset.ContainsKey(info.SavePath) ? m_DependenciesAsset[info.SavePath] : LoadsyncAssetBundle (info.SaveFolder,info.SavePath,cachebundle);
 			if(retobj2!=null)
 			{
 				retobj = retobj2.LoadAsset(info.FileName);
-				if(cachebundle==false)
+				if(cachebundle==false && sharedbundle==false)
 					retobj2.Unload(false);
 			}else{
                 GameDebug.LogError("file load from bundle fail, filename:" + info.FileName);
