@@ -552,9 +552,9 @@ namespace Garvibex.UI
                 PieceData piecedata = d.GetPieceData();
                 if ((int)Singleton<UserDataManager>.Instance.UserCurrencyData.Cash >= piecedata.NeedCash)
                 {
-                    if (Singleton<UserDataManager>.Instance.UserPackageData.CompoundPiece(d) && piecedata.NeedCash > 0)
+                    if (Singleton<UserDataManager>.Instance.UserPackageData.CompoundPiece(d))
                     {
-                        Singleton<UserDataManager>.Instance.AddCash(-piecedata.NeedCash);
+                        if (piecedata.NeedCash > 0) Singleton<UserDataManager>.Instance.AddCash(-piecedata.NeedCash);
                         ItemData itemdata = ItemDataManager.Instance.GetData(piecedata.CompoundItemId);
                         if (itemdata.IsNewNotice && (itemdata.ItemType == ItemType.Character || itemdata.ItemType == ItemType.Weapon || itemdata.ItemType == ItemType.Equipment))
                         {
@@ -565,10 +565,17 @@ namespace Garvibex.UI
                             Singleton<GameUIManager>.Instance.ShowMessage(StringType.CompoundPiece_Success);
                         }
                         Singleton<UserDataManager>.Instance.WriterToFile(UserDataType.PackageData);
+                        GameCharacterData curchar = m_CharData;
+                        SortType cursort = m_SelectSort;
                         ClearData();
+                        m_CharData = curchar;
+                        m_SelectSort = cursort;
+                        RefreshCharGird();
+                        RefreshCharSelectItem();
                         RefreshCharShow(false);
                         RefreshInfo(m_Char.Data);
                         RefreshPackage();
+                        RefreshNewMask();
                         Singleton<GameUIManager>.Instance.CloseConBox();
                     }
                 }
