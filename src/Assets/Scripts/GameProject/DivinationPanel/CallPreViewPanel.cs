@@ -114,7 +114,7 @@ namespace Garvibex.UI
         protected override void DoSomethingAfterOpenAnim()
         {
             base.DoSomethingAfterOpenAnim();
-            for (int i = 0; i < m_PreViewItem.Count; i++)
+            for (int i = 0; i < m_PreViewRect.Count; i++)
             {
                 m_PreViewItem[i].gameObject.SetActive(true);
             }
