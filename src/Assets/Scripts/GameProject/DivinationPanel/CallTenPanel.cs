@@ -89,7 +89,7 @@ namespace Garvibex.UI
         //弹出，限定/新城，这里每一步都有可能因为弹出限定或者新城界面而等待
         private void StartShowNext()
         {
-            if (m_CurrentIndex < m_Item.Count)
+            if (m_CurrentIndex < m_Item.Count && m_CurrentIndex < m_Reward.Count)
             {
                 CallStoreItemData data = m_Reward[m_CurrentIndex];
                 if (data != null)
