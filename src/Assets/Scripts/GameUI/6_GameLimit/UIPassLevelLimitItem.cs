@@ -38,6 +38,7 @@ namespace Garvibex.UI
 
         public void Show(BlockLimitData data)
         {
+            bool wasHide = m_IsHide;
             m_IsHide = false;
             m_Bg.enabled = true;
             m_Count.text = data.Count.ToString();
@@ -53,7 +54,7 @@ namespace Garvibex.UI
             }
             SetComplete(done);
 
-            if (m_ShowType != data.Type)
+            if (m_ShowType != data.Type || wasHide)
             {
                 m_ShowType = data.Type;
                 string spaceblock = string.Empty;
