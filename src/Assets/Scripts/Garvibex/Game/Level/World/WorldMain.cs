@@ -843,7 +843,7 @@ namespace Garvibex.World
             int showTo = Mathf.Min(theStartShow + m_ShowButtonDefaultCount, maxButton);
             if (showTo == maxButton)
             {
-                theStartShow = showTo - m_ShowButtonDefaultCount;
+                theStartShow = Mathf.Max(0, showTo - m_ShowButtonDefaultCount);
             }
             //如果超过数量按钮要扔到后台清除所有，重新设置
             if (Mathf.Abs(nowToTheStartShowButton) > m_ShowButtonDefaultCount)
