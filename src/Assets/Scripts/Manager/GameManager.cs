@@ -133,7 +133,7 @@ namespace Garvibex
                 return;
             }
 
-            if (focus == false)
+            if (focus == true)
             {
                 OnGameResmue();
             }
