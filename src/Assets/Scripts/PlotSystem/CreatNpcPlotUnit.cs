@@ -124,7 +124,7 @@ namespace Garvibex.PlotScene
 
                 if (returnObj != null)
                 {
-                    if (IsBattlePlayer)
+                    if (IsBattlePlayer && m_Manager.Battlemain != null)
                     {
                         returnObj.transform.SetParent(m_Manager.Battlemain.transform);
                     }
