@@ -87,6 +87,7 @@ namespace Garvibex.UI
                 else
                 {
                     GameUIManager.Instance.ShowMessage(StringType.HadSendAddFriendRequest);
+                    m_SearchUserObj.gameObject.SetActive(false);
                 }
             }
             else
@@ -263,11 +264,12 @@ namespace Garvibex.UI
         public void OnSendRequestButtonClick()
         {
             AudioManager.Instance.PlayButtonClick();
+            m_TrySendUDID = new List<string>();
             bool bShowTip = false;
             for (int i = 0; i < m_Gird.Items.Count; ++i)
             {
                 AddFriendItem item = (AddFriendItem)m_Gird.Items[i];
-                if (item.m_CheckBox.isOn)
+                if (item.m_CheckBox.isOn && !UserDataManager.Instance.UserInfoData.IsRequestAddSend(item.Data.UDID))
                 {
                     m_TrySendUDID.Add(item.Data.UDID);
                     item.SendRequest();
