@@ -69,8 +69,8 @@ namespace Garvibex.UI
 					int jewel = 0;
 					for(int i = 0 ; i < limitList.Count; i++)
 					{
-						jewel = limitList[i].Count;
-						money += m_CurrentLevelData.WeekBattle.PerCashCount * jewel;
+						jewel += limitList[i].Count;
+						money += m_CurrentLevelData.WeekBattle.PerCashCount * limitList[i].Count;
 					}
 
 					m_CollectValue = jewel;
