@@ -62,7 +62,7 @@ namespace Garvibex.UI
                 }
 
                 UIRewardType type = UIRewardType.InProgress;
-                if (itemdata.ItemType == ItemType.Cash)
+                if (itemdata != null && itemdata.ItemType == ItemType.Cash)
                 {
                     type = UIRewardType.CanReward;
                 }
