@@ -827,10 +827,10 @@ namespace Garvibex.Core
                         {
                             for (int j = 0; j < mateinfo.LeaderAddedType.Count; j++)
                             {
-                                if (mateinfo.blockType!= BlockType.None)
+                                if (mateinfo.LeaderAddedType[j] != BlockType.None)
                                 {
-                                    info.AffectTypes.Add(mateinfo.blockType);
-                                    HandleLastRoundSkill(info, mateinfo.blockType);
+                                    info.AffectTypes.Add(mateinfo.LeaderAddedType[j]);
+                                    HandleLastRoundSkill(info, mateinfo.LeaderAddedType[j]);
                                 }
                             }
                         }
