@@ -48,12 +48,13 @@ namespace Garvibex
 				selectList = list;
 			else {
 				selectList = new List<T> ();
+				int distinctCount = new HashSet<T> (list).Count;
 				do {
 					T selecttemp = list [UnityEngine.Random.Range(0, list.Count)];
 					if (!selectList.Contains (selecttemp)) {
 						selectList.Add (selecttemp);
 					}
-				} while (selectList.Count < maxNum);
+				} while (selectList.Count < maxNum && selectList.Count < distinctCount);
 			}
 			return selectList;
 		}
