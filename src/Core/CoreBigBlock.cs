@@ -261,7 +261,7 @@ namespace Garvibex.Core
             set { m_blockData.TurnData.LifeCD = value; }
         }
 
-        public bool IsHurt { get { return this.Life != m_blockData.EliminateData.EliminateArg1; } }
+        public bool IsHurt { get { return this.Life != BlockInstanceDataManager.Instance.GetData(this.ID).EliminateData.EliminateArg1; } }
 
         /// <summary>
         /// Gets the position.
