@@ -169,7 +169,7 @@ namespace Garvibex.Core
                             Coordinate   coordToChange   = possIbleCoords[findCoordIndex];
                             CoreBlock    blockToChange   = m_pan[coordToChange];
 
-                            if (blockToChange != null && !blockToChange.IsBuffEffected)
+                            if (blockToChange != null && !blockToChange.IsBuffEffected && !toBeInjectedBlocks.Contains(blockToChange))
                             {
                                 if (CoreDefine.IsNormal(blockToChange.ID) || CoreDefine.IsSkillAndNotFive(blockToChange.ID) || CoreDefine.IsGift(blockToChange.ID) ||
                                     CoreDefine.IsBomb(blockToChange.ID) || CoreDefine.IsCrystal(blockToChange.ID) || CoreDefine.IsPillBlock(blockToChange.ID))
