@@ -435,7 +435,7 @@ namespace Garvibex.UI
                 PieceData pieceData = data.GetPieceData();
                 if (Singleton<UserDataManager>.Instance.UserCurrencyData.Cash >= pieceData.NeedCash)
                 {
-                    if (Singleton<UserDataManager>.Instance.UserPackageData.CompoundPiece(data) && (pieceData.NeedCash > 0))
+                    if (Singleton<UserDataManager>.Instance.UserPackageData.CompoundPiece(data))
                     {
                         Singleton<UserDataManager>.Instance.AddCash(-pieceData.NeedCash, true, true);
                         ItemData data2 = ItemDataManager.Instance.GetData(pieceData.CompoundItemId);
@@ -448,7 +448,9 @@ namespace Garvibex.UI
                             Singleton<GameUIManager>.Instance.ShowMessage(StringType.CompoundPiece_Success);
                         }
                         Singleton<UserDataManager>.Instance.WriterToFile(UserDataType.PackageData);
+                        GameCharacterData charData = this.m_CharData;
                         this.ClearData();
+                        this.m_CharData = charData;
                         this.RefreshCharShow(this.m_CharData, false);
                         this.RefreshInfo(this.m_Char.Data);
                         this.RefreshPackage();
