@@ -62,7 +62,7 @@ namespace Garvibex
         {
             get
             {
-                if (m_Data == null || m_ItemId == 0 || (m_Data != null && m_Data.Id == 0))
+                if (m_Data == null || m_ItemId == 0 || (m_Data != null && (m_Data.Id == 0 || m_Data.Id != m_ItemId)))
                 {
                     m_Data = ItemDataManager.Instance.GetSafeData(m_ItemId);
                 }
