@@ -328,7 +328,8 @@ namespace Garvibex
             {
                 bool isSystem = false;
                 List<UserNoticeData> list = new List<UserNoticeData>();
-                if (data.NoticeType == NoticeType.SystemNotice || data.NoticeType == NoticeType.BonusNotice)
+                if (data.NoticeType == NoticeType.SystemNotice || data.NoticeType == NoticeType.BonusNotice
+                    || data.NoticeType == NoticeType.ResetLevelNotice)
                 {
                     isSystem = true;
                     list = m_SystemBox;
