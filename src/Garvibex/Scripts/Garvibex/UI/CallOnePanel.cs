@@ -103,7 +103,10 @@ namespace Garvibex.UI
             {
                 m_Timer = 0;
                 m_LeftTime = Singleton<UserDataManager>.Instance.UserCurrencyData.GetFreeCallLeftTime();
-                RefreshTime();
+                if (m_LeftTime.TotalSeconds >= 1)
+                {
+                    RefreshTime();
+                }
             }
         }
 
