@@ -243,7 +243,7 @@ namespace Garvibex.UI
 
             if (panelScipte != null && !panelScipte.name.Equals(showname))
             {
-                GameObject.Destroy(panelScipte);
+                GameObject.Destroy(panelScipte.gameObject);
                 panelScipte = null;
             }
 
