@@ -346,6 +346,7 @@ namespace Garvibex.Core
                     
                     if (panBlockType == 160004 || panBlockType == 160010)
                     {
+                        GenerateBlock(new Coordinate(i, j), 0);
                         continue;
                     }
 
@@ -545,7 +546,7 @@ namespace Garvibex.Core
                 }
             }
             
-            for (int i = coord.y + 1; i < GenerateCoreBlocks.Count; i++)
+            for (int i = coord.y + 1; GenerateCoreBlocks.ContainsKey(i); i++)
             {
                 CoreBlock block = null;
                 if (i < startH)
