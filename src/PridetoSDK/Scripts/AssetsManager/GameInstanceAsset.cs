@@ -66,9 +66,9 @@ namespace Garvibex
             int compareResult = 0;
             GameInstanceAsset asset = (GameInstanceAsset)obj;
 
-            if (m_IsUse)
+            if (m_IsUse != asset.IsUse)
             {
-                compareResult = 999;
+                compareResult = m_IsUse ? 1 : -1;
             }
             else
             {
