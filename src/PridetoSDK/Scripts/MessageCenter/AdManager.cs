@@ -43,7 +43,7 @@ namespace Garvibex
             {
                 char[] splitChar = { '|' };
                 string[] tmpStr = ev.Split(splitChar);
-                double Revenue = double.Parse(tmpStr[1]);
+                double Revenue = double.Parse(tmpStr[1], System.Globalization.CultureInfo.InvariantCulture);
                 string CurrencyType = tmpStr[2];
                 //播放得奖赏
                 m_HadReward = true;
