@@ -275,6 +275,14 @@ namespace Garvibex.Core
                     int totalCountLowerColorCount = heroTypeCount - levelData.ColorCount;
                     for (int i = 0; i < totalCountLowerColorCount; i++)
                     {
+                        if (canRemoveTypes.Count == 0)
+                        {
+                            int teamIndex = UnityEngine.Random.Range(0, normalTypes.Count);
+                            normalTypes.RemoveAt(teamIndex);
+                            m_matchTypes.RemoveAt(teamIndex);
+                            m_addType.RemoveAt(teamIndex);
+                            continue;
+                        }
                         int randomIndex = UnityEngine.Random.Range(0, canRemoveTypes.Count);
                         BlockType blockType = canRemoveTypes[randomIndex];
                         canRemoveTypes.Remove(blockType);
@@ -826,6 +834,8 @@ namespace Garvibex.Core
                 }
             }
 
+            if (blockTypes.Count == 0)
+                blockTypes.AddRange(m_normalTypes);
             int index = UnityEngine.Random.Range(0, blockTypes.Count);
             return blockTypes[index];
         }
