@@ -56,6 +56,11 @@ namespace Game.Tests
             Assert.DoesNotContain("QuickGainPanel/m_Gird/Content/Item1/m_Button [button]", gain);
             Program.Run("click GameManager/m_FrontCanvas/QuickGainPanel/m_Gird/Content/Item0/m_Button");
             Assert.Contains("LevelPanel/m_currentLevel \"Level 1\"", Program.Show());
+
+            // A use that spans two stacks (999 and 5 pieces) empties the first and takes the rest from the next.
+            UserDataManager.Instance.AddItem(91306, 1001);
+            Assert.True(UserDataManager.Instance.UserPackageData.UseItem(91306, 1000));
+            Assert.Equal(4, UserDataManager.Instance.UserPackageData.GetItemCount(91306));
             Assert.Empty(EngineHost.Exceptions);
         }
         [Fact]

@@ -451,7 +451,7 @@ namespace Garvibex
                         if (m_Package[i].Count > left)
                         {
                             m_Package[i].Count -= left;
-                            isuse = true;
+                            left = 0;
                             break;
                         }
                         else
