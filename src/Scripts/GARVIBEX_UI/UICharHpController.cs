@@ -203,6 +203,12 @@ namespace Garvibex.UI
 
             int startfi = 0;
             int count = 0;
+            if (blocktype != BlockType.NONE && MaxCount > 0)
+            {
+                m_MateSkill[0].enabled = true;
+                m_MateSkill[0].sprite = GameUtility.GetSkillShowSpriteName(blocktype);
+                startfi = 1;
+            }
             for (int i = startfi; i < m_MateSkill.Count; i++)
             {
                 if (i < MaxCount)
