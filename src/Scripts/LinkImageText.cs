@@ -83,7 +83,7 @@ public class LinkImageText : Text, IPointerClickHandler
     public void OnPointerClick(PointerEventData eventData)
     {
         Vector2 localPoint;
-        if (!RectTransformUtility.ScreenPointToLocalPointInRectangle(rectTransform, eventData.position, null, out localPoint))
+        if (!RectTransformUtility.ScreenPointToLocalPointInRectangle(rectTransform, eventData.position, eventData.pressEventCamera, out localPoint))
         {
             return;
         }

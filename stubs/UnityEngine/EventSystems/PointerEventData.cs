@@ -10,5 +10,7 @@ namespace UnityEngine.EventSystems
         public Vector2 delta { get; set; }
         // Where the pointer went down.
         public Vector2 pressPosition { get; set; }
+        // The camera of the canvas that took the press: none for a screen-space overlay canvas.
+        public Camera pressEventCamera { get; set; }
     }
 }
