@@ -38,10 +38,7 @@ namespace Garvibex.UI
             Singleton<AudioManager>.Instance.PlayCharSound(value2.Sound);
             this.m_DiglogImg.rectTransform.DOScale(Vector3.one, this.m_ShowDiglogTime).SetEase(Ease.OutBack);
             this.m_DiglogTimer = 0f;
-            if (needAutohide)
-            {
-                this.m_StartDiglogTimer = true;
-            }
+            this.m_StartDiglogTimer = needAutohide;
         }
 
         public void StopDialog()
