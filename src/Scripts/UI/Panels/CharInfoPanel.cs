@@ -19,7 +19,7 @@ namespace Garvibex.UI
 
         public void RefreshPanel(GameCharacterData data)
         {
-            if ((data != null) && (this.m_data != data))
+            if (data != null)
             {
                 this.m_data = data;
                 this.m_Char.Init(data, true, null, 0);
