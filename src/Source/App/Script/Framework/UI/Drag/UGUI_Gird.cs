@@ -185,6 +185,7 @@ namespace PelviRio.UI
             else
             {
                 m_Data[index] = data;
+                m_DataDirty = true;
             }
         }
 
@@ -194,6 +195,7 @@ namespace PelviRio.UI
             {
                 m_Data.Insert(index, data);
                 RefreshContent();
+                m_DataDirty = true;
             }
         }
 
@@ -320,10 +322,11 @@ namespace PelviRio.UI
         {
             if (m_AutoReuse)
             {
-                float actionLine = m_Scroll.content.anchoredPosition.y;
+                bool blHorizontal = m_Type == ScrollViewType.Horizontal;
+                float actionLine = blHorizontal ? -m_Scroll.content.anchoredPosition.x : m_Scroll.content.anchoredPosition.y;
                 float fDis = Mathf.Max(actionLine, 0);
-                int current = Mathf.FloorToInt(fDis / (m_ItemLenght + m_ItemOffset.y));
-                if (m_LastY > actionLine)
+                int current = Mathf.FloorToInt(fDis / (blHorizontal ? m_ItemWidth + m_ItemOffset.x : m_ItemLenght + m_ItemOffset.y));
+                if ((blHorizontal ? -m_LastX : m_LastY) > actionLine)
                 {
                     current--;
                 }
