@@ -34,7 +34,7 @@ namespace PelviRio.UI
                     m_ItemOffsetList.Clear();
                     for (int i = 0; i < count; i++)
                     {
-                        m_ItemOffsetList.Add(new Vector2(-itemWidth * i, -itemHeight * i));
+                        m_ItemOffsetList.Add(new Vector2(-itemWidth * i, itemHeight * i));
                     }
                 }
 
