@@ -203,6 +203,10 @@ namespace Garvibex
             List<List<int>> movePans = ToIntGrid(CSV.GetStringDyadicList);
             for (int i = 0; i < movePans.Count; i++)
             {
+                if (movePans[i].Count < 2)
+                {
+                    continue;
+                }
                 List<Coordinate> steps = new List<Coordinate>();
                 for (int j = 2; j + 1 < movePans[i].Count; j += 2)
                 {
