@@ -1420,7 +1420,7 @@ namespace Garvibex.Battle {
 			SkillDamage tRet = new SkillDamage(basedamage,false);
 			for(int i = 0;i < data.Count;++ i) {
 				EquipEffectData tData = data[i];
-				SkillDamage tDamage = FixDamageWithEquipEffectData(tData,tRet.Value,tRet.IsNormalAtk);
+				SkillDamage tDamage = FixDamageWithEquipEffectData(tData,tRet.Value,isNormal);
 				tRet.Value = tDamage.Value;
 				if(tDamage.IsCrit) {
 					tRet.IsCrit = true;
