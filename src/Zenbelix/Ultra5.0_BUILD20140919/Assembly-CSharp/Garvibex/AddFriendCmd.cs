@@ -46,7 +46,7 @@ namespace Garvibex
                     {
                         ActiveTime = ActiveTime.Substring(0, 10);
                     }
-                    ActiveDate = DateTime.ParseExact(ActiveTime, "yyyy-MM-dd", System.Globalization.CultureInfo.CurrentCulture);
+                    ActiveDate = DateTime.ParseExact(ActiveTime, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
                 }
                 catch (Exception erre)
                 {
