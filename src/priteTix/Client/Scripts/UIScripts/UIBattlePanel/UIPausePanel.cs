@@ -123,9 +123,11 @@ namespace Garvibex.UI
         {
             m_SelfMask.enabled = true;
             m_BgImage.DOKill(false);
+            m_BgImage.rectTransform.DOKill(false);
             for (int i = 0; i < m_PanelButton.Count; i++)
             {
                 m_PanelButton[i].DOKill(false);
+                m_PanelButton[i].rectTransform.DOKill(false);
                 m_PanelButton[i].rectTransform.position = m_PauseButton.rectTransform.position;
                 m_PanelButton[i].rectTransform.localScale = Vector2.zero;
                 m_PanelButton[i].color = new Color(1, 1, 1, 0);
