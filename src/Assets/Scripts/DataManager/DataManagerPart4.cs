@@ -88,7 +88,7 @@ namespace Garvibex
             this.m_ShowDateStr = csvutility.GetString;
             if (!string.IsNullOrEmpty(m_ShowDateStr))
             {
-                this.m_ShowDate = DateTime.ParseExact(m_ShowDateStr, "yyyy-MM-dd", CultureInfo.CurrentCulture);
+                this.m_ShowDate = DateTime.ParseExact(m_ShowDateStr, "yyyy-MM-dd", CultureInfo.InvariantCulture);
             }
             this.m_CanBuyMaxCount = csvutility.GetInt;
             this.m_CanBuyCount = this.m_CanBuyMaxCount;

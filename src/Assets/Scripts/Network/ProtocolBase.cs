@@ -401,7 +401,7 @@ namespace Garvibex
 				{
 					ActiveTime = ActiveTime.Substring(0, 10);
 				}
-				ActiveDate = System.DateTime.ParseExact(ActiveTime,"yyyy-MM-dd",System.Globalization.CultureInfo.CurrentCulture);
+				ActiveDate = System.DateTime.ParseExact(ActiveTime,"yyyy-MM-dd",System.Globalization.CultureInfo.InvariantCulture);
 			}
 			catch(System.Exception e)
 			{
@@ -572,7 +572,7 @@ namespace Garvibex
 					{
 						ActiveTime = ActiveTime.Substring(0, 10);
 					}
-					ActiveDate = System.DateTime.ParseExact(ActiveTime,"yyyy-MM-dd",System.Globalization.CultureInfo.CurrentCulture);
+					ActiveDate = System.DateTime.ParseExact(ActiveTime,"yyyy-MM-dd",System.Globalization.CultureInfo.InvariantCulture);
 				}
 				catch(System.Exception e)
 				{
