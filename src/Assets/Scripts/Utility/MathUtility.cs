@@ -72,7 +72,7 @@ namespace Garvibex
                 {
                     try
                     {
-                        value = float.Parse(aStr);
+                        value = float.Parse(aStr, System.Globalization.CultureInfo.InvariantCulture);
                     }
                     catch (Exception ex)
                     {
