@@ -347,6 +347,7 @@ namespace Garvibex.UI
                 cmd.NoticeType = NoticeType.SendEnergyNotice.ToString();
                 cmd.SendFriends = m_TrySendFriendEnergy;
                 NetworkManager.Instance.Send(cmd);
+                m_TrySendFriendEnergy = new List<string>();
             }
             ClosePanelDirect(true);
         }
