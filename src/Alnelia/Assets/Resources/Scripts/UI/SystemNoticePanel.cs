@@ -322,6 +322,7 @@ namespace Garvibex.UI
             }
             if (isdelete)
             {
+                Singleton<UserDataManager>.Instance.WriterToFile(UserDataType.NoticeBoxData);
                 RefreshNoticeBox(m_SelectType, true, false);
                 RefreshGainButton();
             }
@@ -346,6 +347,7 @@ namespace Garvibex.UI
                 cmd.NoticeType = NoticeType.SendEnergyNotice.ToString();
                 cmd.SendFriends = m_TrySendFriendEnergy;
                 NetworkManager.Instance.Send(cmd);
+                m_TrySendFriendEnergy = new List<string>();
             }
             ClosePanelDirect(true);
         }
