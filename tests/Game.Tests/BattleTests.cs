@@ -12,8 +12,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The puzzle board (J08) in the Battle scene, moved with the Player's drag, the battle it drives (J09) and the
-    // level's end (J13). Level 1's board is laid out in its LevelPanData row (an iced block at (0,3), four Warriors in
+    // The puzzle board in the Battle scene, moved with the Player's drag, the battle it drives and the
+    // level's end. Level 1's board is laid out in its LevelPanData row (an iced block at (0,3), four Warriors in
     // row 4 once (2,5) is dragged down); level 2's has no possible move. The tests that run out of moves set their own
     // level 2: five moves against an enemy too strong for them.
     public class BattleTests : PlayerTests
@@ -295,7 +295,7 @@ namespace Game.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
-        // In battle (J10-J12): the items, the pause menu, the extra moves.
+        // In battle: the items, the pause menu, the extra moves.
 
         [Fact]
         public void TheHammerClearsTheBlockItIsAimedAtAndOneMoreIsBoughtWithCoins()

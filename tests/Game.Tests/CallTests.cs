@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Summon, divination and the world tree (J23, J24, J26) from the world map, as the Player runs them.
+    // Summon, divination and the world tree from the world map, as the Player runs them.
     public class CallTests : PlayerTests
     {
         private static int PackageCount

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The heroes' screens (J20-J22, J25) from the world map, as the Player runs them.
+    // The heroes' screens from the world map, as the Player runs them.
     public class HeroTests : PlayerTests
     {
         [Fact]

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Level select (J07) and unlocking a region (J06), from the world map, as the Player runs them.
+    // Level select and unlocking a region, from the world map, as the Player runs them.
     public class LevelTests : PlayerTests
     {
         [Fact]

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The special modes (J14-J16) from the world map, as the Player runs them.
+    // The special modes from the world map, as the Player runs them.
     public class ModeTests : PlayerTests
     {
         [Fact]

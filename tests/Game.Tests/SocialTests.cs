@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Friends, ranks and sharing (J31-J34): two players on one server stand-in, each a Player with a data folder of its
+    // Friends, ranks and sharing: two players on one server stand-in, each a Player with a data folder of its
     // own, played one after the other as the same device would be put down and picked up again.
     public class SocialTests : PlayerTests
     {
@@ -175,7 +175,7 @@ namespace Game.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
-        // The operator's notices (J33): an announcement and a bonus mail with an attachment, claimed once into the backpack.
+        // The operator's notices: an announcement and a bonus mail with an attachment, claimed once into the backpack.
         [Fact]
         public void AnOperatorsNoticeIsShownAndABonusMailsAttachmentIsClaimedOnce()
         {

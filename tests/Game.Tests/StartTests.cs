@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The start (J01, J05): the title scene, init, the guest login and the way into the world, as the Player runs it.
+    // The start: the title scene, init, the guest login and the way into the world, as the Player runs it.
     public class StartTests : PlayerTests
     {
         [Fact]
@@ -37,7 +37,7 @@ namespace Game.Tests
             Assert.Contains("m_Coin1 \"0\"", screen);
         }
 
-        // The tutorials (J37): on the map before level 1 is passed, Puer's lines, a click each, then done for good; once
+        // The tutorials: on the map before level 1 is passed, Puer's lines, a click each, then done for good; once
         // level 1 is passed, the next one, which grants its gems and coins.
         [Fact]
         public void TheFirstTutorialsPlayTheirLinesOnceAndGrantTheirItems()
@@ -71,7 +71,7 @@ namespace Game.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
-        // The activation box (J04), which nothing in the game opens: shown as Scene0Manager.ShowCDKeyUI would, a key is
+        // The activation box, which nothing in the game opens: shown as Scene0Manager.ShowCDKeyUI would, a key is
         // sent and refused.
         [Fact]
         public void AnActivationKeyIsRefused()

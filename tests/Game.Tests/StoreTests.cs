@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Energy (J17), the store (J18) and the new-player gift packs (J19), from the world map, as the Player runs them.
+    // Energy, the store and the new-player gift packs, from the world map, as the Player runs them.
     public class StoreTests : PlayerTests
     {
         private const string CoinPack = "GameManager/m_FrontCanvas/StorePanel/m_CoinGird/Content/Item0";
