@@ -319,14 +319,14 @@ namespace Garvibex
             if (!flag)
             {
                 int left = count;
-                if (left > 999)
+                if (left > m_MaxCount)
                 {
-                    int itemlist = left / 999;
-                    int lastlist = left % 999;
+                    int itemlist = left / m_MaxCount;
+                    int lastlist = left % m_MaxCount;
 
                     for (int i = 0; i < itemlist; i++)
                     {
-                        UserItemData iformatlist= new UserItemData(itemId, 999);
+                        UserItemData iformatlist= new UserItemData(itemId, m_MaxCount);
                         m_Package.Add(iformatlist);
                     }
                     if (lastlist > 0)
