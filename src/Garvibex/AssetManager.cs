@@ -770,7 +770,7 @@ namespace Garvibex
 
             for (int i = 0; i < count; i++)
             {
-                GameObject instantobj = Object.Instantiate(obj as GameObject) as GameObject;
+                GameObject instantobj = Object.Instantiate(obj as GameObject);
                 instantobj.name = obj.name;
                 instantobj.transform.SetParent(this.transform);
                 instantobj.transform.position = Vector3.zero;

@@ -756,7 +756,7 @@ namespace Garvibex
                         AddCache(blockSkillData.FlyEndEffect, 5);
                         AddCacheByBlockBuffData(blockSkillData.ToBuffType, 5);
                         int total = blockSkillData.ToTargetArg2.width * blockSkillData.ToTargetArg2.height;
-                        AddPanCacheToDic(blockSkillData.ProfileName, (int)(Mathf.Max(1, total)));
+                        AddPanCacheToDic(blockSkillData.ProfileName, Mathf.Max(1, total));
                     }
                 }
             }

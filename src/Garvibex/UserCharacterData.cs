@@ -66,7 +66,7 @@ namespace Garvibex
 		
 		public void AddCharacter(int charid)
 		{
-			CharacterData data = CharacterDataManager.Instance.GetData((int)charid);
+			CharacterData data = CharacterDataManager.Instance.GetData(charid);
 			
 			if(data != null)
 			{
@@ -80,7 +80,7 @@ namespace Garvibex
 			
 			if(hadHero)
 			{
-				list.Add((GameCharacterData)m_HeroData);
+				list.Add(m_HeroData);
 			}
 			
 			list.AddRange(m_OnBattleCharacter);
@@ -451,7 +451,7 @@ namespace Garvibex
 
 			if((int)m_HeroData.DataId == charId)
 			{
-				target = (GameCharacterData)m_HeroData;
+				target = m_HeroData;
 			}
 			else
 			{
@@ -481,7 +481,7 @@ namespace Garvibex
 			
 			if(type == ItemType.Weapon)
 			{
-				if(IsCharacterUsedEquipment((GameCharacterData)m_HeroData,itemid))
+				if(IsCharacterUsedEquipment(m_HeroData,itemid))
 				{
 					num++;
 				}
@@ -504,7 +504,7 @@ namespace Garvibex
 			}
 			else if(type == ItemType.Equipment)
 			{
-				if(IsCharacterUsedEquipment((GameCharacterData)m_HeroData,itemid))
+				if(IsCharacterUsedEquipment(m_HeroData,itemid))
 				{
 					num++;
 				}
@@ -584,7 +584,7 @@ namespace Garvibex
 		{
 			bool had = false;
 			
-			had = IsCharacterUsedEquipment((GameCharacterData)m_HeroData,itemId);
+			had = IsCharacterUsedEquipment(m_HeroData,itemId);
 			
 			if(!had)
 			{
@@ -739,7 +739,7 @@ namespace Garvibex
 		{
 			System.Collections.Generic.List<GameCharacterData> list = new System.Collections.Generic.List<GameCharacterData>();
 			
-			list.Add((GameCharacterData)m_HeroData);
+			list.Add(m_HeroData);
 			
 			list.AddRange(m_OnBattleCharacter);
 			

@@ -1577,8 +1577,8 @@ namespace Garvibex.Core
         /// </summary>
         public bool TryLocateSize(BlockSize size, List<Coordinate> start, PanLayer layer, List<Coordinate> results, bool shouldHaveJuice)
         {
-            int width = Math.Max(1, (int)size.width);
-            int height = Math.Max(1, (int)size.height);
+            int width = Math.Max(1, size.width);
+            int height = Math.Max(1, size.height);
             List<Coordinate> starts = CoreUtility.Shuffle(new List<Coordinate>(start));
             for (int s = 0; s < starts.Count; s++)
             {

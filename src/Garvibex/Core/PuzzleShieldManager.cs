@@ -181,7 +181,7 @@ namespace Garvibex.Core
 				{
 					return;
 				}
-				GameObject fly = UnityEngine.Object.Instantiate(fromNode.gameObject) as GameObject;
+				GameObject fly = UnityEngine.Object.Instantiate(fromNode.gameObject);
 				Vector3 fromWorldPos = m_panScene.CoordinateToWorldPosition(fromCoord);
 				fly.transform.SetParent(m_panScene.FXManager.FrontRoot.transform);
 				fly.transform.localScale = Vector3.one;

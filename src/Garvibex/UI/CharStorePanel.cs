@@ -283,9 +283,9 @@ namespace Garvibex.UI
                 GameCharacterData characterData = UserDataManager.Instance.UserCharacterData.GetCharacterHad(id);
                 if (characterData == null)
                 {
-                    data.m_Data = new GameCharacterData((int)id);
+                    data.m_Data = new GameCharacterData(id);
                     data.m_HadCharacter = false;
-                    data.m_PieceData = UserDataManager.Instance.UserPackageData.GetPieceCountByCharId((int)id);
+                    data.m_PieceData = UserDataManager.Instance.UserPackageData.GetPieceCountByCharId(id);
                     if (data.m_PieceData.Count >= data.m_PieceData.Data.GetPieceData().NeedCount && firstCanCompoundid == 0)
                     {
                         firstCanCompoundid = id;

@@ -24,7 +24,7 @@ namespace Garvibex.UI
 
         public EquipItemData(ItemData data, EquipState state, int limite = -1)
         {
-            m_EquipItemId = (int)data.Id;
+            m_EquipItemId = data.Id;
             m_EquipItemCount = 1;
             m_EquipItemLimiteCount = limite;
             m_ItemData = data;

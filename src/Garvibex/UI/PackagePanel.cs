@@ -228,7 +228,7 @@ namespace Garvibex.UI
             ItemData id = ItemDataManager.Instance.GetData((int)pieceid);
             if (id != null && id.ItemType == ItemType.Piece)
             {
-                PieceData pdata = ((PieceData)id.GetPieceData());
+                PieceData pdata = id.GetPieceData();
                 if ((int)Singleton<UserDataManager>.Instance.UserCurrencyData.Cash >= pdata.NeedCash && pdata.NeedCash > 0)
                 {
                     if (Singleton<UserDataManager>.Instance.UserPackageData.CompoundPiece(id))

@@ -134,7 +134,7 @@ namespace Garvibex.UI
                     List<FriendScore> scorelist = null;
                     if (type == LevelType.Wanted)
                     {
-                        scorelist = Singleton<UserDataManager>.Instance.UserInfoData.GetFriendsWantedScore((int)Singleton<GameManager>.Instance.CurrentLevelData.LevelPool);
+                        scorelist = Singleton<UserDataManager>.Instance.UserInfoData.GetFriendsWantedScore(Singleton<GameManager>.Instance.CurrentLevelData.LevelPool);
                     }
                     else if (type == LevelType.WeekBattle)
                     {

@@ -128,7 +128,7 @@ namespace Garvibex.UI
 				int startTimes = GameConfigDataManager.Instance.WeekBattleCanPlayTime - UserDataManager.Instance.UserInfoData.WeekBattleStartTime ;
 				if(startTimes <= 0)
 				{
-					int cur = (int)UserDataManager.Instance.UserInfoData.WeekBattleBuyTime;
+					int cur = UserDataManager.Instance.UserInfoData.WeekBattleBuyTime;
 					int max = GameConfigDataManager.Instance.WeekBattleCanBuyTime;
 					if(cur < max)
 					{

@@ -32,7 +32,7 @@ namespace Garvibex.UI
 
                 m_RewardCount.text = seeddata.FruitRewardItem.Count.ToString();
 
-                int hour = (int)(seeddata.GrowTime / 60);
+                int hour = seeddata.GrowTime / 60;
                 int min = seeddata.GrowTime % 60;
                 if(hour > 0)
                 {

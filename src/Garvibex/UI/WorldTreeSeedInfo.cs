@@ -41,7 +41,7 @@ namespace Garvibex.UI
                 ItemData a = x.ItemData.GetSeedData().FruitRewardItem.Data;
                 ItemData b = y.ItemData.GetSeedData().FruitRewardItem.Data;
 
-                result = (int)a.ItemType * 10 - (int)x.ItemData.ItemStar - (int)b.ItemType * 10 + (int)y.ItemData.ItemStar;
+                result = (int)a.ItemType * 10 - x.ItemData.ItemStar - (int)b.ItemType * 10 + y.ItemData.ItemStar;
             }
 
             return result;
