@@ -16,7 +16,14 @@ namespace Garvibex
         public SignData GetTodaySignData()
         {
             SignData ret_val = null;
-            ret_val = GetData(1);
+            foreach (var pair in m_DataList)
+            {
+                SignData data = (SignData)pair.Value;
+                if (GameUtility.IsDateSameDay(data.DateTime, TimeManager.Instance.GetTimeNow()))
+                {
+                    ret_val = data;
+                }
+            }
             return ret_val;
         }
 

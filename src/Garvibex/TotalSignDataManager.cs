@@ -23,11 +23,11 @@ namespace Garvibex
         public List<TotalSignData> GetAllDataInMonth()
         {
             List<TotalSignData> back_data = new List<TotalSignData>();
-            TotalSignData firstData = GetData(1);
+            DateTime now = TimeManager.Instance.GetTimeNow();
             foreach (var pair in m_DataList)
             {
                 TotalSignData data = (TotalSignData)pair.Value;
-                if (GameUtility.IsDateSameMonth(firstData.DateTime, data.DateTime))
+                if (GameUtility.IsDateSameMonth(now, data.DateTime))
                 {
                     back_data.Add(data);
                 }
@@ -42,11 +42,11 @@ namespace Garvibex
         public TotalSignData GetMinDataUnGet()
         {
             TotalSignData back_data = null;
-            TotalSignData firstData = GetData(1);
+            DateTime now = TimeManager.Instance.GetTimeNow();
             foreach (var pair in m_DataList)
             {
                 TotalSignData data = (TotalSignData)pair.Value;
-                if (GameUtility.IsDateSameMonth(firstData.DateTime, data.DateTime))
+                if (GameUtility.IsDateSameMonth(now, data.DateTime))
                 {
                     if (!UserDataManager.Instance.UserCurrencyData.IsSignRewardGet(pair.Key, Garvibex.UI.SignType.Total))
                     {

@@ -623,6 +623,10 @@ namespace Garvibex.Core
             {
                 m_batManager.RemoveBat(block);
             }
+            if (CoreDefine.IsEnergy(id))
+            {
+                m_energyManager.EnergyDic.Remove(block);
+            }
             if (CoreDefine.IsPillBlock(id))
             {
                 m_pillManager.RemovePill(block);

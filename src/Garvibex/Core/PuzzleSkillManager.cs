@@ -136,7 +136,7 @@ namespace Garvibex.Core
                     }
                     else
                     {
-                        toType = skillData.ToType[0];
+                        toType = 0;
                     }
 
                     int layertype = skillData.ToBuffType == 0 ? toType : skillData.ToBuffType;

@@ -10,7 +10,8 @@ namespace Garvibex.UI
         public Color Hide = new Color(1, 1, 1, 0.5f);
         public void Init(int charid)
         {
-            Init(new GameCharacterData(charid));
+            GameCharacterData data = new GameCharacterData(charid);
+            Init(data.Data.IsHero ? new HeroData(charid) : data);
         }
         public void Init(GameCharacterData data)
         {
