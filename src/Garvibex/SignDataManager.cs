@@ -16,10 +16,11 @@ namespace Garvibex
         public SignData GetTodaySignData()
         {
             SignData ret_val = null;
+            System.DateTime now = TimeManager.Instance.GetTimeNow();
             foreach (var pair in m_DataList)
             {
                 SignData data = (SignData)pair.Value;
-                if (GameUtility.IsDateSameDay(data.DateTime, TimeManager.Instance.GetTimeNow()))
+                if (GameUtility.IsDateSameDay(data.DateTime, now))
                 {
                     ret_val = data;
                 }
